@@ -1,0 +1,68 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class CameraFence
+{
+	public enum FenceMode
+	{
+		Intersection,
+		Union
+	}
+
+	public Collider[] cameraFenceColliders;
+
+	public FenceMode fenceMode;
+
+	/// <summary>
+	/// Intersection clamps through every collider in turn; Union snaps to the nearest enabled
+	/// collider.
+	/// </summary>
+	public Vector3 GetClosestAllowedPoint(Vector3 samplePosition)
+	{
+		if (fenceMode == FenceMode.Intersection)
+		{
+			return GetClosestPointIntersection(samplePosition);
+		}
+		return GetClosestPointUnion(samplePosition);
+	}
+
+	private Vector3 GetClosestPointUnion(Vector3 samplePosition)
+	{
+		// With no enabled colliders this returns the world origin, not the sample.
+		Vector3 result = default(Vector3);
+		float num = float.PositiveInfinity;
+		Collider[] array = cameraFenceColliders;
+		foreach (Collider collider in array)
+		{
+			if (collider.enabled)
+			{
+				Vector3 vector = collider.ClosestPoint(samplePosition);
+				float sqrMagnitude = (vector - samplePosition).sqrMagnitude;
+				if (sqrMagnitude < num)
+				{
+					result = vector;
+					num = sqrMagnitude;
+				}
+			}
+		}
+		return result;
+	}
+
+	private Vector3 GetClosestPointIntersection(Vector3 samplePosition)
+	{
+		Vector3 vector = samplePosition;
+		Collider[] array = cameraFenceColliders;
+		foreach (Collider collider in array)
+		{
+			// Each clamp starts from the previous result, so collider order matters and disabled
+			// colliders still count.
+			vector = collider.ClosestPoint(vector);
+		}
+		return vector;
+	}
+
+	public void DrawGizmos()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// How far the goose bends.
+/// </summary>
+public enum GooseBendType
+{
+    Full,
+    Little
+}

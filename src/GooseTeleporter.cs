@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class GooseTeleporter
+{
+	Goose goose;
+	int currentPoint;
+	bool primedToTeleport;
+	public GooseTeleporter(Goose goose)
+	{
+		this.goose = goose;
+		SetClosest();
+	}
+	public void SetClosest()
+	{
+	}
+
+	public void Update()
+	{
+		// Holding Teleport1 and Mode while double-pressing PreviousTeleport arms teleporting until
+		// the teleporter is discarded.
+		if (GameSettings.currentSettings.allowCheats && goose.player.GetButton((int)Action.Teleport1) && goose.player.GetButton((int)Action.Mode) && goose.player.GetButtonDoublePressDown((int)Action.PreviousTeleport))
+		{
+			primedToTeleport = true;
+		}
+		if (!GameSettings.currentSettings.teleportMustBePrimed || primedToTeleport)
+		{
+			// Teleports are blocked while timeScale is 0 so paused input cannot move the goose.
+			if (GameSettings.currentSettings.allowCheats && Time.timeScale != 0 && goose.player.GetButtonDown((int)Action.NextTeleport))
+			{
+				// Cycle writes the new index back into currentPoint; 1 steps forward, -1 back.
+				TeleportPoint.Cycle(goose, currentPoint, out currentPoint, 1);
+			}
+			if (GameSettings.currentSettings.allowCheats && Time.timeScale != 0 && goose.player.GetButtonDown((int)Action.PreviousTeleport))
+			{
+				TeleportPoint.Cycle(goose, currentPoint, out currentPoint, -1);
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Called after inverse kinematics so posing can be adjusted.
+/// </summary>
+public interface IPostIKUpdatable
+{
+    void PostIKUpdate();
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// high is 4, leaving room for levels between.
+/// </summary>
+public enum KnowsPropPriority
+{
+    low,
+    high = 4
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// If the main scene is not loaded, shows the local main menu; otherwise jumps to the main scene.
+/// </summary>
+public class MainMenuActivator : MonoBehaviour
+{
+	public Transform mainMenuTransform;
+	
+	public void Start()
+	{
+		Scene mainMenuScene = SceneManager.GetSceneByPath(SceneList.mainScene);
+		if(!mainMenuScene.IsValid())
+		{
+			mainMenuTransform.gameObject.SetActive(true);
+		}
+		else
+		{
+			BaseMultiplayerManager.JumpToMainScene();
+		}
+	}
+}

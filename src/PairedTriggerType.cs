@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of paired triggers.
+/// </summary>
+public enum PairedTriggerType
+{
+    Quoits
+}

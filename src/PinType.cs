@@ -1,0 +1,8 @@
+/// <summary>
+/// How a prop is pinned.
+/// </summary>
+public enum PinType
+{
+    Drop,
+    Kinematic
+}

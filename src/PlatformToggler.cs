@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class PlatformToggler : MonoBehaviour
+{
+    public ToggleSetting toggleSetting;
+    public GameObject[] targets;
+    public bool logVerbose;
+
+    public enum ToggleSetting
+    {
+        ConsoleOnly,
+        ComputersOnly
+    }
+
+    private void Start()
+    {
+        // Fixed to true, so ComputersOnly targets are always hidden and ConsoleOnly targets are
+        // left alone.
+        bool isConsole = true;
+
+        bool matchback = true;
+        if (toggleSetting == ToggleSetting.ConsoleOnly && isConsole == true)
+        {
+            matchback = false;
+        }
+        else if (toggleSetting == ToggleSetting.ComputersOnly && isConsole == false)
+        {
+            matchback = false;
+        }
+
+        if (!matchback)
+        {
+            foreach (var target in targets)
+            {
+                target.gameObject.SetActive(false);
+            }
+        }
+    }
+}

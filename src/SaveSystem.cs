@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback to recycle a sound hit.
+/// </summary>
+public delegate void SoundHitRecycle();

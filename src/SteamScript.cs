@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SteamScript : MonoBehaviour
+{
+	private void Start()
+	{
+		// Steamworks calls are skipped until the Steam manager reports initialization, so nothing
+		// is logged otherwise.
+		if (SteamManager.Initialized)
+		{
+			Debug.Log(Steamworks.SteamFriends.GetPersonaName());
+		}
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless switch notification.
+/// </summary>
+public delegate void SwitchEvent();

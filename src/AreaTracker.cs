@@ -118,7 +118,7 @@ public class AreaTracker
         RichPresenceManager.SetPresenceForArea(mostRecentArea);
         // Saved as the enum's int value and written to disk at once; reordering GoalListArea would
         // change what old saves load as.
-        SaveGameData.SetIntValue(saveKey, (int)mostRecentArea, saveOnWrite: true);
+        SaveGameData.SetIntValue(saveKey, (int)mostRecentArea, autoSave: true);
         if (logVerbose)
             Debug.Log("changing most recent area to: " + mostRecentArea);
     }

@@ -24,7 +24,7 @@ public class CameraButtons
 	{
 		if (forceNoZoom)
 		{
-			cameraZoomPreference = CameraZoomPreference.Default;
+			this.cameraZoomPreference = CameraZoomPreference.Default;
 		}
 		bool flag = false;
 		bool flag2 = false;

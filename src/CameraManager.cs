@@ -205,7 +205,7 @@ public class CameraManager : MonoBehaviour
         float yOffset;
         cameraTargets.AddPrimaryTargets(pointsOfInterest, out yOffset, out hasBrokenTether, followWhenIdle, nonHumanFallbackTarget);
 
-        result.centerOfPrimaryTargets = CameraTargets.GetCenterOfPoints(pointsOfInterest);
+        result.centerOfPrimaryTargets = CameraTargets.GetCenterOfPoints(pointsOfInterest, Quaternion.identity);
 
         Vector3 centerOfPrimaryTargets = CameraTargets.GetCenterOfPoints(pointsOfInterest, Quaternion.identity, true);
         // Angle sampling uses the primary centre with its height replaced by the reported yOffset.

@@ -11,7 +11,7 @@ public class CheatManager : MonoBehaviour
     {
         players = ReInput.players.GetPlayers(false);
         // Looked up by name, so the Rewired setup must have a player called SYSTEM.
-        systemPlayer = ReInput.players.GetPlayer("SYSTEM");
+        systemPlayer = ReInput.players.GetPlayer("System");
     }
 
     void Update()

@@ -53,7 +53,7 @@ public class CreditsMenu : MonoBehaviour
 		
 		if(fastForwardButtons == FastForwardButtons.Accept || fastForwardButtons == FastForwardButtons.Both)
 		{
-			if(UIInputManager.AnyHodlingAction(UIInput.Accept))
+			if(UIInputManager.AnyHodlingAction(RewiredConsts.Action.UIConfirm))
 			{
 				fastButtonPressed = true;
 			}
@@ -61,13 +61,13 @@ public class CreditsMenu : MonoBehaviour
 		
 		if(fastForwardButtons == FastForwardButtons.Start || fastForwardButtons == FastForwardButtons.Both)
 		{
-			if(UIInputManager.AnyHodlingAction(UIInput.Start))
+			if(UIInputManager.AnyHodlingAction(RewiredConsts.Action.pause))
 			{
 				fastButtonPressed = true;
 			}
 		}
 		
-		bool backwardsButtonPressed = UIInputManager.AnyHodlingAction(UIInput.Back);
+		bool backwardsButtonPressed = UIInputManager.AnyHodlingAction(RewiredConsts.Action.UIBack);
 
 		if(!fastButtonPressed) forwardCleared = true;
 		if(!backwardsButtonPressed) backcleared = true;

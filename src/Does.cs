@@ -288,7 +288,7 @@ using UnityEngine.AI;
             Job putAwayJob = null;
             if(brain.body.sitter.sitDownJobGroup != null)
             {
-                SitDownPropSpecial sitDownPROPSPEASH = brain.body.sitter.sitDownJobGroup.GetSpecialProp(knowsProp.prop);
+                SitDownSpecialProp sitDownPROPSPEASH = brain.body.sitter.sitDownJobGroup.GetSpecialProp(knowsProp.prop);
                 if (sitDownPROPSPEASH.putAwayJob != null)
                 {
                     putAwayJob = sitDownPROPSPEASH.putAwayJob;

@@ -165,6 +165,19 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
+    /// Once the frame's updates and inverse kinematics are done, each IPostIKUpdatable gets its
+    /// PostIKUpdate (the goose's grab highlight, imagined ideals, grounded feet, focus).
+    /// </summary>
+    void LateUpdate() {
+        foreach (MonoBehaviour behaviour in FindObjectsOfType<MonoBehaviour>()) {
+            IPostIKUpdatable postIKUpdatable = behaviour as IPostIKUpdatable;
+            if (postIKUpdatable != null && behaviour.isActiveAndEnabled) {
+                postIKUpdatable.PostIKUpdate();
+            }
+        }
+    }
+
+    /// <summary>
     /// Counts first, then fills, so the array is exactly the size of the active goose set.
     /// </summary>
     GameObject[] GetActiveGeese() {

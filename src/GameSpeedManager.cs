@@ -14,7 +14,7 @@ public class GameSpeedManager : MonoBehaviour {
     Player player;
 
     void Start() {
-        player = ReInput.players.GetPlayer("SYSTEM");
+        player = ReInput.players.GetPlayer("System");
     }
 
     void Update() {

@@ -149,7 +149,7 @@ public class Goal
         {
             SetToAwarded();
             isWaitingForPopUp = true;
-            SaveGameData.SetBoolValue(goalInfo.goalName, true, saveImmedietely:true);
+            SaveGameData.SetBoolValue(goalInfo.goalName, true, autoSave:true);
         }
     }
 

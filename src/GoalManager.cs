@@ -71,7 +71,7 @@ public class GoalManager : MonoBehaviour
         {
             //save it
             instance.numberOfUnlockedGoalPages = newMenuPage;
-            SaveGameData.SetIntValue(numberOfSaveMenusSaveKey, newMenuPage, saveImmedietely:true);
+            SaveGameData.SetIntValue(numberOfSaveMenusSaveKey, newMenuPage, autoSave:true);
             GoalMenu.instance.SetNewlyUnlocked(area);
         }
     }

@@ -319,11 +319,11 @@ public class Goose : MonoBehaviour, IPostIKUpdatable
     {
         if(gooseShooer.isLockingMovement) { return Vector3.zero; }
 
-        var stickAim = new Vector3(player.GetAxis(RewiredConsts.Action.Horizontal), 0, player.GetAxis(RewiredConsts.Action.Vertical));
+        var stickAim = new Vector3(player.GetAxis(RewiredConsts.Action.Move_X), 0, player.GetAxis(RewiredConsts.Action.Move_Y));
 
         if (useMouseAim)
         {
-            if (player.GetButton(RewiredConsts.Action.MouseRequirement))
+            if (player.GetButton(RewiredConsts.Action.MouseMove))
             {
                 var viewedX = 0.5f;
                 var viewedY = 0.5f;
@@ -372,7 +372,7 @@ public class Goose : MonoBehaviour, IPostIKUpdatable
         mover.hasTetherLimit = false;
         if (stickAim.sqrMagnitude > 0.02f)
         {
-            if (!(GameSettings.currentSettings.wingsHaltTether && GameSettings.currentSettings.allowCheats && player.GetButton(RewiredConsts.Action.FastFlyingAction)))
+            if (!(GameSettings.currentSettings.wingsHaltTether && GameSettings.currentSettings.allowCheats && player.GetButton(RewiredConsts.Action.FlapAxis)))
             {
                 if (GooseNoTetherZone.ShouldLimit(noTetherZones, stickAim))
                 {
@@ -638,11 +638,26 @@ public class Goose : MonoBehaviour, IPostIKUpdatable
     #region animator
     public void PostIKUpdate()
     {
-        targetHighlighter.Update();
+        // A goose switched on this frame has no highlighter until its Start runs.
+        if (targetHighlighter != null)
+        {
+            targetHighlighter.Update();
+        }
     }
     #endregion
 
     #region calls
+    // The goose's rigidbody gets the collisions; gooseGround counts what the goose stands on.
+    private void OnCollisionEnter(Collision col)
+    {
+        gooseGround.OnCollisionEnter(col);
+    }
+
+    private void OnCollisionExit(Collision col)
+    {
+        gooseGround.OnCollisionExit(col);
+    }
+
     public void OnEnable()
     {
         if(BaseMultiplayerManager.playerWhoHonkedToStart == ReInput.players.GetPlayer(playerNumber))

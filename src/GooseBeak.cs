@@ -126,12 +126,12 @@ public class GooseBeak
         }
 
         //input event
-        if (goose.player.GetButtonDown(RewiredConsts.Action.BeakAction) && Time.timeScale > 0f)
+        if (goose.player.GetButtonDown(RewiredConsts.Action.Beak) && Time.timeScale > 0f)
         {
             OnButtonDown(inReach, lookingAtHandle, lookingAtPeckSwitch);
         }
         
-        if (goose.player.GetButtonUp(RewiredConsts.Action.BeakAction))
+        if (goose.player.GetButtonUp(RewiredConsts.Action.Beak))
         {
             OnButtonUp();
         }
@@ -236,7 +236,7 @@ public class GooseBeak
                 foreach (GooseIdleLookTarget gooseIdleLookTarget in GameCollections.Instance.allGooseIdleLookTargets)
                 {
                     if (gooseIdleLookTarget.notThisGoose == goose) { continue; }
-                    if (gooseIdleLookTarget.priority != GooseIdleLookTarget.GooseIdleLookTargetPriorty.NormalGoose) { continue; }
+                    if (gooseIdleLookTarget.priority != GooseIdleLookTarget.GooseIdleLookTargetPriorty.AboveHuman) { continue; }
                     var diff = gooseIdleLookTarget.transform.position - headHeightPosition;
                     var distance = diff.sqrMagnitude;
 

@@ -19,7 +19,7 @@ public class GooseManager {
         player = ReInput.players.GetPlayer(goose.playerNumber);
     }
 
-    string joinButton = "honk";
+    string joinButton = "Honk";
     string quitButton = "deactivate"; //i want them to be distinct in case someone wants to assign honk to select, but still...
     float timeAtLastInput;
 

@@ -18,19 +18,19 @@ public class GooseTeleporter
 	{
 		// Holding Teleport1 and Mode while double-pressing PreviousTeleport arms teleporting until
 		// the teleporter is discarded.
-		if (GameSettings.currentSettings.allowCheats && goose.player.GetButton((int)Action.Teleport1) && goose.player.GetButton((int)Action.Mode) && goose.player.GetButtonDoublePressDown((int)Action.PreviousTeleport))
+		if (GameSettings.currentSettings.allowCheats && goose.player.GetButton((int)RewiredConsts.Action.teleportUp) && goose.player.GetButton((int)RewiredConsts.Action.DebugSwitch) && goose.player.GetButtonDoublePressDown((int)RewiredConsts.Action.teleportDown))
 		{
 			primedToTeleport = true;
 		}
 		if (!GameSettings.currentSettings.teleportMustBePrimed || primedToTeleport)
 		{
 			// Teleports are blocked while timeScale is 0 so paused input cannot move the goose.
-			if (GameSettings.currentSettings.allowCheats && Time.timeScale != 0 && goose.player.GetButtonDown((int)Action.NextTeleport))
+			if (GameSettings.currentSettings.allowCheats && Time.timeScale != 0 && goose.player.GetButtonDown((int)RewiredConsts.Action.teleportUp))
 			{
 				// Cycle writes the new index back into currentPoint; 1 steps forward, -1 back.
 				TeleportPoint.Cycle(goose, currentPoint, out currentPoint, 1);
 			}
-			if (GameSettings.currentSettings.allowCheats && Time.timeScale != 0 && goose.player.GetButtonDown((int)Action.PreviousTeleport))
+			if (GameSettings.currentSettings.allowCheats && Time.timeScale != 0 && goose.player.GetButtonDown((int)RewiredConsts.Action.teleportDown))
 			{
 				TeleportPoint.Cycle(goose, currentPoint, out currentPoint, -1);
 			}

@@ -192,7 +192,7 @@ public class InGameUI : MonoBehaviour, IMenuScreen
             return;
         }
         // Picks which player's input drives the menu from who pressed the goals action.
-        UIInputManager.SetUIPlayerBasedOnAction((int)Action.UI_GoalMenu);
+        UIInputManager.SetUIPlayerBasedOnAction((int)RewiredConsts.Action.goals);
         SetGoalsMenuOpen(true);
     }
 
@@ -220,11 +220,11 @@ public class InGameUI : MonoBehaviour, IMenuScreen
 
         if (fromEscButton)
         {
-            UIInputManager.SetUIPlayerBasedOnAction((int)Action.UI_Escape);
+            UIInputManager.SetUIPlayerBasedOnAction((int)RewiredConsts.Action.Esc);
         }
         else
         {
-            UIInputManager.SetUIPlayerBasedOnAction((int)Action.UI_Pause);
+            UIInputManager.SetUIPlayerBasedOnAction((int)RewiredConsts.Action.pause);
         }
 
         // The pause menu must be active before Activate sets its animator trigger.

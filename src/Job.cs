@@ -1,5 +1,5 @@
 using UnityEngine;
-using BrainStates;
+using static BrainStates;
 using UnityEngine.AI;
 
 /// <summary>

@@ -4,5 +4,6 @@
 public enum KnowsPropPriority
 {
     low,
+    normal,
     high = 4
 }

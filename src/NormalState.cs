@@ -37,7 +37,7 @@ public class NormalState : IGooseState
         goose.walkLoudness = 1f - goose.gooseNeck.headBobAmount;
 
         
-        if (goose.player.GetButtonDown("run"))
+        if (goose.player.GetButtonDown("Run"))
         {
             goose.SwapToState(goose.runState);
         }

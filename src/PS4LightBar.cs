@@ -8,7 +8,7 @@ public static class PS4LightBar
 	public static Color GetColor(LightBarColor lightBarColor){
 		switch (lightBarColor)
 		{
-			case LightBarColor.GlowBlue:
+			case LightBarColor.LightBarBlue:
 				return new Color(0.043f, 0.176f, 0.49f);
 			
 			case LightBarColor.LightBarOrange:

@@ -148,7 +148,7 @@ public class Prop : MonoBehaviour {
 		propSounds.Initialize(this);
 
 		// Send owner adoption event if needed
-		if (owner != Folk.None) {
+		if (owner != Folk.none) {
 			Brain brain = GameCollections.GetFolk(owner);
 			if (brain != null && brain.knows != null) {
 				brain.knows.knowsManager.AdoptPropIfNeeded(this);

@@ -435,7 +435,7 @@ public struct PropSounds
 
                     playingWaterSound = true;
                     waterMovementInstance = AudioManager.BeginEvent(SharedAudioEvents.GetWaterMovementEvent(waterWeightClass),
-                         prop.transform, positionalAudio: true);
+                         prop.transform, startNow: true);
                     AudioManager.TriggerOneShotEvent(SharedAudioEvents.instance.eventWaterHead, prop.transform);
                 }
                 stillFloating = true;
@@ -476,7 +476,7 @@ public struct PropSounds
                 if (!dragIsPlaying)
                 {
                     dragEventInstance = AudioManager.BeginEvent(thisDragEvent, prop.transform, 
-                        positionalAudio: true);
+                        startNow: true);
                     dragIsPlaying = true;
                     currentDragEvent = thisDragEvent;
                 }
@@ -489,7 +489,7 @@ public struct PropSounds
                         // oh no we changed between something 3D and something 2D, restart the event to allow that
                         AudioManager.EndEvent(dragEventInstance);
                         dragEventInstance = AudioManager.BeginEvent(thisDragEvent, prop.transform, 
-                            positionalAudio: true);
+                            startNow: true);
                         currentDragEvent = thisDragEvent;
                     }
                 }

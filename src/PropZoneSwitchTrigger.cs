@@ -27,7 +27,7 @@ public class PropZoneSwitchTrigger : MonoBehaviour
             return;
         }
         // At least one way to match is required: a specific prop or a group other than None.
-        if (propReference.prop == null && propGroup == PropGroup.None)
+        if (propReference.prop == null && propGroup == PropGroup.none)
         {
             Debug.LogWarning(gameObject.name + ": prop zone switch trigger has no prop to watch");
             return;
@@ -40,9 +40,9 @@ public class PropZoneSwitchTrigger : MonoBehaviour
 
     bool PropMatches(Prop prop)
     {
-        // PropGroup.None never matches by group. That stops a watcher with no prop from matching
+        // PropGroup.none never matches by group. That stops a watcher with no prop from matching
         // every ungrouped prop.
-        return (prop == propReference.prop || (prop.propGroup != PropGroup.None && prop.propGroup == this.propGroup));
+        return (prop == propReference.prop || (prop.propGroup != PropGroup.none && prop.propGroup == this.propGroup));
     }
 
     void OnEnter(Prop prop)

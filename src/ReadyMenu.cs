@@ -232,7 +232,7 @@ public class ReadyMenu : MonoBehaviour, IMenuScreen
             if (users[i].state != ReadyMenuUserState.Ready)
             {
                 // Cancel from a user who is not ready leaves the ready check completely.
-                if (players[i].GetButtonDown("MenuCancel"))
+                if (players[i].GetButtonDown("UIBack"))
                 {
                     GoToPlayerNumberMenu();
                 }
@@ -328,7 +328,7 @@ public class ReadyMenu : MonoBehaviour, IMenuScreen
 
             
             
-            if (players[i].GetButtonDown("MenuCancel"))
+            if (players[i].GetButtonDown("UIBack"))
             {
                 // Only non-first players give back their borrowed controllers; player 1's own are
                 // left alone.

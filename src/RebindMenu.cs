@@ -98,7 +98,7 @@ public class RebindMenu : Menu
     protected override List<SettingsPadding> GenerateMenuOptions()
     {
         List<SettingsPadding> elements = new List<SettingsPadding>();
-        if(rebindType == Rebinder.RebindType.Controller)
+        if(rebindType == Rebinder.RebindType.Joystick)
         {
             GenerateControllerOptions(elements);
         }
@@ -244,7 +244,7 @@ public class RebindMenu : Menu
         Controller newController;
         ControllerText.ControllerGlyphType newControllerGlyphType;
 
-        if (rebindType == Rebinder.RebindType.Controller)
+        if (rebindType == Rebinder.RebindType.Joystick)
         {
             newController = playerControlDetails.activeJoystick;
             if(newController != null)
@@ -268,7 +268,7 @@ public class RebindMenu : Menu
         {
             controller = newController;
             controllerGlyphType = newControllerGlyphType;
-            if(rebindType == Rebinder.RebindType.Controller)
+            if(rebindType == Rebinder.RebindType.Joystick)
             {
                 int value = 0;
                 if (newController != null)
@@ -278,7 +278,7 @@ public class RebindMenu : Menu
                 // Syncs the stick option to the stored setting for the new pad; 1 means the right
                 // stick and 0 the left, or left when no pad is present. It is silent so that
                 // swapping controllers makes no sound.
-                _moveStickSetting.Menu.SetCurrentSelection(value, skipSound:true);
+                _moveStickSetting.Menu.SetCurrentSelection(value, silently:true);
             }
             return true;
         }
@@ -292,7 +292,7 @@ public class RebindMenu : Menu
         UpdateControllerType();
         _saveOnExit = false;
 
-        if (rebindType == Rebinder.RebindType.Controller)
+        if (rebindType == Rebinder.RebindType.Joystick)
             titleText.ChangeText("REBIND_TITLE");
         else
             titleText.ChangeText("REBIND_KEYBOARD_TITLE");
@@ -306,7 +306,7 @@ public class RebindMenu : Menu
     {
         Rewired.Player.ControllerHelper.MapHelper maps = playerControlDetails.player.controllers.maps;
 
-        if(rebindType == Rebinder.RebindType.Controller)
+        if(rebindType == Rebinder.RebindType.Joystick)
         {
             Rewired.Controller player_controller = playerControlDetails.activeJoystick;
             // Checks hasJoystick rather than the joystick reference itself; with no pad assigned,
@@ -359,13 +359,13 @@ public class RebindMenu : Menu
     {
         if (rebindableMenuOption.IsDisabledForController()) return;
 
-        if(!playerControlDetails.hasJoystick && (rebindType == Rebinder.RebindType.Controller))
+        if(!playerControlDetails.hasJoystick && (rebindType == Rebinder.RebindType.Joystick))
         {
             ShowNoControllerPrompt();
             return;
         }
 
-        if(rebindType == Rebinder.RebindType.Controller)
+        if(rebindType == Rebinder.RebindType.Joystick)
         {
             Player otherActiveController = null;
             // Button 32 is read from every player's pad. If another player's pad pressed it this
@@ -398,7 +398,7 @@ public class RebindMenu : Menu
             options[i].buttonUI.SetInteractable(false);
         }
 
-		if(rebindType == Rebinder.RebindType.Controller)
+		if(rebindType == Rebinder.RebindType.Joystick)
         {
             rebinder.StartRebind(rebindableMenuOption, playerControlDetails.activeJoystick);
         }
@@ -414,7 +414,7 @@ public class RebindMenu : Menu
         // A selection of -1 means nothing is selected. Gamepad mode also needs a controller to
         // clear from.
         if (littleMenu.currentSelection == -1) return;
-        if (rebindType == Rebinder.RebindType.Controller && controller == null) return;
+        if (rebindType == Rebinder.RebindType.Joystick && controller == null) return;
 
         // Assumes the menu selection indexes match options one to one, which ProcessElements
         // keeps.
@@ -460,7 +460,7 @@ public class RebindMenu : Menu
 
     void OnStickSelectionChange()
     {
-        if(rebindType != Rebinder.RebindType.Controller || controller == null || controller.type != ControllerType.Joystick)
+        if(rebindType != Rebinder.RebindType.Joystick || controller == null || controller.type != ControllerType.Joystick)
         {
             return;
         }
@@ -539,11 +539,11 @@ public class RebindMenu : Menu
         wasSucessful = false;
         // Leaving is allowed when nothing is missing, or in gamepad mode when no pad is assigned
         // (nothing could be fixed then). Otherwise the missing-binding prompt blocks it.
-        if (!CheckForMissingRebinds() || !playerControlDetails.hasJoystick && (rebindType == Rebinder.RebindType.Controller))
+        if (!CheckForMissingRebinds() || !playerControlDetails.hasJoystick && (rebindType == Rebinder.RebindType.Joystick))
         {
             if (_saveOnExit)
             {
-                if (rebindType == Rebinder.RebindType.Controller && playerControlDetails.hasJoystick)
+                if (rebindType == Rebinder.RebindType.Joystick && playerControlDetails.hasJoystick)
                 {
                     RebindDataManager.Save(playerControlDetails.activeJoystick, playerControlDetails.player);
                     SettingsWardrobe.Instance.SwappedMoveStick.Save();
@@ -700,7 +700,7 @@ public class RebindMenu : Menu
     {
         if(waitingForInput) return;
 
-        if(!playerControlDetails.hasJoystick && (rebindType == Rebinder.RebindType.Controller))
+        if(!playerControlDetails.hasJoystick && (rebindType == Rebinder.RebindType.Joystick))
         {
             ShowNoControllerPrompt();
             return;
@@ -719,14 +719,14 @@ public class RebindMenu : Menu
         if(_swapPlayerSetting != null)
         {
             // The switcher's display goes back to the first entry whenever the screen is shown.
-            _swapPlayerSetting.Menu.SetCurrentSelection(0, skipSound:false);
+            _swapPlayerSetting.Menu.SetCurrentSelection(0, silently:false);
         }
         gameObject.SetActive(true);
         UIInputManager.Subscribe(this);
         // This screen replaces the settings menu; BackToOptions brings it back.
         settingsMenu.gameObject.SetActive(false);
 
-        if (rebindType == Rebinder.RebindType.Controller)
+        if (rebindType == Rebinder.RebindType.Joystick)
             ControllerSorter.onRefreshJoystick += OnActiveJoystickChanged;
     }
 
@@ -734,7 +734,7 @@ public class RebindMenu : Menu
     {
         UIInputManager.Unsubscribe(this);
 
-        if (rebindType == Rebinder.RebindType.Controller)
+        if (rebindType == Rebinder.RebindType.Joystick)
             ControllerSorter.onRefreshJoystick -= OnActiveJoystickChanged;
     }
 

@@ -221,7 +221,7 @@ public class ScavengerHunt : MonoBehaviour {
             collectionHuntable.Refresh(changedProp, changedPropIsPresent, ref possiblyComplete, propZone);
         }
         // A prop with no group skips the group check, so group goals never count ungrouped props.
-        if (changedProp.propGroup != PropGroup.None) {
+        if (changedProp.propGroup != PropGroup.none) {
             foreach (PropGroupHuntable pgh in propGroupHuntables) {
                 pgh.Refresh(changedProp, changedPropIsPresent, ref possiblyComplete, propZone);
             }

@@ -6,7 +6,7 @@ public class SteamScript : MonoBehaviour
 	{
 		// Steamworks calls are skipped until the Steam manager reports initialization, so nothing
 		// is logged otherwise.
-		if (SteamManager.Initialized)
+		if (SteamManager.steamIsActive)
 		{
 			Debug.Log(Steamworks.SteamFriends.GetPersonaName());
 		}

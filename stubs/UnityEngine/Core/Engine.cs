@@ -1,0 +1,215 @@
+// Stand-in for the Unity engine's player loop, Time and coroutines: not the engine. One Engine.Frame() call runs one frame.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        internal static readonly List<GameObject> gameObjects = new List<GameObject>();
+        internal static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<(float at, Action action)> scheduled = new List<(float, Action)>();
+        static float fixedAccumulator;
+
+        /// Unscaled seconds that one frame lasts.
+        public static float frameTime = 0.02f;
+
+        internal class Invocation { public string method; public float at; public float repeat; }
+
+        internal static void Schedule(float at, Action action) => scheduled.Add((at, action));
+
+        /// Runs the given number of frames.
+        public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
+
+        /// Runs frames until the condition holds or the limit is reached; returns whether it holds.
+        public static bool FramesUntil(Func<bool> condition, int limit = 1000)
+        {
+            for (int i = 0; i < limit && !condition(); i++) Frame();
+            return condition();
+        }
+
+        /// Runs one frame: Start, fixed steps (FixedUpdate, physics), Update, Invoke, coroutines, LateUpdate, destruction.
+        public static void Frame()
+        {
+            Time.frameCount++;
+            Time.unscaledDeltaTime = frameTime;
+            Time.deltaTime = frameTime * Time.timeScale;
+            Time.unscaledTime += frameTime;
+            Time.time += Time.deltaTime;
+            Time.timeSinceLevelLoad += Time.deltaTime;
+            SceneManager.RunPendingOperations();
+
+            ForEach(c => { if (!c.started) { c.started = true; if (c is MonoBehaviour) RunStart((MonoBehaviour)c); } });
+
+            fixedAccumulator += Time.deltaTime;
+            while (Time.fixedDeltaTime > 0f && fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
+            {
+                fixedAccumulator -= Time.fixedDeltaTime;
+                Time.inFixedStep = true;
+                Time.fixedTime += Time.fixedDeltaTime;
+                ForEach(c => c.EngineFixedUpdate());
+                ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "FixedUpdate"); });
+                Physics.Simulate(Time.fixedDeltaTime);
+                Time.inFixedStep = false;
+            }
+
+            ForEach(c => c.EngineUpdate());
+            ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "Update"); });
+            RunScheduled();
+            ForEachMono(mb =>
+            {
+                foreach (Invocation inv in mb.invocations.ToArray())
+                {
+                    if (inv.at > Time.time || !mb.invocations.Contains(inv)) continue;
+                    if (inv.repeat > 0f) inv.at += inv.repeat; else mb.invocations.Remove(inv);
+                    Messages.Call(mb, inv.method);
+                }
+            });
+            ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.Ready()) c.Advance(); }, includeDisabled: true);
+            ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "LateUpdate"); });
+            ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.waitingForEndOfFrame) { c.waitingForEndOfFrame = false; c.Advance(); } }, includeDisabled: true);
+
+            foreach (Object o in pendingDestroy.ToArray()) o.DestroyNow();
+            pendingDestroy.Clear();
+        }
+
+        static void RunStart(MonoBehaviour mb)
+        {
+            object result = Messages.Call(mb, "Start");
+            if (result is IEnumerator routine) mb.StartCoroutine(routine);
+        }
+
+        static void RunScheduled()
+        {
+            foreach (var item in scheduled.ToArray())
+                if (item.at <= Time.time) { scheduled.Remove(item); item.action(); }
+        }
+
+        static void ForEach(Action<Component> action)
+        {
+            foreach (GameObject go in gameObjects.ToArray())
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                foreach (Component c in go.components.ToArray())
+                    if (!c.destroyed && c.awoken && c.Runs && go.activeInHierarchy) action(c);
+            }
+        }
+
+        static void ForEachMono(Action<MonoBehaviour> action, bool includeDisabled = false)
+        {
+            foreach (GameObject go in gameObjects.ToArray())
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                foreach (Component c in go.components.ToArray())
+                    if (c is MonoBehaviour mb && !c.destroyed && (includeDisabled || mb.enabled)) action(mb);
+            }
+        }
+
+        /// Destroys every object and clears time, scenes and pending work, as a fresh start of the player.
+        public static void Reset()
+        {
+            foreach (GameObject go in gameObjects.ToArray()) go.DestroyNow();
+            foreach (ScriptableObject so in ScriptableObject.all.ToArray()) so.DestroyNow();
+            gameObjects.Clear();
+            pendingDestroy.Clear();
+            scheduled.Clear();
+            fixedAccumulator = 0f;
+            Time.Reset();
+            SceneManager.Reset();
+        }
+    }
+
+    public static class Time
+    {
+        static float deltaTimeValue;
+        internal static bool inFixedStep;
+
+        public static float time { get; internal set; }
+        public static float deltaTime { get => inFixedStep ? fixedDeltaTime : deltaTimeValue; internal set => deltaTimeValue = value; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float fixedTime { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float timeSinceLevelLoad { get; internal set; }
+        public static float smoothDeltaTime => deltaTime;
+
+        internal static void Reset()
+        {
+            time = deltaTimeValue = unscaledTime = unscaledDeltaTime = fixedTime = timeSinceLevelLoad = 0f;
+            fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; inFixedStep = false;
+        }
+    }
+
+    public class YieldInstruction { }
+    public class CustomYieldInstruction : IEnumerator
+    {
+        public virtual bool keepWaiting => false;
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+    public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForSecondsRealtime : YieldInstruction { internal readonly float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitUntil : YieldInstruction { internal readonly Func<bool> predicate; public WaitUntil(Func<bool> predicate) { this.predicate = predicate; } }
+    public sealed class WaitWhile : YieldInstruction { internal readonly Func<bool> predicate; public WaitWhile(Func<bool> predicate) { this.predicate = predicate; } }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        readonly MonoBehaviour owner;
+        internal readonly IEnumerator routine;
+        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        Func<bool> ready = () => true;
+        internal bool waitingForEndOfFrame;
+        internal bool finished;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; stack.Push(routine); }
+
+        internal bool Ready() => !finished && !waitingForEndOfFrame && ready();
+        internal void Stop() { finished = true; stack.Clear(); }
+
+        internal void Advance()
+        {
+            while (stack.Count > 0 && !finished)
+            {
+                IEnumerator top = stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Stop(); break; }
+                if (!more) { stack.Pop(); continue; }
+                object y = top.Current;
+                switch (y)
+                {
+                    case null: ready = () => true; return;
+                    case WaitForSeconds w: { float until = Time.time + w.seconds; ready = () => Time.time >= until - 1e-5f; return; }
+                    case WaitForSecondsRealtime w: { float until = Time.unscaledTime + w.seconds; ready = () => Time.unscaledTime >= until - 1e-5f; return; }
+                    case WaitUntil w: if (w.predicate()) continue; ready = w.predicate; return;
+                    case WaitWhile w: if (!w.predicate()) continue; ready = () => !w.predicate(); return;
+                    case WaitForEndOfFrame _: waitingForEndOfFrame = true; ready = () => true; return;
+                    case Coroutine c: if (c.finished) continue; ready = () => c.finished; return;
+                    case AsyncOperation op: if (op.isDone) continue; ready = () => op.isDone; return;
+                    case IEnumerator nested: stack.Push(nested); continue;
+                    default: ready = () => true; return;
+                }
+            }
+            if (stack.Count == 0 && !finished) { finished = true; owner.coroutines.Remove(this); }
+        }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+        internal Action work;
+        internal void Complete() { work?.Invoke(); progress = 1f; isDone = true; completed?.Invoke(this); }
+    }
+}

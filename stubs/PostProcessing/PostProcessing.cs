@@ -29,7 +29,7 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public class PostProcessEffectSettings : ScriptableObject
     {
-        public BoolParameter enabled = new BoolParameter();
+        public BoolParameter enabled = new BoolParameter { value = true };
     }
 
     public sealed class AmbientOcclusion : PostProcessEffectSettings

@@ -160,12 +160,23 @@ namespace UnityEngine
             && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t)
             && t.GetConstructor(Type.EmptyTypes) != null;
 
+        static bool IsSerializableStruct(Type t) =>
+            t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Assembly != typeof(Object).Assembly
+            && t.IsDefined(typeof(SerializableAttribute), false);
+
         internal static void Fill(object target, int depth = 0)
         {
             if (depth > 7) return;
             foreach (FieldInfo f in SerializedFields(target.GetType()))
             {
-                if (f.GetValue(target) != null) { if (depth < 7 && IsSerializableClass(f.FieldType)) Fill(f.GetValue(target), depth + 1); continue; }
+                object current = f.GetValue(target);
+                if (current != null)
+                {
+                    if (depth < 7 && IsSerializableClass(f.FieldType)) Fill(current, depth + 1);
+                    // A [Serializable] struct is filled like a class (its lists, arrays, strings), then stored back.
+                    else if (depth < 7 && IsSerializableStruct(f.FieldType)) { Fill(current, depth + 1); f.SetValue(target, current); }
+                    continue;
+                }
                 Type ft = f.FieldType;
                 if (ft == typeof(string)) f.SetValue(target, "");
                 else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
@@ -202,7 +213,7 @@ namespace UnityEngine
                     return listCopy;
             }
             Type t = value.GetType();
-            if (depth < 7 && IsSerializableClass(t))
+            if (depth < 7 && (IsSerializableClass(t) || IsSerializableStruct(t)))
             {
                 object copy = Activator.CreateInstance(t);
                 foreach (FieldInfo f in SerializedFields(t)) f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));

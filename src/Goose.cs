@@ -638,11 +638,7 @@ public class Goose : MonoBehaviour, IPostIKUpdatable
     #region animator
     public void PostIKUpdate()
     {
-        // A goose switched on this frame has no highlighter until its Start runs.
-        if (targetHighlighter != null)
-        {
-            targetHighlighter.Update();
-        }
+        targetHighlighter.Update();
     }
     #endregion
 

@@ -127,6 +127,9 @@ public class Imagines : MonoBehaviour, IPostIKUpdatable {
             if (currentObject) {
                 ideal = null;
                 Destroy(currentObject);
+                // Destroy takes effect at the end of the frame; the reference is dropped now so
+                // PostIKUpdate later this frame does not place a model that has no ideal.
+                currentObject = null;
                 PlayHideSound();
                 particleSys.Stop();
                 particleSys.Clear();

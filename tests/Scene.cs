@@ -1,6 +1,10 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
+using Rewired;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -13,6 +17,11 @@ static class Scene
     {
         Engine.Reset();
         Debug.lines.Clear();
+        ResetStatics();
+        ReInput.Setup();
+        FMODUnity.RuntimeManager.Reset();
+        PlayerPrefs.DeleteAll();
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Application.persistentDataPath = dir;
@@ -36,5 +45,109 @@ static class Scene
         BaseManager baseManager = Add<BaseManager>("BaseManager", b => b.gameSettings = ScriptableObject.CreateInstance<GameSettings>());
         Add<SaveManager>("SaveManager");
         return baseManager;
+    }
+
+    /// Boots the game as the player does: loads the base scene (example/BaseScene.cs) and runs
+    /// frames until the splash screens play.
+    public static void Boot()
+    {
+        Fresh();
+        BaseScene.Register();
+        SceneManager.LoadScene(SceneList.baseScene);
+        Assert.True(FramesUntil(() => MainMenuBase.instance != null && MainMenuBase.instance.splashScreenMenu.enabled, 10));
+    }
+
+    /// Runs one frame, then the animation clip events the animators were asked for.
+    public static void Frame() => BaseScene.Frame();
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) BaseScene.Frame();
+    }
+
+    /// Runs frames until the condition holds or the limit is reached; returns whether it holds.
+    public static bool FramesUntil(Func<bool> condition, int limit = 1000)
+    {
+        for (int i = 0; i < limit && !condition(); i++) BaseScene.Frame();
+        return condition();
+    }
+
+    /// The action's button goes down for one frame, then up (two frames run).
+    public static void Press(int actionId, int player = 0)
+    {
+        Player p = ReInput.players.GetPlayer(player);
+        p.SetButton(actionId, true);
+        Frame();
+        p.SetButton(actionId, false);
+        Frame();
+    }
+
+    /// The action is held at value (an axis, or 1 for a button) for the given frames, then released (one more frame).
+    public static void Hold(int actionId, float value, int frames, int player = 0)
+    {
+        Player p = ReInput.players.GetPlayer(player);
+        p.SetAxis(actionId, value);
+        Frames(frames);
+        p.SetAxis(actionId, 0f);
+        Frame();
+    }
+
+    /// From the splash screens through the main menu (Begin, one player) into a save slot, until the world is loaded.
+    public static void IntoWorld(int slot = 0)
+    {
+        Press(RewiredConsts.Action.UIConfirm);
+        Assert.True(FramesUntil(() => MainMenu.instance.enabled, 200));
+        Press(RewiredConsts.Action.UIConfirm);
+        Press(RewiredConsts.Action.UIConfirm);
+        for (int i = 0; i < slot; i++) Press(RewiredConsts.Action.DPadRight);
+        Press(RewiredConsts.Action.UIConfirm);
+        Assert.True(FramesUntil(() => BaseManager.gameWorldActive, 200));
+    }
+
+    /// Asserts that no game message threw.
+    public static void NoExceptions()
+    {
+        Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Exception: "));
+    }
+
+    /// Static game state that outlives Engine.Reset (a fresh process starts without it): flags and
+    /// singletons cached in static fields, handlers of destroyed objects, registries of scene objects.
+    static void ResetStatics()
+    {
+        Assembly game = typeof(BaseManager).Assembly;
+        foreach (Type type in game.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition) continue;
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (field.IsLiteral) continue;
+                Type t = field.FieldType;
+                if (!field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(t) || typeof(UnityEngine.Object).IsAssignableFrom(t)))
+                    field.SetValue(null, null);
+                else if (!t.IsArray && typeof(IList).IsAssignableFrom(t) && HoldsSceneObjects(t))
+                    ((IList)field.GetValue(null))?.Clear();
+                else if (!t.IsArray && typeof(IDictionary).IsAssignableFrom(t) && HoldsSceneObjects(t))
+                    ((IDictionary)field.GetValue(null))?.Clear();
+            }
+        }
+        SetStatic(typeof(SettingsWardrobe), "Iniitialised", false);
+        SetStatic(typeof(ControllerManager), "IsInitialized", false);
+        BaseManager.gameWorldActive = false;
+        UIInputManager.currentMenuPlayer = null;
+        BaseMultiplayerManager.playerWhoPressedQuit = null;
+        BaseMultiplayerManager.playerWhoHonkedToStart = null;
+        AchievementManager.achievementSystem = null;
+    }
+
+    static bool HoldsSceneObjects(Type collection)
+    {
+        foreach (Type arg in collection.GetGenericArguments())
+            if (typeof(UnityEngine.Object).IsAssignableFrom(arg)) return true;
+        return false;
+    }
+
+    static void SetStatic(Type type, string property, object value)
+    {
+        type.GetProperty(property, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
     }
 }

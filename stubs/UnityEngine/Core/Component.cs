@@ -92,8 +92,11 @@ namespace UnityEngine
             if (this is MonoBehaviour mb) mb.StopAllCoroutines();
         }
 
-        internal virtual void OnEngineEnable() { if (this is MonoBehaviour) Messages.Call(this, "OnEnable"); }
-        internal virtual void OnEngineDisable() { if (this is MonoBehaviour) Messages.Call(this, "OnDisable"); }
+        // OnEnable and OnDisable alternate, as in the engine: a component enabled while its object's
+        // activation is still waking the hierarchy is not sent OnEnable a second time.
+        bool enableSent;
+        internal virtual void OnEngineEnable() { if (enableSent) return; enableSent = true; if (this is MonoBehaviour) Messages.Call(this, "OnEnable"); }
+        internal virtual void OnEngineDisable() { if (!enableSent) return; enableSent = false; if (this is MonoBehaviour) Messages.Call(this, "OnDisable"); }
 
         internal override void DestroyNow()
         {

@@ -41,7 +41,7 @@ namespace UnityEngine
             Time.timeSinceLevelLoad += Time.deltaTime;
             SceneManager.RunPendingOperations();
 
-            ForEach(c => { if (!c.started) { c.started = true; if (c is MonoBehaviour) RunStart((MonoBehaviour)c); } });
+            RunPendingStarts();
 
             fixedAccumulator += Time.deltaTime;
             while (Time.fixedDeltaTime > 0f && fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
@@ -55,6 +55,7 @@ namespace UnityEngine
                 Time.inFixedStep = false;
             }
 
+            RunPendingStarts();
             ForEach(c => c.EngineUpdate());
             ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "Update"); });
             RunScheduled();
@@ -68,12 +69,17 @@ namespace UnityEngine
                 }
             });
             ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.Ready()) c.Advance(); }, includeDisabled: true);
+            RunPendingStarts();
             ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "LateUpdate"); });
             ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.waitingForEndOfFrame) { c.waitingForEndOfFrame = false; c.Advance(); } }, includeDisabled: true);
 
             foreach (Object o in pendingDestroy.ToArray()) o.DestroyNow();
             pendingDestroy.Clear();
         }
+
+        /// Start runs before a component's first update, for components enabled earlier in the frame too.
+        static void RunPendingStarts() =>
+            ForEach(c => { if (!c.started) { c.started = true; if (c is MonoBehaviour) RunStart((MonoBehaviour)c); } });
 
         static void RunStart(MonoBehaviour mb)
         {

@@ -155,8 +155,10 @@ namespace UnityEngine
             }
         }
 
+        // .NET's own classes (Dictionary, HashSet ...) are not serialized by the engine: such fields stay null.
         static bool IsSerializableClass(Type t) =>
             t.IsClass && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsAbstract
+            && t.Assembly != typeof(object).Assembly
             && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t)
             && t.GetConstructor(Type.EmptyTypes) != null;
 

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Rewired;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// Does the engine's part: loads the base scene and runs frames, feeding the input script to the
+/// Rewired stand-in's players. The game's log goes to the console.
+///
+/// Script (a file named on the command line, or standard input), one step a line:
+///   press ACTION [player]          button down for one frame, then up (runs 2 frames)
+///   hold ACTION VALUE FRAMES [player]   action held at VALUE (-1..1) for FRAMES frames, then released
+///   wait FRAMES                    runs frames with no input
+///   # comment
+/// ACTION is a field name of RewiredConsts.Action (e.g. UIConfirm, Move_Y, Honk, Beak).
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string[] lines = args.Length > 0 ? File.ReadAllLines(args[0]) : Console.In.ReadToEnd().Split('\n');
+
+        List<Action> steps = new List<Action>();
+        for (int i = 0; i < lines.Length; i++)
+        {
+            string error;
+            Action step = Parse(lines[i].Trim(), out error);
+            if (error != null)
+            {
+                Console.Error.WriteLine("script line " + (i + 1) + ": " + error);
+                return 2;
+            }
+            if (step != null)
+            {
+                string text = lines[i].Trim();
+                steps.Add(() => { Console.WriteLine("> " + text + "   (frame " + Time.frameCount + ")"); step(); ShowGoose(); });
+            }
+        }
+
+        string saveFolder = Path.Combine(AppContext.BaseDirectory, "save");
+        Directory.CreateDirectory(saveFolder);
+        Application.persistentDataPath = saveFolder;
+        ReInput.Setup();
+        BaseScene.Register();
+        SceneManager.LoadScene(SceneList.baseScene);
+
+        foreach (Action step in steps) step();
+
+        Console.WriteLine("-- script done at frame " + Time.frameCount + " (" + Time.unscaledTime.ToString("0.00") + " s)");
+        return 0;
+    }
+
+    static Action Parse(string line, out string error)
+    {
+        error = null;
+        if (line.Length == 0 || line.StartsWith("#")) return null;
+        string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        int frames, player = 0, actionId;
+        float value;
+        switch (words[0])
+        {
+            case "wait":
+                if (words.Length != 2 || !int.TryParse(words[1], out frames)) { error = "expected: wait FRAMES"; return null; }
+                return () => Frames(frames);
+            case "press":
+                if (words.Length < 2 || words.Length > 3) { error = "expected: press ACTION [player]"; return null; }
+                if (!Action(words[1], out actionId, out error)) return null;
+                if (words.Length == 3 && !int.TryParse(words[2], out player)) { error = "bad player: " + words[2]; return null; }
+                return () =>
+                {
+                    Player p = ReInput.players.GetPlayer(player);
+                    p.SetButton(actionId, true);
+                    BaseScene.Frame();
+                    p.SetButton(actionId, false);
+                    BaseScene.Frame();
+                };
+            case "hold":
+                if (words.Length < 4 || words.Length > 5 || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) || !int.TryParse(words[3], out frames))
+                {
+                    error = "expected: hold ACTION VALUE FRAMES [player]";
+                    return null;
+                }
+                if (!Action(words[1], out actionId, out error)) return null;
+                if (words.Length == 5 && !int.TryParse(words[4], out player)) { error = "bad player: " + words[4]; return null; }
+                return () =>
+                {
+                    Player p = ReInput.players.GetPlayer(player);
+                    p.SetAxis(actionId, value);
+                    Frames(frames);
+                    p.SetAxis(actionId, 0f);
+                    BaseScene.Frame();
+                };
+            default:
+                error = "unknown step '" + words[0] + "' (expected press, hold or wait)";
+                return null;
+        }
+    }
+
+    /// Resolves an action name to its id through the fields of RewiredConsts.Action.
+    static bool Action(string name, out int actionId, out string error)
+    {
+        FieldInfo field = typeof(RewiredConsts.Action).GetField(name, BindingFlags.Public | BindingFlags.Static);
+        if (field == null || field.FieldType != typeof(int))
+        {
+            actionId = -1;
+            error = "unknown action '" + name + "' (not a field of RewiredConsts.Action)";
+            return false;
+        }
+        actionId = (int)field.GetRawConstantValue();
+        error = null;
+        return true;
+    }
+
+    static string lastGoose;
+
+    /// Prints what the first goose is doing when it changed, read from the game's own state.
+    static void ShowGoose()
+    {
+        GameManager game = UnityEngine.Object.FindObjectOfType<GameManager>();
+        if (game == null || game.allGeese.Count == 0) return;
+        Goose goose = game.allGeese[0];
+        string state = !goose.isActiveAndEnabled ? "not in yet"
+            : "at " + goose.transform.position + (goose.holder.holding ? ", holding " + goose.holder.holding.name : ", holding nothing");
+        if (state != lastGoose) Console.WriteLine("  goose 1: " + state);
+        lastGoose = state;
+    }
+
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) BaseScene.Frame();
+    }
+}

@@ -1,0 +1,639 @@
+using System.Collections.Generic;
+using RootMotion.FinalIK;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Rendering.PostProcessing;
+using UnityStandardAssets.ImageEffects;
+
+/// <summary>
+/// The engine's part of loading the world scene (SceneList.mainScene): creates the objects that
+/// scene holds, with the fields the scene would set, in the order a scene load wakes them.
+/// Missing art is a blank placeholder.
+/// </summary>
+public static class WorldScene
+{
+    /// <summary>The prop a goose can carry in its beak (Holder).</summary>
+    public static Prop lightProp;
+    /// <summary>The prop too heavy to lift, which a goose drags (Dragger).</summary>
+    public static Prop heavyProp;
+    /// <summary>The person's own prop (starts in its home on the table).</summary>
+    public static Prop personProp;
+    /// <summary>The home the light prop must be put in to award the world's goal (goalName): its trigger zone awards it as the prop comes in, carried or snapped there.</summary>
+    public static PropHome goalHome;
+    /// <summary>The switch a goose pecks.</summary>
+    public static PeckSwitch peckSwitch;
+    /// <summary>The water zone.</summary>
+    public static FloatieZone pond;
+
+    /// <summary>Where the light prop starts: two steps ahead of where the geese spawn.</summary>
+    public static readonly Vector3 lightPropPosition = new Vector3(0f, 0.1f, 2f);
+    /// <summary>Where the geese spawn (the area's GooseSpawn), facing +z.</summary>
+    public static readonly Vector3 spawnPosition = Vector3.zero;
+
+    /// <summary>Where the switch stands: to the geese's left as they spawn (walk Move_X -1, then peck).</summary>
+    public static readonly Vector3 switchPosition = new Vector3(-1.5f, 0.4f, 0f);
+    /// <summary>The middle of the pond, behind the geese as they spawn (walk Move_Y -1 to swim).</summary>
+    public static readonly Vector3 pondPosition = new Vector3(0f, 0f, -3f);
+    /// <summary>The goal the light prop awards when it is brought into the goal home's zone.</summary>
+    public const string goalName = "goalPicnic";
+
+    /// <summary>The registered name of the transform the camera watches when no person is in the area (FolkMap.FolkArea.managedReference).</summary>
+    public const string cameraFallbackName = "cameraFallback";
+
+    /// <summary>
+    /// Holds the prefabs (assets) the world instantiates: each is an active object under this
+    /// inactive holder, so, like an asset, it never wakes itself while its copies come out active.
+    /// </summary>
+    static Transform assets;
+
+    public static void Build()
+    {
+        GameObject assetHolder = new GameObject("assets");
+        assetHolder.SetActive(false);
+        assets = assetHolder.transform;
+
+        // Managers first: the scene's objects register with them when they wake.
+        GameManager gameManager = Create<GameManager>("GameManager", null, gm => {
+            gm.allGeese = new List<Goose>();
+            gm.propSharedData = ScriptableObject.CreateInstance<PropSharedData>();
+            gm.propXraySharedData = ScriptableObject.CreateInstance<PropXraySharedData>();
+            gm.propXraySharedData.iconPrefab = Child("xray icon", assets, Vector3.zero);
+            gm.propXraySharedData.minDistanceFromGooseToTurnOn = 1.5f;
+            gm.propXraySharedData.minDistanceFromGooseToTurnOff = 1f;
+        });
+        Create<GameCollections>("GameCollections", null, gc => {
+            gc.allDestinations = new List<Destination>();
+            gc.allTeleportPoints = new List<TeleportPoint>();
+        });
+        Create<SwitchEventManager>("SwitchEventManager");
+        Create<SharedAudioEvents>("SharedAudioEvents");
+        Create<CameraAngleManager>("CameraAngleManager");
+        BuildCameraAngles();
+
+        // The generic human every SpecificPerson spawns its brain from (an asset the base scene's
+        // BaseManager refers to); made here when the base did not supply one.
+        if (BaseManager.instance.prefabs.genericHumanPrefab == null) {
+            BaseManager.instance.prefabs.genericHumanPrefab = BuildHumanPrefab();
+        }
+
+        // The two geese; they wait switched off until a player honks them in.
+        Goose goose = BuildGoose();
+        Goose gooseB = Object.Instantiate(goose);
+        gooseB.name = "Goose B";
+        gooseB.playerNumber = 1;
+        gameManager.allGeese.Add(goose);
+        gameManager.allGeese.Add(gooseB);
+
+        // Tug of war job the people do when a goose pulls on what they hold.
+        Job tugOfWar = BuildJob("tugOfWarGeneric", null);
+        gameManager.tugOfWarGenericJob = new JobReference { directReference = tugOfWar };
+
+        BuildCamera(gameManager);
+        BuildInGameUI();
+        Create<GoalManager>("GoalManager", null, g => {
+            g.goals = new List<Goal>();
+        });
+
+        // Where the camera rests when an area has nobody to watch, and where the finale tour ends.
+        Create<ManagedReference>("camera fallback", null, r => { r.registeredName = cameraFallbackName; });
+        Create<ManagedReference>("finale camera rest", null, r => { r.registeredName = "finaleCameraRest"; });
+
+        // The spawn of every area falls back to this one.
+        Create<GooseSpawn>("GooseSpawn", null, s => {
+            s.area = GoalListArea.Garden;
+            s.transform.position = spawnPosition;
+        });
+
+        personProp = BuildPerson();
+        lightProp = BuildProp("apple", lightPropPosition, false);
+        heavyProp = BuildProp("crate", new Vector3(3f, 0.2f, 0f), true);
+        BuildGoalHome();
+        peckSwitch = BuildTap();
+        pond = BuildPond();
+    }
+
+    /// <summary>
+    /// Creates an object with one component inactive, lets setFields fill it, then activates it as a
+    /// scene load does (Awake, OnEnable).
+    /// </summary>
+    static T Create<T>(string name, Transform parent = null, System.Action<T> setFields = null) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        T component = go.AddComponent<T>();
+        setFields?.Invoke(component);
+        go.SetActive(true);
+        return component;
+    }
+
+    static GameObject Child(string name, Transform parent, Vector3 localPosition)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = localPosition;
+        return go;
+    }
+
+    static ParticleSystem Particles(string name, Transform parent)
+    {
+        return Child(name, parent, Vector3.zero).AddComponent<ParticleSystem>();
+    }
+
+    static Goose BuildGoose()
+    {
+        GameObject go = new GameObject("Goose");
+        go.SetActive(false);
+        go.layer = LayerMask.NameToLayer("Player");
+        go.transform.position = spawnPosition;
+
+        Rigidbody rb = go.AddComponent<Rigidbody>();
+        rb.interpolation = RigidbodyInterpolation.Interpolate;
+        CapsuleCollider body = go.AddComponent<CapsuleCollider>();
+        body.center = new Vector3(0f, 0.25f, 0f);
+        body.radius = 0.2f;
+        body.height = 0.5f;
+        Animator animator = go.AddComponent<Animator>();
+        animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "goose" };
+        go.AddComponent<AimIK>();
+        go.AddComponent<FABRIK>();
+        Holder holder = go.AddComponent<Holder>();
+        go.AddComponent<VisionTarget>();
+
+        // neck and head: the beak (holdParent) sits under the head, the head collider beside it
+        Transform neck = Child("neck", go.transform, new Vector3(0f, 0.25f, 0.1f)).transform;
+        Transform head = Child("head", neck, new Vector3(0f, 0.2f, 0.1f)).transform;
+        Transform beak = Child("beak", head, new Vector3(0f, 0f, 0.15f)).transform;
+        beak.gameObject.AddComponent<Grasper>();
+        GameObject headCollider = Child("head collider", head, Vector3.zero);
+        headCollider.AddComponent<SphereCollider>().radius = 0.08f;
+        HearAtDistance hear = Child("honk hearing", head, Vector3.zero).AddComponent<HearAtDistance>();
+        hear.distance = 6f;
+        Transform behindNeck = Child("behind neck", neck, new Vector3(0f, 0f, -0.1f)).transform;
+        GameObject lookTarget = Child("look target", go.transform, new Vector3(0f, 0.5f, 1f));
+        GameObject highlight = Child("target highlight", assets, Vector3.zero);
+        GameObject poseHighlight = Child("pose highlight", go.transform, Vector3.zero);
+        ParticleAligner aligner = Child("coop strain", go.transform, Vector3.zero).AddComponent<ParticleAligner>();
+
+        GooseTuningData tuning = ScriptableObject.CreateInstance<GooseTuningData>();
+        tuning.name = "GooseTuningData";
+        tuning.maxUpwardVelocity = 4f;
+        tuning.maxMultiplayerDistance = 12f;
+        tuning.multiplayerTurningBuffer = 3f;
+        tuning.tuningSet = new GooseTuningSet {
+            walking = new GooseTuning { maxSpeed = 2f, turnSpeedAtStationary = 720f, turnSpeedAtMaxSpeed = 360f, accelerationUp = 4f, accelerationDown = 6f },
+            running = new GooseTuning { maxSpeed = 4f, turnSpeedAtStationary = 720f, turnSpeedAtMaxSpeed = 270f, accelerationUp = 3f, accelerationDown = 4f },
+            sneaking = new GooseTuning { maxSpeed = 1f, turnSpeedAtStationary = 540f, turnSpeedAtMaxSpeed = 360f, accelerationUp = 4f, accelerationDown = 6f },
+            dragTuning = new DragTuning { speed = 1f, allowCorrection = true, correctionAngle = 60f, freeAimDistance = 0.6f, fullyCorrectedDistance = 0.2f },
+        };
+
+        Goose goose = go.AddComponent<Goose>();
+        goose.playerNumber = 0;
+        goose.tuningData = tuning;
+        goose.holdParent = beak;
+        goose.lookTarget = lookTarget;
+        goose.targetHighlightPrefab = highlight;
+        goose.goosePoseHighlighter = poseHighlight;
+        goose.honkHearAtDistance = hear;
+        goose.iconEmoter.system = Particles("player icon", go.transform);
+        goose.runningnessSmoothTime = 0.1f;
+        goose.runningnessGracePeriod = 0.3f;
+        goose.runningnessMinSpeed = 1f;
+        goose.isRunningByDefaultMinSpeed = 3f;
+        goose.gooseNeck.behindTestPoint = behindNeck;
+        goose.gooseNeck.aboveTestPoints = new[] { head };
+        goose.gooseNeck.belowTestPoints = new[] { beak };
+        goose.gooseNeckEvents.soundMinSpeed = 2f;
+        goose.gooseNeckEvents.downTrafficCopPos = 0.6f;
+        goose.gooseNeckEvents.upTrafficCopPos = 0.4f;
+        goose.gooseNeckEvents.neckDownSoundEvent = "event:/Goose/NeckDown";
+        goose.gooseNeckEvents.neckUpSoundEvent = "event:/Goose/NeckUp";
+        goose.gooseWings.furlMode = GooseWings.FurlMode.Damped;
+        goose.gooseWings.smoothTime = 0.1f;
+        goose.gooseWings.flapLayerCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        goose.gooseHonker.honkAudioEvent = "event:/Goose/Honk";
+        goose.gooseHonker.muffledHonkAudioEvent = "event:/Goose/HonkMuffled";
+        goose.gooseHonker.honkParticleSystem = Particles("honk particles", head);
+        goose.gooseHonker.muffledHonkParticleSystem = Particles("muffled honk particles", head);
+        goose.gooseBeak.beakBlockingLayers = LayerMask.GetMask("Static", "Default");
+        goose.gooseBeak.beakTimeOutAfterShoo = 0.5f;
+        goose.gooseShooer.shooParticleSystem = Particles("shoo particles", go.transform);
+        goose.gooseCameraHelper.distance = 0.5f;
+        goose.gooseCameraHelper.dampTime = 0.2f;
+        goose.gooseSounds.pressHonkToStartEvent = "event:/Goose/HonkToStart";
+        goose.gooseSounds.beakEvent = "event:/Goose/Beak";
+        goose.gooseSounds.targetShowEvent = "event:/UI/TargetShow";
+        goose.gooseSounds.targetHideEvent = "event:/UI/TargetHide";
+        goose.gooseSounds.fallInWaterEvent = "event:/Goose/FallInWater";
+        goose.gooseSounds.eventWaterMovement = "event:/Goose/WaterMovement";
+        goose.gooseSounds.eventWaterMovementHead = "event:/Goose/WaterMovementHead";
+        goose.gooseSounds.eventWaterMovementTail = "event:/Goose/WaterMovementTail";
+        goose.gooseSounds.waterMovementMinCutoff = 0.2f;
+        goose.gooseSounds.waterMovementMaxVelocity = 2f;
+        goose.gooseSwimmer.swimmingnessSmoothTime = 0.2f;
+        goose.gooseSwimmer.floatieZones = new List<FloatieZone>();
+        GooseGround ground = goose.gooseGround;
+        ground.groundLayers = LayerMask.GetMask("Static", "Default", "Prop");
+        ground.staticGroundLayers = LayerMask.GetMask("Static", "Default");
+        ground.propLayers = LayerMask.GetMask("Prop");
+        ground.castPoints = new[] { go.transform };
+        ground.rayDistance = 0.3f;
+        ground.radius = 0.1f;
+        ground.smoothTime = 0.1f;
+        ground.alwaysGrounded = true;
+        goose.gooseGround = ground;
+        goose.gooseEvents.corneringMinStickMagnitude = 0.8f;
+        goose.gooseEvents.corneringMaxDot = -0.5f;
+        goose.gooseEvents.corneringMinTime = 0.3f;
+        goose.gooseLightBarHelper.flashDuration = 0.3f;
+        goose.coopBondStrain.emoter.system = Particles("strain particles", go.transform);
+        goose.coopBondStrain.aligner = aligner;
+        goose.dragger.dragEmoter.system = Particles("drag strain particles", head);
+        // The goose object is live in the scene with its Goose component off until a player honks
+        // (GooseManager.Activate initializes it and switches it on).
+        goose.enabled = false;
+        go.SetActive(true);
+        return goose;
+    }
+
+    /// <summary>
+    /// The generic human prefab: the brain a SpecificPerson spawns, with its hands, agent, holder
+    /// and walk target. Kept inactive, as an asset is.
+    /// </summary>
+    public static GameObject BuildHumanPrefab()
+    {
+        GameObject go = new GameObject("generic human");
+        go.SetActive(false);
+        go.transform.SetParent(assets, false);
+        go.AddComponent<NavMeshAgent>();
+        go.AddComponent<Holder>();
+        Imagines imagines = go.AddComponent<Imagines>();
+        imagines.particleSys = Particles("imagine particles", go.transform);
+        imagines.idealMaterial = new Material((Shader)null) { name = "ideal" };
+        imagines.onShowEvent = "event:/Human/Imagine";
+        Child("left grasper", go.transform, new Vector3(-0.2f, 1f, 0.3f)).AddComponent<Grasper>();
+        Child("right grasper", go.transform, new Vector3(0.2f, 1f, 0.3f)).AddComponent<Grasper>();
+        Brain brain = go.AddComponent<Brain>();
+        brain.footstepperL = Child("foot L", go.transform, Vector3.zero).AddComponent<GooseFoot>();
+        brain.footstepperR = Child("foot R", go.transform, Vector3.zero).AddComponent<GooseFoot>();
+        brain.headParticles = Child("head particles", go.transform, Vector3.zero).transform;
+        brain.fallbackThrowPosition = Child("throw position", go.transform, new Vector3(0f, 1f, 1f)).transform;
+        GameObject walkTarget = new GameObject("walk target");
+        walkTarget.SetActive(false);
+        walkTarget.AddComponent<NavMeshObstacle>();
+        walkTarget.SetActive(true);
+        walkTarget.transform.SetParent(go.transform, false);
+        walkTarget.transform.SetParent(assets, false);
+        brain.walkTargetPrefab = walkTarget;
+        // the animator slots jobs and reactions play through, each a blank placeholder clip
+        brain.jobPerformerGroup.boolParameterName = "isDoingJob";
+        brain.jobPerformerGroup.intParameterName = "jobSlot";
+        brain.reactionPerformerGroup.boolParameterName = "isReacting";
+        brain.reactionPerformerGroup.intParameterName = "reactionSlot";
+        for (int i = 0; i < 3; i++) {
+            brain.jobPerformerGroup.defaultClips.Add(new AnimationClip { name = "placeholderJob" + i });
+            brain.reactionPerformerGroup.defaultClips.Add(new AnimationClip { name = "placeholderReaction" + i });
+        }
+        brain.defaultReactionSet = ScriptableObject.CreateInstance<ReactionSet>();
+        brain.defaultTwoHandedReactionSet = ScriptableObject.CreateInstance<ReactionSet>();
+        go.SetActive(true);
+        return go;
+    }
+
+    /// <summary>
+    /// The gardener: a SpecificPerson (model with its bone hierarchy, IK) that spawns its brain in
+    /// Awake, with their own prop in its home on a table and a digging job beside it.
+    /// </summary>
+    static Prop BuildPerson()
+    {
+        GameObject go = new GameObject("gardener");
+        go.SetActive(false);
+        go.transform.position = new Vector3(4f, 0f, 3f);
+        GameObject model = Child("model", go.transform, Vector3.zero);
+        Animator animator = model.AddComponent<Animator>();
+        animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "human" };
+        model.AddComponent<SkinnedMeshRenderer>();
+        Transform bone = Child("Bone", Child("skellington", model.transform, Vector3.zero).transform, Vector3.zero).transform;
+        Transform hips = Child("hips", bone, new Vector3(0f, 1f, 0f)).transform;
+        Transform spine = Child("spine", hips, new Vector3(0f, 0.1f, 0f)).transform;
+        Transform chest = Child("chest", spine, new Vector3(0f, 0.3f, 0f)).transform;
+        Transform neck = Child("neck", chest, new Vector3(0f, 0.2f, 0f)).transform;
+        Child("head", neck, new Vector3(0f, 0.1f, 0f));
+        foreach (string side in new[] { "L", "R" }) {
+            float x = side == "L" ? -1f : 1f;
+            Transform collar = Child("collar_" + side, chest, new Vector3(0.1f * x, 0.15f, 0f)).transform;
+            Transform upper = Child("arm-upper_" + side, collar, new Vector3(0.1f * x, 0f, 0f)).transform;
+            Transform lower = Child("arm-lower_" + side, upper, new Vector3(0f, -0.25f, 0f)).transform;
+            Child("arm-lower_" + side + "_001", lower, new Vector3(0f, -0.25f, 0f));
+            Transform legUpper = Child("leg-upper_" + side, hips, new Vector3(0.1f * x, 0f, 0f)).transform;
+            Transform legLower = Child("Leg-lower_" + side, legUpper, new Vector3(0f, -0.45f, 0f)).transform;
+            Transform foot = Child("foot_" + side, legLower, new Vector3(0f, -0.45f, 0f)).transform;
+            Child("foot" + side + "Components", foot, Vector3.zero);
+        }
+        AimIK aim = go.AddComponent<AimIK>();
+        aim.solver.bones = new[] { new IKSolver.Bone(), new IKSolver.Bone(), new IKSolver.Bone(), new IKSolver.Bone() };
+        go.AddComponent<FullBodyBipedIK>();
+        SpecificPerson person = go.AddComponent<SpecificPerson>();
+        person.who = Folk.gardener;
+        person.area = GoalListArea.Garden;
+        go.SetActive(true);
+
+        // the table with the gardener's own prop in its home
+        PropHome home = Create<PropHome>("trowel home", null, h => {
+            h.transform.position = new Vector3(4f, 0.8f, 4f);
+        });
+        Prop ownProp = BuildProp("trowel", home.transform.position, false, p => {
+            p.owner = Folk.gardener;
+            p.startHome = home;
+        });
+        // the gardener's work: digging a bed beside the table
+        Create<Job>("gardener job", null, j => {
+            j.transform.position = new Vector3(5f, 0f, 2f);
+            j.clip = new AnimationClip { name = "dig" };
+            j.owner = Folk.gardener;
+        });
+        return ownProp;
+    }
+
+    /// <summary>
+    /// The camera's angle map: one triangle wide enough to hold the whole garden, its three
+    /// corners giving the same angle, and the fence (a box around the garden) the camera keeps to.
+    /// </summary>
+    static void BuildCameraAngles()
+    {
+        GameObject go = new GameObject("CameraAngleMap");
+        go.SetActive(false);
+        BoxCollider fenceBox = Child("camera fence", go.transform, Vector3.zero).AddComponent<BoxCollider>();
+        fenceBox.size = new Vector3(60f, 20f, 60f);
+        Transform corners = Child("garden angles", go.transform, Vector3.zero).transform;
+        CameraAngleSample Corner(string name, Vector3 position) {
+            CameraAngleSample sample = Child(name, corners, position).AddComponent<CameraAngleSample>();
+            sample.cameraAngleData = new CameraAngleData { angle = new Vector3(40f, 0f, 0f), zoomLimit = 1f, multiplayerSpread = 0.5f };
+            return sample;
+        }
+        CameraAngleMap map = go.AddComponent<CameraAngleMap>();
+        map.label = "garden";
+        map.quads = new CameraAngleQuad[0];
+        map.tris = new[] {
+            new CameraAngleTri {
+                cornerA = Corner("corner A", new Vector3(-100f, 0f, -100f)),
+                cornerB = Corner("corner B", new Vector3(0f, 0f, 200f)),
+                cornerC = Corner("corner C", new Vector3(100f, 0f, -100f)),
+                polygonData = new CameraAnglePolygonData {
+                    cameraFence = new CameraFence { cameraFenceColliders = new Collider[] { fenceBox }, fenceMode = CameraFence.FenceMode.Intersection },
+                },
+            },
+        };
+        go.SetActive(true);
+    }
+
+    /// <summary>
+    /// A switch: its system, the states it cycles through and what it does in each. The switch
+    /// object is the system's child.
+    /// </summary>
+    static PeckSwitch BuildSwitch(string name, Vector3 position, SwitchStatus[] states, System.Action<GameObject> addEffects, System.Action<PeckSwitch> setFields = null)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.position = position;
+        SwitchSystem system = go.AddComponent<SwitchSystem>();
+        system.states = new PeckSwitchState[states.Length];
+        for (int i = 0; i < states.Length; i++) system.states[i].status = states[i];
+        addEffects(go);
+        PeckSwitch peck = Child(name + " switch", go.transform, Vector3.zero).AddComponent<PeckSwitch>();
+        setFields?.Invoke(peck);
+        go.SetActive(true);
+        return peck;
+    }
+
+    /// <summary>
+    /// The garden tap: pecking it turns the sprinkler on (a bad state for its owner, the gardener,
+    /// who comes to turn it off again); pecking again turns it off.
+    /// </summary>
+    static PeckSwitch BuildTap()
+    {
+        return BuildSwitch("garden tap", switchPosition, new[] { SwitchStatus.acceptable, SwitchStatus.bad }, go => {
+            GameObject spray = Child("sprinkler spray", go.transform, new Vector3(0f, 0.5f, 0f));
+            spray.SetActive(false);
+            ToggleSwitchEffect toggle = go.AddComponent<ToggleSwitchEffect>();
+            toggle.entireObject = spray;
+            toggle.particleSys = Particles("sprinkler particles", go.transform);
+            toggle.settings = new[] { false, true };
+        }, peck => {
+            peck.owner = Folk.gardener;
+            peck.humanUseTime = 0.5f;
+            peck.doesntRequirePerception = true;
+        });
+    }
+
+    /// <summary>
+    /// Where the light prop must be brought: a home with a prop zone on it, whose trigger pecks
+    /// a switch that raises the goal's award event ("award-" + goalName).
+    /// </summary>
+    static void BuildGoalHome()
+    {
+        PeckSwitch goalSwitch = BuildSwitch("picnic goal", new Vector3(-3f, 0f, 2f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            EventSwitchEffect award = go.AddComponent<EventSwitchEffect>();
+            award.eventId = "award-" + goalName;
+            award.specificState = 1;
+        }, peck => { peck.notForGoose = true; });
+
+        GameObject go = new GameObject("apple goal home");
+        go.SetActive(false);
+        go.transform.position = new Vector3(-3f, 0f, 2f);
+        goalHome = go.AddComponent<PropHome>();
+        BoxCollider zone = go.AddComponent<BoxCollider>();
+        zone.isTrigger = true;
+        zone.center = new Vector3(0f, 0.3f, 0f);
+        zone.size = new Vector3(1f, 0.6f, 1f);
+        go.AddComponent<PropZone>();
+        PropZoneSwitchTrigger trigger = go.AddComponent<PropZoneSwitchTrigger>();
+        trigger.switchReference.directReference = goalSwitch;
+        trigger.propReference.directReference = lightProp;
+        trigger.triggerOnEnter = true;
+        go.SetActive(true);
+    }
+
+    /// <summary>The pond: water 0.3 high in a trigger box; geese swim in it and props float.</summary>
+    static FloatieZone BuildPond()
+    {
+        GameObject go = new GameObject("pond");
+        go.SetActive(false);
+        go.transform.position = pondPosition;
+        BoxCollider water = go.AddComponent<BoxCollider>();
+        water.isTrigger = true;
+        water.center = new Vector3(0f, -0.2f, 0f);
+        water.size = new Vector3(4f, 1f, 2f);
+        FloatieZone zone = go.AddComponent<FloatieZone>();
+        zone.waterLevel = 0.3f;
+        zone.relativeToMe = true;
+        // a slow current along the pond, towards +x
+        GameObject current = Child("current", go.transform, Vector3.zero);
+        current.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        current.AddComponent<FloatieCurrentPoint>().force = 0.1f;
+        go.SetActive(true);
+        return zone;
+    }
+
+    static Job BuildJob(string name, Transform parent)
+    {
+        return Create<Job>(name, parent, j => {
+            j.clip = new AnimationClip { name = name };
+        });
+    }
+
+    static void BuildCamera(GameManager gameManager)
+    {
+        GameObject rig = new GameObject("CameraManager");
+        rig.SetActive(false);
+        Transform pivot = Child("rotation pivot", rig.transform, Vector3.zero).transform;
+        GameObject cameraObject = Child("Main Camera", pivot, new Vector3(0f, 0f, -22.5f));
+        Camera camera = cameraObject.AddComponent<Camera>();
+        camera.fieldOfView = 30f;
+        BlurOptimized blur = cameraObject.AddComponent<BlurOptimized>();
+        blur.enabled = false;
+        PostProcessLayer layer = cameraObject.AddComponent<PostProcessLayer>();
+        PostProcessVolume volume = cameraObject.AddComponent<PostProcessVolume>();
+        volume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        volume.profile.settings.Add(ScriptableObject.CreateInstance<AmbientOcclusion>());
+        PostProcessingManager post = cameraObject.AddComponent<PostProcessingManager>();
+        post.postProcessVolume = volume;
+        post.postProcessLayer = layer;
+        Transform listener = Child("fmod listener parent", cameraObject.transform, Vector3.zero).transform;
+
+        CameraManager manager = rig.AddComponent<CameraManager>();
+        manager.myCamera = camera;
+        manager.rotationPivot = pivot;
+        manager.blurEffect = blur;
+        manager.fmodListenerParent = listener;
+        manager.offset = new Vector3(0f, 0.5f, 0f);
+        manager.offsetZoomedIn = new Vector3(0f, 0.3f, 0f);
+        manager.cameraTargets.maxCoopDistance = 12f;
+        manager.cameraTargets.coopHintDistance = 10f;
+        rig.SetActive(true);
+    }
+
+    static void BuildInGameUI()
+    {
+        GameObject canvasObject = new GameObject("InGameUI");
+        canvasObject.SetActive(false);
+        canvasObject.AddComponent<Canvas>();
+        InGameUI ui = canvasObject.AddComponent<InGameUI>();
+        Transform root = canvasObject.transform;
+        ui.overlayAnimator = Child("overlay", root, Vector3.zero).AddComponent<Animator>();
+        ui.overlayToggler = ui.overlayAnimator.transform;
+        ui.settingsMenuParent = Child("settings menu parent", root, Vector3.zero).transform;
+
+        // pause menu: its parent is switched on when the game pauses
+        GameObject pauseParent = Child("pause menu parent", root, Vector3.zero);
+        pauseParent.SetActive(false);
+        ui.pauseMenuAnimator = pauseParent.AddComponent<Animator>();
+        PauseMenu pause = Child("PauseMenu", pauseParent.transform, Vector3.zero).AddComponent<PauseMenu>();
+        pause.pauseElements = new[] {
+            Child("resume", pause.transform, Vector3.zero), Child("reset", pause.transform, Vector3.zero),
+            Child("settings", pause.transform, Vector3.zero), Child("quit", pause.transform, Vector3.zero) };
+        pause.hideInExhibtionMode = new[] { pause.pauseElements[2], pause.pauseElements[3] };
+        pause.resetSign = Child("reset sign", pause.transform, Vector3.zero).transform;
+        pause.quitSign = Child("quit sign", pause.transform, Vector3.zero).transform;
+        ui.pauseMenu = pause;
+
+        ui.goalMenu = BuildGoalMenu(root);
+        ui.goalMenuAnimator = ui.goalMenu.gameObject.AddComponent<Animator>();
+
+        // the finale's camera tour and credits roll; idle until the finale event
+        FinaleCreditsSequence finale = Child("FinaleCreditsSequence", root, Vector3.zero).AddComponent<FinaleCreditsSequence>();
+        finale.beginSequenceEventName = "beginFinaleCredits";
+        finale.awardGoalEventName = "award-goalFinale";
+        finale.cameraRestingPosition = "finaleCameraRest";
+        finale.myAnimator = finale.gameObject.AddComponent<Animator>();
+        GameObject credits = Child("finale credits", finale.transform, Vector3.zero);
+        credits.SetActive(false);
+        CreditsMenu creditsMenu = credits.AddComponent<CreditsMenu>();
+        creditsMenu.myAnimator = credits.AddComponent<Animator>();
+        finale.finaleCredits = creditsMenu;
+        ui.finaleCreditsSequence = finale;
+        canvasObject.SetActive(true);
+    }
+
+    /// <summary>The to-do list: one page per area, each with its checklist text, and the page pips.</summary>
+    static GoalMenu BuildGoalMenu(Transform parent)
+    {
+        GameObject go = Child("GoalMenu", parent, Vector3.zero);
+        go.SetActive(false);
+        GoalMenu menu = go.AddComponent<GoalMenu>();
+        menu.toDoListDotPoint = "<indent=5%>• ";
+        menu.toDoListCloseTag = "</indent>";
+        menu.extraOpeningBracketAndTag = " <size=80%>(";
+        menu.extraClosingBracketAndTag = ")</size>";
+        menu.transitionTime = 0.3f;
+        menu.finaleLocker = new GoalMenuFinaleLocker();
+        GameObject pages = Child("pages", go.transform, Vector3.zero);
+        menu.pageTurnTransform = pages.AddComponent<RectTransform>();
+        GameObject blips = Child("blips", go.transform, Vector3.zero);
+        menu.blipsCenterer = blips.transform;
+        menu.pips = new Transform[10];
+        for (int i = 0; i < menu.pips.Length; i++) {
+            GameObject pip = Child("pip " + i, blips.transform, Vector3.zero);
+            pip.AddComponent<MeshRenderer>();
+            menu.pips[i] = pip.transform;
+        }
+        GameObject strikePrefab = Child("strikethrough prefab", go.transform, Vector3.zero);
+        strikePrefab.SetActive(false);
+        strikePrefab.AddComponent<Strikethrough>();
+        GameObject stampPrefab = Child("stamp prefab", go.transform, Vector3.zero);
+        stampPrefab.SetActive(false);
+
+        GoalChecklist Page(string name) {
+            GameObject page = Child(name + " page", pages.transform, Vector3.zero);
+            page.AddComponent<RectTransform>();
+            GameObject list = Child(name + " list", page.transform, Vector3.zero);
+            list.AddComponent<TMPro.TextMeshPro>();
+            GoalChecklist checklist = list.AddComponent<GoalChecklist>();
+            checklist.strikeThroughPrefab = strikePrefab;
+            NewItemStar star = Child("new item star", list.transform, Vector3.zero).AddComponent<NewItemStar>();
+            star.goalListText = list.GetComponent<TMPro.TextMeshPro>();
+            star.starText = star.gameObject.AddComponent<TMPro.TextMeshPro>();
+            star.starCharacter = "*";
+            checklist.newItemStar = star;
+            GoalStamper stamper = Child("stamper", list.transform, Vector3.zero).AddComponent<GoalStamper>();
+            stamper.stampPrefab = stampPrefab;
+            stamper.textField = list.GetComponent<TMPro.TextMeshPro>();
+            checklist.goalStamper = stamper;
+            GameObject timer = Child("timer", list.transform, Vector3.zero);
+            timer.AddComponent<TMPro.TextMeshPro>();
+            checklist.timerTextField = timer.AddComponent<LocalizedText>();
+            return checklist;
+        }
+        menu.gardenList = Page("garden");
+        menu.shopList = Page("shops");
+        menu.backyardList = Page("backyards");
+        menu.pubList = Page("pub");
+        menu.finaleList = Page("finale");
+        menu.extraList0 = Page("extra 0");
+        menu.extraList1 = Page("extra 1");
+        menu.extraList2 = Page("extra 2");
+        menu.extraList3 = Page("extra 3");
+        return menu;
+    }
+
+    static Prop BuildProp(string name, Vector3 position, bool heavy, System.Action<Prop> setFields = null)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.layer = LayerMask.NameToLayer("Prop");
+        go.transform.position = position;
+        go.AddComponent<Rigidbody>().mass = heavy ? 20f : 0.5f;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.size = heavy ? new Vector3(0.6f, 0.4f, 0.6f) : new Vector3(0.15f, 0.15f, 0.15f);
+        go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
+        go.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null) { name = name } };
+        // the picture a person imagines of the prop in its place: a blank model asset
+        go.AddComponent<Ideal>().model = Child(name + " ideal model", assets, Vector3.zero);
+        Prop prop = go.AddComponent<Prop>();
+        prop.needsToBeDragged = heavy;
+        Child("handle", go.transform, new Vector3(0f, heavy ? 0.2f : 0.08f, heavy ? -0.3f : 0f)).AddComponent<BeakHandle>();
+        setFields?.Invoke(prop);
+        go.SetActive(true);
+        return prop;
+    }
+}

@@ -1,0 +1,243 @@
+using System.Linq;
+using FMODUnity;
+using Rewired;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class CameraAudioTests
+{
+    const string menuMusic = "event:/Music/Menu";
+    const string gardenMusic = "event:/Music/Garden";
+    const string shopsMusic = "event:/Music/Shops";
+    const string backyardsMusic = "event:/Music/Backyards";
+
+    /// Boots the base scene with the music machine's bites set (as the base scene holds them),
+    /// then goes into the world through the menu (one player) or loads it for two players.
+    static void EnterWorld(int players = 1, System.Action atMenu = null)
+    {
+        Scene.Fresh();
+        BaseScene.Register();
+        SceneManager.LoadScene(SceneList.baseScene);
+        MusicDecider music = MusicMachine.instance.musicDecider;
+        music.mainMenuMusic = Music(GoalListArea.Intro, menuMusic);
+        music.areas = new[] { Music(GoalListArea.Garden, gardenMusic), Music(GoalListArea.Shops, shopsMusic), Music(GoalListArea.Backyards, backyardsMusic) };
+        Assert.True(Scene.FramesUntil(() => MainMenuBase.instance.splashScreenMenu.enabled, 10));
+        atMenu?.Invoke();
+        BaseManager.instance.gameSettings.spawnArea = GoalListArea.Garden;
+        if (players == 1)
+        {
+            Scene.IntoWorld();
+        }
+        else
+        {
+            BaseMultiplayerManager.instance.preferredPlayerCount = players;
+            SaveManager.SetSlot(0);
+            Loading.LoadWorld();
+        }
+        Assert.True(Scene.FramesUntil(() => Object.FindObjectOfType<GameManager>() != null && GameManager.instance.readyForGeese, 200));
+    }
+
+    static AreaMusic Music(GoalListArea area, string eventName)
+    {
+        return new AreaMusic { area = area, coasting = new[] { new MusicBite { eventName = eventName } } };
+    }
+
+    static bool Playing(string eventName)
+    {
+        return RuntimeManager.Playing(eventName).Count > 0;
+    }
+
+    [Fact]
+    public void BothPlayersHonkInAndTheTetherKeepsTheGeeseTogether()
+    {
+        EnterWorld(players: 2);
+        Goose gooseA = GameManager.instance.allGeese[0];
+        Goose gooseB = GameManager.instance.allGeese[1];
+        Assert.False(gooseA.isActiveAndEnabled || gooseB.isActiveAndEnabled);
+
+        // Either player's honk brings both geese in.
+        Scene.Press(RewiredConsts.Action.Honk, player: 1);
+        Assert.True(gooseA.isActiveAndEnabled && gooseB.isActiveAndEnabled);
+        Assert.False(InGameUI.instance.overlayAnimator.GetBool("ShowTitle"));
+
+        // Player 2 walks away for 10 s: at walking speed that is 20 m, but the tether holds.
+        ReInput.players.GetPlayer(1).SetAxis(RewiredConsts.Action.Move_X, 1f);
+        Scene.Frames(500);
+        float apart = Vector3.Distance(gooseA.transform.position, gooseB.transform.position);
+        Assert.True(apart > gooseB.tuningData.maxMultiplayerDistance, "apart " + apart);
+        Assert.True(apart < gooseB.tuningData.maxMultiplayerDistance + gooseB.tuningData.multiplayerTurningBuffer, "apart " + apart);
+        Assert.True(gooseB.coopBondStrain.isStrained);
+        Assert.True(gooseB.coopBondStrain.emoter.active);
+        Assert.True(gooseB.mover.hasTetherLimit);
+
+        // Walking back in slackens the tether.
+        ReInput.players.GetPlayer(1).SetAxis(RewiredConsts.Action.Move_X, -1f);
+        Scene.Frames(150);
+        ReInput.players.GetPlayer(1).SetAxis(RewiredConsts.Action.Move_X, 0f);
+        Scene.Frame();
+        Assert.False(gooseB.coopBondStrain.emoter.active);
+        Assert.False(gooseB.mover.hasTetherLimit);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void CameraFollowsTheGooseAndZoomsWithTheCameraButtons()
+    {
+        EnterWorld();
+        Scene.Press(RewiredConsts.Action.Honk);
+        CameraManager cam = GameManager.instance.cameraManager;
+        Goose goose = GameManager.instance.allGeese[0];
+        Scene.Frames(50);
+        // The world's camera angle map looks down at 40 degrees, facing +z.
+        Assert.Equal(40f, cam.rotationPivot.localEulerAngles.x, 1);
+        Assert.Equal(0f, cam.transform.eulerAngles.y, 1);
+        float standard = cam.currentFrame.distanceBack;
+        Assert.Equal(-standard, cam.myCamera.transform.localPosition.z, 3);
+
+        Vector3 cameraStart = cam.transform.position;
+        Vector3 gooseStart = goose.transform.position;
+        Scene.Hold(RewiredConsts.Action.Move_Y, 1f, 100);
+        Scene.Frames(50);
+        float walked = goose.transform.position.z - gooseStart.z;
+        Assert.True(walked > 2f, "walked " + walked);
+        Assert.InRange(cam.transform.position.z - cameraStart.z, walked * 0.8f, walked * 1.2f);
+
+        Player player = ReInput.players.GetPlayer(0);
+        player.SetButton(RewiredConsts.Action.ZoomIn, true);
+        Scene.Frames(50);
+        Assert.Equal(CameraZoomPreference.ZoomedIn, cam.cameraButtons.cameraZoomPreference);
+        Assert.True(cam.currentFrame.distanceBack < standard - 1f);
+        player.SetButton(RewiredConsts.Action.ZoomIn, false);
+        Scene.Frames(50);
+        Assert.Equal(standard, cam.currentFrame.distanceBack, 1);
+
+        // Zooming out goes as far as the area's zoom limit lets it.
+        foreach (CameraAngleSample sample in Object.FindObjectsOfType<CameraAngleSample>())
+            sample.cameraAngleData.zoomLimit = 0.5f;
+        player.SetButton(RewiredConsts.Action.Camera, true);
+        Scene.Frames(50);
+        Assert.True(cam.cameraButtons.blocksPropXray);
+        Assert.True(cam.currentFrame.distanceBack > standard + 5f);
+        player.SetButton(RewiredConsts.Action.Camera, false);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void ZoomTogglesStepBetweenZoomsAndAnOpposingHoldCancels()
+    {
+        EnterWorld();
+        Scene.Press(RewiredConsts.Action.Honk);
+        SettingsWardrobe.GetPerPlayerSetting(0).ZoomToggle.Value = SettingInfo.TOGGLE_OPTION_TOGGLE;
+        CameraButtons buttons = GameManager.instance.cameraManager.cameraButtons;
+
+        Scene.Press(RewiredConsts.Action.Camera);
+        Assert.Equal(CameraZoomPreference.ZoomedOut, buttons.cameraZoomPreference);
+        Scene.Press(RewiredConsts.Action.ZoomIn);
+        Assert.Equal(CameraZoomPreference.Default, buttons.cameraZoomPreference);
+        Scene.Press(RewiredConsts.Action.ZoomIn);
+        Assert.Equal(CameraZoomPreference.ZoomedIn, buttons.cameraZoomPreference);
+
+        // A second player holding zoom-out against the toggled zoom-in cancels to the default.
+        SettingsWardrobe.GetPerPlayerSetting(0).ZoomToggle.Value = SettingInfo.TOGGLE_OPTION_HOLD;
+        Scene.Frame();
+        Assert.Equal(CameraZoomPreference.Default, buttons.cameraZoomPreference);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void MusicFollowsTheMenuAndTheAreasAndAmbienceFollowsTheCamera()
+    {
+        EnterWorld(atMenu: () => Assert.True(Playing(menuMusic)));
+        Assert.False(Playing(menuMusic));
+        Assert.True(Playing(gardenMusic));
+
+        // An area's entry switch fires its event: the music changes and the area is saved.
+        SwitchEventManager.TriggerEvent("enterAreaHighstreet");
+        Assert.True(Playing(shopsMusic));
+        Assert.False(Playing(gardenMusic));
+        Assert.Equal((int)GoalListArea.Shops, SaveGameData.GetIntValue("lastArea"));
+        int started = RuntimeManager.instances.Count;
+        SwitchEventManager.TriggerEvent("enterAreaHighstreet");
+        Assert.Equal(started, RuntimeManager.instances.Count);
+
+        // A goose walking into a music zone plays that zone's area.
+        Scene.Press(RewiredConsts.Action.Honk);
+        Goose goose = GameManager.instance.allGeese[0];
+        Vector3 yard = new Vector3(-10f, 0f, 10f);
+        Scene.Add<GooseZone>("backyards music", z => {
+            z.transform.position = yard;
+            BoxCollider box = z.gameObject.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(4f, 2f, 4f);
+            MusicZone zone = z.gameObject.AddComponent<MusicZone>();
+            zone.gooseZone = z;
+            zone.area = GoalListArea.Backyards;
+        });
+        Scene.Frame();
+        goose.transform.position = yard;
+        Scene.Frames(2);
+        Assert.True(Playing(backyardsMusic));
+        Assert.True(MusicMachine.instance.musicDecider.isInArea);
+        goose.transform.position = Vector3.zero;
+        Scene.Frames(2);
+        Assert.False(MusicMachine.instance.musicDecider.isInArea);
+
+        // Ambience: areas whose volume holds the camera sound, the nearer sample the louder.
+        GameObject rig = GameManager.instance.cameraManager.gameObject;
+        rig.AddComponent<SphereCollider>().radius = 0.5f;
+        rig.AddComponent<Rigidbody>().isKinematic = true;
+        GameManager.instance.ambienceManager = Scene.Add<AmbienceManager>("ambience", a => a.eventName = "event:/Ambience");
+        Vector3 at = rig.transform.position;
+        Scene.Add<AmbienceSample>("garden sample", a => { a.area = GoalListArea.Garden; a.transform.position = at + Vector3.right * 10f; });
+        Scene.Add<AmbienceSample>("shops sample", a => { a.area = GoalListArea.Shops; a.transform.position = at - Vector3.right * 30f; });
+        foreach (GoalListArea area in new[] { GoalListArea.Garden, GoalListArea.Shops })
+            Scene.Add<AmbienceVolume>(area + " volume", v => {
+                v.area = area;
+                v.transform.position = at;
+                BoxCollider box = v.gameObject.AddComponent<BoxCollider>();
+                box.isTrigger = true;
+                box.size = Vector3.one * 100f;
+            });
+        Scene.Frames(3);
+        FMOD.Studio.EventInstance ambience = RuntimeManager.Playing("event:/Ambience").Single();
+        Assert.Equal(0.75f, ambience.parameters["distance_garden"], 2);
+        Assert.Equal(0.25f, ambience.parameters["distance_shop"], 2);
+        Assert.Equal(0f, ambience.parameters["distance_pub"]);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void RadioChangesStationsTurnsOffAndSilencesTheMusicNearTheCamera()
+    {
+        EnterWorld();
+        SwitchSystem radio = Scene.Add<SwitchSystem>("radio", s => {
+            s.states = new PeckSwitchState[3];
+            Radio r = s.gameObject.AddComponent<Radio>();
+            r.eventNames = new[] { "event:/Radio/Pop", "event:/Radio/News" };
+            r.channelChangeEventName = "event:/Radio/Static";
+            r.forceMusicSilence = true;
+            r.musicSilenceDistance = 100f;
+        });
+        Scene.Frame();
+        Assert.False(Playing("event:/Radio/Pop"));
+
+        radio.Peck(null);
+        Scene.Frame();
+        Assert.True(Playing("event:/Radio/Pop"));
+        // Near the camera a playing radio forces silence: the next bite is a rest.
+        MusicMachine.instance.PlayNextBite();
+        Assert.True(MusicMachine.instance.currentlyPlayingBite.isSilent);
+
+        radio.Peck(null);
+        Assert.False(Playing("event:/Radio/Pop"));
+        Assert.True(Playing("event:/Radio/News"));
+        Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Radio/Static");
+
+        radio.Peck(null);
+        Assert.False(Playing("event:/Radio/News"));
+        MusicMachine.instance.PlayNextBite();
+        Assert.True(Playing(gardenMusic));
+        Scene.NoExceptions();
+    }
+}

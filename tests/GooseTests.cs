@@ -1,0 +1,308 @@
+using System.Linq;
+using FMODUnity;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+/// The goose's own jobs: walk, run and sneak; flap; honk at a person; carry and drag props; peck switches.
+public class GooseTests
+{
+    static Player P0 { get { return ReInput.players.GetPlayer(0); } }
+
+    /// The world loaded from the main menu and a honk to bring the goose in, placed at position,
+    /// facing +z.
+    static Goose World(Vector3 position)
+    {
+        Scene.Boot();
+        Scene.IntoWorld();
+        Assert.True(Scene.FramesUntil(() => GameManager.instance != null && GameManager.instance.readyForGeese, 300));
+        Scene.Press(RewiredConsts.Action.Honk);
+        Goose goose = GameManager.instance.allGeese[0];
+        Assert.True(goose.isActiveAndEnabled);
+        goose.transform.SetPositionAndRotation(position, Quaternion.identity);
+        Scene.Frames(2);
+        RuntimeManager.Reset();
+        return goose;
+    }
+
+    [Fact]
+    public void MoveStickWalksAndTurnsTheGooseRunIsFasterAndSneakingIsQuieter()
+    {
+        Goose goose = World(Vector3.zero);
+
+        P0.SetAxis(RewiredConsts.Action.Move_X, 1f);
+        Scene.Frames(50);
+        Assert.True(goose.transform.position.x > 1f);
+        Assert.True(Vector3.Angle(goose.transform.forward, Vector3.right) < 5f);
+        float walkSpeed = goose.lateralVelocity;
+        Assert.Equal(2f, walkSpeed, 2);
+
+        P0.SetButton(RewiredConsts.Action.Run, true);
+        Scene.Frames(40);
+        Assert.True(goose.isRunning);
+        Assert.True(goose.lateralVelocity > 3.9f);
+        P0.SetButton(RewiredConsts.Action.Run, false);
+        Scene.Frames(2);
+        Assert.Same(goose.normalState, goose.currentState);
+
+        P0.SetAxis(RewiredConsts.Action.Crouch, 1f);
+        Scene.Frames(40);
+        Assert.True(goose.isSneaking);
+        Assert.True(goose.walkLoudness < 0.1f);
+        Assert.True(goose.lateralVelocity < 1.1f);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void FlapButtonSpreadsAndFoldsTheWings()
+    {
+        Goose goose = World(Vector3.zero);
+
+        P0.SetAxis(RewiredConsts.Action.FlapAxis, 1f);
+        Scene.Frames(20);
+        Assert.True(goose.gooseWings.isFlapping);
+        Assert.True(goose.gooseEngine.GetBool(GooseAnimationParameters.wingsBool));
+
+        P0.SetAxis(RewiredConsts.Action.FlapAxis, 0f);
+        Scene.Frames(30);
+        Assert.False(goose.gooseWings.isFlapping);
+        Scene.NoExceptions();
+    }
+
+    /// The gardener, idle, with clips for the reactions to a honk (the scene's reaction set has none).
+    static Brain Gardener()
+    {
+        Brain gardener = GameCollections.Instance.allBrains.Single();
+        ReactionSet set = gardener.defaultReactionSet;
+        set.reactionHeardNoise = new ReactionSet.ReactionParts { clip = new AnimationClip { name = "heardNoise", length = 1f } };
+        set.reactionStartled = new ReactionSet.ReactionParts { clip = new AnimationClip { name = "startled", length = 1f } };
+        gardener.allowPropJobs = false;
+        gardener.brainStates.propJobState.isDesired = false;
+        Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 100));
+        return gardener;
+    }
+
+    static Vector3 Behind(Brain brain, float distance)
+    {
+        Vector3 back = -brain.transform.forward;
+        back.y = 0f;
+        return new Vector3(brain.transform.position.x, 0f, brain.transform.position.z) + back.normalized * distance;
+    }
+
+    [Fact]
+    public void HonkIsHeardByThePersonInRangeWhoReacts()
+    {
+        Goose goose = World(Vector3.zero);
+        Brain gardener = Gardener();
+        goose.transform.position = Behind(gardener, 4f);
+        Scene.Frames(2);
+
+        Scene.Press(RewiredConsts.Action.Honk);
+
+        Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/Honk");
+        Assert.True(goose.honkHearAtDistance.CanBeHeardBy(gardener));
+        Assert.Same(gardener.brainStates.reactionHeardNoise, gardener.currentState);
+        Assert.True(gardener.myAnimator.GetBool("isReacting"));
+        Scene.NoExceptions();
+    }
+
+    /// Puts the goose on the ground just short of the handle, facing +z, so its beak reaches it.
+    static void InReachOf(Goose goose, Transform handle)
+    {
+        goose.transform.SetPositionAndRotation(new Vector3(handle.position.x, 0f, handle.position.z - 0.35f), Quaternion.identity);
+        Scene.Frames(2);
+    }
+
+    [Fact]
+    public void BeakGrabsCarriesAndDropsAProp()
+    {
+        Goose goose = World(Vector3.zero);
+        Prop apple = WorldScene.lightProp;
+        InReachOf(goose, apple.beakHandles[0].transform);
+
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Same(apple, goose.holder.holding);
+        Assert.Same(goose.holder, apple.heldBy);
+        Assert.True(apple.transform.IsChildOf(goose.transform));
+
+        P0.SetAxis(RewiredConsts.Action.Move_X, 1f);
+        Scene.Frames(60);
+        P0.SetAxis(RewiredConsts.Action.Move_X, 0f);
+        Assert.True(apple.transform.position.x > 1f);
+        Assert.True((apple.transform.position - goose.holdParent.position).magnitude < 0.2f);
+
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Null(goose.holder.holding);
+        Assert.Null(apple.heldBy);
+        Assert.False(apple.transform.IsChildOf(goose.transform));
+        Assert.False(apple.rb.isKinematic);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void BeakDragsAHeavyProp()
+    {
+        Goose goose = World(Vector3.zero);
+        Prop crate = WorldScene.heavyProp;
+        BeakHandle handle = crate.beakHandles[0];
+        InReachOf(goose, handle.transform);
+
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.True(goose.dragger.active);
+        Assert.Null(goose.holder.holding);
+        Assert.Same(goose, handle.isBeingDraggedBy);
+        Assert.True(goose.GooseHasItem(crate));
+        Assert.True(crate.propPhysics.isBeingDragged);
+        Assert.Same(handle.rb, goose.GetComponent<ConfigurableJoint>().connectedBody);
+
+        // pulling back: the goose keeps facing the handle and backs away at the drag speed
+        Vector3 start = goose.transform.position;
+        P0.SetAxis(RewiredConsts.Action.Move_Y, -1f);
+        Scene.Frames(20);
+        P0.SetAxis(RewiredConsts.Action.Move_Y, 0f);
+        Assert.True(goose.transform.position.z < start.z - 0.3f);
+        Assert.True(Vector3.Angle(goose.transform.forward, Vector3.forward) < 5f);
+
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.False(goose.dragger.active);
+        Assert.Null(handle.isBeingDraggedBy);
+        Assert.False(crate.propPhysics.isBeingDragged);
+        Assert.Null(goose.GetComponent<ConfigurableJoint>());
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void PeckingASwitchRunsItsEffectAndAGrabTriggerPecksItToo()
+    {
+        Goose goose = World(Vector3.zero);
+        PeckSwitch tap = WorldScene.peckSwitch;
+        SwitchSystem system = tap.switchSystem;
+        GameObject spray = system.GetComponent<ToggleSwitchEffect>().entireObject;
+        Assert.False(spray.activeSelf);
+
+        InReachOf(goose, tap.transform);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Equal(1, system.currentState);
+        Assert.True(spray.activeSelf);
+        Assert.True(tap.IsInBadState());
+        Assert.Null(goose.holder.holding);
+
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Equal(0, system.currentState);
+        Assert.False(spray.activeSelf);
+
+        // a trigger on the apple pecks the tap when a goose grabs the apple
+        GameObject triggerObject = new GameObject("tap on grab");
+        triggerObject.SetActive(false);
+        triggerObject.transform.SetParent(WorldScene.lightProp.transform, false);
+        GrabAndDropSwitchTrigger trigger = triggerObject.AddComponent<GrabAndDropSwitchTrigger>();
+        trigger.grabSwitch.directReference = tap;
+        trigger.triggerForHuman = false;
+        triggerObject.SetActive(true);
+        InReachOf(goose, WorldScene.lightProp.beakHandles[0].transform);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Same(WorldScene.lightProp, goose.holder.holding);
+        Assert.Equal(1, system.currentState);
+        Assert.True(spray.activeSelf);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void RunAndSneakToggleSettingsLatchOnOnePress()
+    {
+        Goose goose = World(Vector3.zero);
+        SettingsWardrobe.GetPerPlayerSetting(0).RunToggle.Value = 1;
+        SettingsWardrobe.GetPerPlayerSetting(0).BendToggle.Value = 1;
+
+        Scene.Press(RewiredConsts.Action.Run);
+        Scene.Frames(5);
+        Assert.True(goose.isRunning);
+        Scene.Press(RewiredConsts.Action.Run);
+        Assert.False(goose.isRunning);
+
+        Scene.Press(RewiredConsts.Action.Crouch);
+        Scene.Frames(30);
+        Assert.True(goose.isSneaking);
+        Scene.Press(RewiredConsts.Action.Crouch);
+        Scene.Frames(30);
+        Assert.False(goose.isSneaking);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void BeakGrabsNothingBehindOutOfReachOrNotForGoose()
+    {
+        Goose goose = World(Vector3.zero);
+        BeakHandle handle = WorldScene.lightProp.beakHandles[0];
+
+        InReachOf(goose, handle.transform);
+        goose.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        Scene.Frames(2);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Null(goose.holder.holding);
+
+        goose.transform.SetPositionAndRotation(goose.transform.position + new Vector3(0f, 0f, -0.5f), Quaternion.identity);
+        Scene.Frames(2);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Null(goose.holder.holding);
+
+        handle.notForGoose = true;
+        InReachOf(goose, handle.transform);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Null(goose.holder.holding);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void HonkStartlesAPersonCloseByIsMuffledByAPropAndGoesUnheardFarAway()
+    {
+        Goose goose = World(Vector3.zero);
+        Brain gardener = Gardener();
+
+        goose.transform.position = Behind(gardener, 8f);
+        Scene.Frames(2);
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.Same(gardener.brainStates.idleState, gardener.currentState);
+
+        goose.transform.position = Behind(gardener, 2f);
+        Scene.Frames(160);
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.Same(gardener.brainStates.reactionStartled, gardener.currentState);
+
+        InReachOf(goose, WorldScene.lightProp.beakHandles[0].transform);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Goose honkedWith = null;
+        WorldScene.lightProp.propEvents.onHonkInMouth += (g, p) => honkedWith = g;
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.Same(goose, honkedWith);
+        Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/HonkMuffled");
+        Assert.Equal(2, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void SwitchConditionsDecideWhosePeckCountsAndStatesWrapAround()
+    {
+        Goose goose = World(Vector3.zero);
+        SwitchUser gooseB = new SwitchUser(GameManager.instance.allGeese[1], null);
+        GameObject go = new GameObject("second goose's bell");
+        go.SetActive(false);
+        SwitchSystem system = go.AddComponent<SwitchSystem>();
+        system.states = new PeckSwitchState[3];
+        GameObject switchObject = new GameObject("bell switch");
+        switchObject.transform.SetParent(go.transform, false);
+        PeckSwitch bell = switchObject.AddComponent<PeckSwitch>();
+        switchObject.AddComponent<SwitchConditionSpecificUserGoose>().goosePlayerNumber = 1;
+        go.SetActive(true);
+        Scene.Frames(1);
+
+        bell.Peck(goose.switchUser);
+        Assert.Equal(0, system.currentState);
+        bell.Peck(gooseB);
+        bell.Peck(gooseB);
+        Assert.Equal(2, system.currentState);
+        bell.Peck(gooseB);
+        Assert.Equal(0, system.currentState);
+        Scene.NoExceptions();
+    }
+}

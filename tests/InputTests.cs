@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using Rewired;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class InputTests
+{
+    const int Down = RewiredConsts.Action.DPadDown, Up = RewiredConsts.Action.DPadUp, Right = RewiredConsts.Action.DPadRight;
+    const int Accept = RewiredConsts.Action.UIConfirm, Back = RewiredConsts.Action.UIBack, Clear = RewiredConsts.Action.UITertiary;
+    static readonly Guid PadGuid = ControllerManager.XBOX_ONE_CONTROLLER_GUID;
+    const int PadA = 4, PadY = 8, PadStart = 15, PadLeftStickClick = 17, LeftStickX = 0, RightStickX = 2;
+
+    static Player Player0 { get { return ReInput.players.GetPlayer(0); } }
+
+    /// Opens the settings screen, then its "adjust controller" row, the gamepad rebind screen.
+    static RebindMenu OpenPadRebind()
+    {
+        MenuRig.OpenSettings();
+        MenuRig.Press(Down, 20);
+        Scene.Press(Accept);
+        RebindMenu menu = (RebindMenu)MainMenuBase.instance.optionsMenu.GetType()
+            .GetField("rebindMenu", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .GetValue(MainMenuBase.instance.optionsMenu);
+        Assert.True(menu.isActiveAndEnabled);
+        return menu;
+    }
+
+    /// Presses a gamepad element for one frame, then releases it.
+    static void Tap(Controller pad, int element, float value = 1f)
+    {
+        pad.SetElement(element, value);
+        BaseScene.Frame();
+        pad.SetElement(element, 0f);
+        BaseScene.Frame();
+    }
+
+    /// Whether holding the element drives the action, with the gameplay maps on, as in the world.
+    static float Drives(Controller pad, int element, int action)
+    {
+        ControllerManager.SetModeGameplay();
+        pad.SetElement(element, 1f);
+        BaseScene.Frame();
+        float value = Player0.GetAxis(action);
+        pad.SetElement(element, 0f);
+        BaseScene.Frame();
+        return value;
+    }
+
+    /// The gamepad elements bound to the action in the player's maps.
+    static int[] Bound(Controller pad, int action)
+    {
+        System.Collections.Generic.List<int> elements = new System.Collections.Generic.List<int>();
+        foreach (ActionElementMap map in Player0.controllers.maps.ElementMapsWithAction(pad, action, false)) elements.Add(map.elementIdentifierId);
+        return elements.ToArray();
+    }
+
+    [Fact]
+    public void ReboundControlAndSwappedStickDriveTheActions_AndLoadBackOnNextStart()
+    {
+        string dir = MenuRig.ToMainMenu();
+        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        OpenPadRebind();
+        // Rows: player, move stick, run, grab, honk ...
+        MenuRig.Press(Down, 4);
+        Scene.Press(Accept);
+        Tap(pad, PadLeftStickClick);
+        // The rows unlock a moment after the rebind.
+        Scene.Frames(5);
+        MenuRig.Press(Up, 3);
+        Scene.Press(Right);
+        MenuRig.Press(Back, 2);
+        Assert.Equal((IMenuScreen)MainMenuBase.instance.mainMenu, MainMenuBase.instance.currentScreen);
+        Assert.Equal(1f, Drives(pad, PadLeftStickClick, RewiredConsts.Action.Honk));
+        Assert.Equal(1f, Drives(pad, RightStickX, RewiredConsts.Action.Move_X));
+        Assert.Equal(0f, Drives(pad, LeftStickX, RewiredConsts.Action.Move_X));
+
+        MenuRig.ToMainMenu(dir);
+        pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        Assert.Equal(1f, Drives(pad, PadLeftStickClick, RewiredConsts.Action.Honk));
+        Assert.Equal(1f, Drives(pad, RightStickX, RewiredConsts.Action.Move_X));
+        Assert.Equal(0f, Drives(pad, LeftStickX, RewiredConsts.Action.Move_X));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void ClearedBindingBlocksLeavingUntilBindingsAreReset()
+    {
+        MenuRig.ToMainMenu();
+        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        RebindMenu menu = OpenPadRebind();
+        MenuRig.Press(Down, 4);
+        Scene.Press(Clear);
+        Assert.Empty(Bound(pad, RewiredConsts.Action.Honk));
+
+        Scene.Press(Back);
+        Assert.True(menu.isActiveAndEnabled);
+        LocalizedText prompt = menu.transform.Find("Prompt").GetComponent<LocalizedText>();
+        Assert.True(prompt.gameObject.activeSelf);
+        Assert.Equal("REBIND_MISSING_BINDING", prompt.StringTableId);
+
+        MenuRig.Press(Down, 5);
+        Scene.Press(Accept);
+        Assert.Equal(new[] { PadA }, Bound(pad, RewiredConsts.Action.Honk));
+        Scene.Press(Back);
+        Assert.False(menu.isActiveAndEnabled);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void RebindRefusesProtectedElementsAndOtherDevices()
+    {
+        MenuRig.ToMainMenu();
+        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        RebindMenu menu = OpenPadRebind();
+        MenuRig.Press(Down, 4);
+        Scene.Press(Accept);
+        Tap(pad, PadStart);
+        Tap(pad, LeftStickX);
+        ReInput.controllers.Keyboard.SetElement((int)KeyboardKeyCode.H, 1f);
+        ReInput.controllers.Keyboard.SetElement((int)KeyboardKeyCode.H, 0f);
+        Assert.True(menu.rebinder.IsBinding);
+        Tap(pad, PadY);
+        Assert.False(menu.rebinder.IsBinding);
+        Assert.Equal(new[] { PadA, PadY }, Bound(pad, RewiredConsts.Action.Honk));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void GlyphTextsRefreshWhenAnotherControllerIsUsed()
+    {
+        MenuRig.ToMainMenu();
+        MenuRig.Table("english", "HONK_HINT=Honk: <honkButton>", "HONK_HINT_KEYS=Honk with keys: <honkButton>");
+        LocalizationManager.instance.LoadLocalizedText(LocalizationManager.instance.GetLanguageFilePath());
+        LocalizedText hint = MenuRig.Text("Hint", MainMenuBase.instance.transform);
+        hint.hasControlIcon = true;
+        hint.StringTableId = "HONK_HINT";
+        hint.keyboardOnlyId = "HONK_HINT_KEYS";
+        Scene.Frames(1);
+        TMP_Text text = hint.text;
+        Assert.Equal("Honk with keys: [RMB]", text.text);
+
+        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        Assert.Equal("Honk: [A]", text.text);
+        ReInput.controllers.Keyboard.SetElement((int)KeyboardKeyCode.Q, 1f);
+        Assert.Equal("Honk with keys: [RMB]", text.text);
+        pad.SetElement(PadA, 1f);
+        Assert.Equal("Honk: [A]", text.text);
+        Scene.NoExceptions();
+    }
+}

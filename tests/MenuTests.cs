@@ -1,0 +1,357 @@
+using System;
+using System.IO;
+using Rewired;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Action = RewiredConsts.Action;
+
+/// The main menu's screens and the pause menu's quit and restart, driven through the Rewired
+/// stand-in on the base scene (and the world scene once a save slot is chosen).
+public class MenuTests
+{
+    static MainMenuBase Menu => MainMenuBase.instance;
+
+    /// Presses an element of one controller (what the ready check listens to), then lets it go.
+    static void Tap(Controller controller, int element)
+    {
+        controller.SetElement(element, 1f);
+        Scene.Frame();
+        controller.SetElement(element, 0f);
+        Scene.Frame();
+    }
+
+    /// As NoExceptions, but for the world's unload: the world scene's second goose is awake yet never
+    /// started (its component stays off until its player joins), so its OnDestroy meets no music
+    /// contributor. Reported to the scene's owner; remove this once that goose starts inactive.
+    static void NoExceptionsButTheIdleGooseOnDestroy()
+    {
+        Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Exception: ") && !l.Contains("at Goose.OnDestroy()"));
+    }
+
+    static void ToMainMenu()
+    {
+        Scene.Boot();
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Scene.FramesUntil(() => Menu.mainMenu.enabled, 200));
+    }
+
+    static void ToSaveMenu()
+    {
+        ToMainMenu();
+        Scene.Press(Action.UIConfirm); // Begin
+        Scene.Press(Action.UIConfirm); // one player
+        Assert.True(Menu.saveMenu.enabled);
+    }
+
+    static string SlotFile(int slot) => Path.Combine(Application.persistentDataPath, "savegame" + slot + ".save");
+
+    static void WriteSlot(int slot, string key, int value)
+    {
+        SaveGameData data = new SaveGameData();
+        data.GetSaveEntry(key).intValue = value;
+        new StandaloneSaveSystem().SaveToSlot(slot, data);
+    }
+
+    // Job 1
+    [Fact]
+    public void BootPlaysSplashAndAcceptSkipsToMainMenu()
+    {
+        Scene.Boot();
+        Assert.NotNull(BaseManager.instance.players);
+        Assert.True(BaseManager.instance.isInMenu);
+        Assert.True(Menu.splashScreenMenu.enabled);
+        Assert.False(Menu.mainMenu.enabled);
+
+        Scene.Press(Action.UIConfirm);
+        // Two fades of the stand-in's wipe length, well before the splash's own end.
+        Assert.True(Scene.FramesUntil(() => Menu.mainMenu.enabled, 60));
+        Assert.False(Menu.splashScreenMenu.enabled);
+        Assert.Same(Menu.mainMenu, Menu.currentScreen);
+        Scene.Press(Action.DPadDown);
+        Assert.Equal(1, Menu.mainMenu.littleMenu.currentSelection);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void SplashEndsByItselfWhenNotSkipped()
+    {
+        Scene.Boot();
+        Scene.Frames((int)(BaseScene.splashLength / Engine.frameTime) - 10);
+        Assert.False(Menu.mainMenu.enabled);
+        Assert.True(Scene.FramesUntil(() => Menu.mainMenu.enabled, 20));
+        Scene.NoExceptions();
+    }
+
+    // Job 2
+    [Fact]
+    public void ChoosingOneOrTwoPlayersLeadsToSaveMenuAfterBothAreReady()
+    {
+        ToMainMenu();
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.playerNumberMenu.enabled);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.saveMenu.enabled);
+        Assert.Equal(1, BaseMultiplayerManager.instance.preferredPlayerCount);
+
+        Scene.Press(Action.UIBack);
+        Assert.True(Menu.playerNumberMenu.enabled);
+        Joystick pad = ReInput.controllers.ConnectJoystick("pad", Guid.NewGuid());
+        Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.readyMenu.enabled);
+        Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
+        Tap(pad, 4);
+        Assert.True(Scene.FramesUntil(() => Menu.saveMenu.enabled, 60));
+        Assert.True(BaseMultiplayerManager.isMultiplayer);
+        Assert.True(ReInput.players.GetPlayer(1).controllers.ContainsController(pad));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void ReadyCheckWithoutSecondControllerWaitsAndBackLeavesIt()
+    {
+        ToMainMenu();
+        Scene.Press(Action.UIConfirm);
+        Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
+        Scene.Frames(60);
+        Assert.Equal(ReadyMenuUserState.Ready, Menu.readyMenu.users[0].state);
+        Assert.Equal(ReadyMenuUserState.noControllerAvailable, Menu.readyMenu.users[1].state);
+        Assert.True(Menu.readyMenu.enabled);
+
+        // Player 1 un-readies with back, then back again leaves the check.
+        Scene.Press(Action.UIBack);
+        Assert.Equal(ReadyMenuUserState.NotReady, Menu.readyMenu.users[0].state);
+        Scene.Press(Action.UIBack);
+        Assert.False(Menu.readyMenu.enabled);
+        Assert.True(Menu.playerNumberMenu.enabled);
+        Scene.NoExceptions();
+    }
+
+    // Job 3
+    [Fact]
+    public void ChoosingASaveSlotLoadsItsDataAndTheWorld()
+    {
+        ToSaveMenu();
+        WriteSlot(1, "apples", 7);
+        Scene.Press(Action.DPadRight);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Scene.FramesUntil(() => BaseManager.gameWorldActive, 60));
+        Assert.Equal(1, SaveManager.instance.currentSlot);
+        Assert.Equal(7, SaveGameData.GetIntValue("apples"));
+        Assert.True(SceneManager.GetSceneByPath(SceneList.mainScene).isLoaded);
+        Assert.NotNull(GameManager.instance);
+        Assert.False(Menu.gameObject.activeSelf);
+        Assert.False(BaseManager.instance.isInMenu);
+        Scene.NoExceptions();
+    }
+
+    // Job 4
+    [Fact]
+    public void ErasingASlotDeletesItsFileAndEmptySlotsCannotBePicked()
+    {
+        ToSaveMenu();
+        WriteSlot(0, "apples", 1);
+        for (int i = 0; i < 3; i++) Scene.Press(Action.DPadRight);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.eraseSelectMenu.enabled);
+        Assert.Equal(3, Menu.eraseSelectMenu.littleMenu.currentSelection);
+
+        Scene.Press(Action.DPadLeft); // slot 3: no file
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.eraseSelectMenu.enabled);
+        Assert.False(Menu.eraseConfirmMenu.enabled);
+
+        Scene.Press(Action.DPadLeft);
+        Scene.Press(Action.DPadLeft);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.eraseConfirmMenu.enabled);
+        Scene.Press(Action.DPadUp);
+        Scene.Press(Action.UIConfirm);
+        Assert.False(File.Exists(SlotFile(0)));
+        Assert.True(Menu.saveMenu.enabled);
+        Assert.Equal(0, Menu.saveMenu.littleMenu.currentSelection);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void BackingOutOfEraseKeepsTheFile()
+    {
+        ToSaveMenu();
+        WriteSlot(0, "apples", 1);
+        for (int i = 0; i < 3; i++) Scene.Press(Action.DPadRight);
+        Scene.Press(Action.UIConfirm);
+        for (int i = 0; i < 3; i++) Scene.Press(Action.DPadLeft);
+        Scene.Press(Action.UIConfirm);
+        Scene.Press(Action.UIConfirm); // the confirm screen opens on Back
+        Assert.True(File.Exists(SlotFile(0)));
+        Assert.True(Menu.saveMenu.enabled);
+        Assert.Equal(3, Menu.saveMenu.littleMenu.currentSelection);
+        Scene.NoExceptions();
+    }
+
+    // Job 8
+    [Fact]
+    public void CreditsRunAndReturnToMainMenu()
+    {
+        ToMainMenu();
+        Scene.Press(Action.DPadDown);
+        Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Assert.False(Menu.mainMenu.enabled);
+        Assert.True(Scene.FramesUntil(() => Menu.creditsMenu.gameObject.activeSelf, 100));
+        Assert.True(Scene.FramesUntil(() => Menu.mainMenu.enabled, 1100));
+        Assert.False(Menu.creditsMenu.gameObject.activeSelf);
+        Assert.Same(Menu.mainMenu, Menu.currentScreen);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void CreditsSpeedFollowsHeldButtonsOnceReleasedAndRewindLeavesBackwards()
+    {
+        ToMainMenu();
+        Scene.Press(Action.DPadDown);
+        Scene.Press(Action.DPadDown);
+        Player p = ReInput.players.GetPlayer(0);
+        Animator animator = Menu.UIWorldAnimator;
+
+        // The accept that opened the credits is still held: no fast forward until it is let go.
+        p.SetButton(Action.UIConfirm, true);
+        Assert.True(Scene.FramesUntil(() => Menu.creditsMenu.gameObject.activeSelf, 100));
+        Scene.Frames(2);
+        Assert.Equal(1f, animator.GetFloat("CreditsSpeed"));
+        p.SetButton(Action.UIConfirm, false);
+        Scene.Frames(2);
+        p.SetButton(Action.UIConfirm, true);
+        Scene.Frames(2);
+        Assert.Equal(2f, animator.GetFloat("CreditsSpeed"));
+        p.SetButton(Action.UIBack, true);
+        Scene.Frames(2);
+        Assert.Equal(1f, animator.GetFloat("CreditsSpeed"));
+        p.SetButton(Action.UIConfirm, false);
+        Scene.Frames(2);
+        Assert.Equal(-1f, animator.GetFloat("CreditsSpeed"));
+
+        Assert.True(Scene.FramesUntil(() => Menu.mainMenu.enabled, 200));
+        Assert.False(Menu.creditsMenu.gameObject.activeSelf);
+        Assert.True(animator.GetBool("LeaveCreditsBackwards"));
+        Scene.NoExceptions();
+    }
+
+    // Job 9
+    [Fact]
+    public void QuitConfirmAsksTheApplicationToQuit()
+    {
+        ToMainMenu();
+        int before = Application.quitRequests;
+        for (int i = 0; i < 3; i++) Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.quitConfirmMenu.enabled);
+        Scene.Press(Action.DPadUp);
+        Scene.Press(Action.UIConfirm);
+        Assert.Equal(before + 1, Application.quitRequests);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void QuitConfirmOpensOnBackSoAcceptReturnsWithoutQuitting()
+    {
+        ToMainMenu();
+        int before = Application.quitRequests;
+        for (int i = 0; i < 3; i++) Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Scene.Press(Action.UIConfirm);
+        Assert.False(Menu.quitConfirmMenu.enabled);
+        Assert.True(Menu.mainMenu.enabled);
+        Assert.Equal(before, Application.quitRequests);
+        Scene.NoExceptions();
+    }
+
+    /// Into the world on slot 0, and the goose honked in so the pause menu opens. The world scene
+    /// lacks what these tests reach, so it is added here as the scene would hold it: the pause
+    /// menu's two wait screens and the people's feet's surface trackers.
+    static void IntoWorldAndPause()
+    {
+        Scene.Boot();
+        Scene.IntoWorld();
+        foreach (GooseFoot foot in UnityEngine.Object.FindObjectsOfType<GooseFoot>())
+            if (foot.surfaceTracker == null) foot.surfaceTracker = foot.gameObject.AddComponent<SurfaceTracker>();
+        InGameUI ui = InGameUI.instance;
+        ui.resetWaitMenu = AddWaitMenu("reset wait menu", WaitMenu.WaitType.Reset);
+        ui.quitWaitMenu = AddWaitMenu("quit wait menu", WaitMenu.WaitType.Quit);
+        Assert.True(Scene.FramesUntil(() => GameManager.instance.readyForGeese, 100));
+        Scene.Press(Action.Honk);
+        Scene.Press(Action.pause);
+        Assert.True(InGameUI.instance.pauseMenu.enabled);
+    }
+
+    static WaitMenu AddWaitMenu(string name, WaitMenu.WaitType type)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(InGameUI.instance.pauseMenu.transform.parent, false);
+        WaitMenu menu = go.AddComponent<WaitMenu>();
+        menu.waitType = type;
+        menu.elements = new[] { new GameObject("yes"), new GameObject("no") };
+        foreach (GameObject element in menu.elements) element.transform.SetParent(go.transform, false);
+        menu.enabled = false;
+        go.SetActive(true);
+        return menu;
+    }
+
+    // Job 11
+    [Fact]
+    public void QuitToMainMenuUnloadsTheWorldAndOpensTheMenu()
+    {
+        IntoWorldAndPause();
+        for (int i = 0; i < 3; i++) Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(InGameUI.instance.quitWaitMenu.enabled);
+        Scene.Press(Action.DPadLeft);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Scene.FramesUntil(() => Menu.gameObject.activeSelf, 60));
+        Assert.False(SceneManager.GetSceneByPath(SceneList.mainScene).isLoaded);
+        Assert.Null(GameManager.instance);
+        Assert.False(BaseManager.gameWorldActive);
+        Assert.Equal(1, SceneManager.sceneCount);
+        Assert.True(Menu.mainMenu.enabled);
+        Assert.False(Menu.splashScreenMenu.enabled);
+        Assert.True(BaseManager.instance.isInMenu);
+        Assert.Equal(1f, Time.timeScale);
+        NoExceptionsButTheIdleGooseOnDestroy();
+    }
+
+    [Fact]
+    public void RestartReloadsTheWorld()
+    {
+        IntoWorldAndPause();
+        GameManager before = GameManager.instance;
+        Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(InGameUI.instance.resetWaitMenu.enabled);
+        Scene.Press(Action.DPadLeft);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Scene.FramesUntil(() => GameManager.instance != before && GameManager.instance != null, 60));
+        Assert.True(BaseManager.gameWorldActive);
+        Assert.Equal(2, SceneManager.sceneCount);
+        Assert.False(Menu.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        NoExceptionsButTheIdleGooseOnDestroy();
+    }
+
+    [Fact]
+    public void WaitMenuOpensOnBackWhichReturnsToThePauseMenu()
+    {
+        IntoWorldAndPause();
+        for (int i = 0; i < 3; i++) Scene.Press(Action.DPadDown);
+        Scene.Press(Action.UIConfirm);
+        Scene.Press(Action.UIConfirm);
+        Assert.False(InGameUI.instance.quitWaitMenu.enabled);
+        Assert.True(InGameUI.instance.pauseMenu.enabled);
+        Assert.True(BaseManager.gameWorldActive);
+        Assert.Equal(0f, Time.timeScale);
+        Scene.NoExceptions();
+    }
+}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using RootMotion.FinalIK;
 using UnityEngine;
 using UnityEngine.AI;
@@ -24,6 +25,12 @@ public static class WorldScene
     public static PeckSwitch peckSwitch;
     /// <summary>The water zone.</summary>
     public static FloatieZone pond;
+    /// <summary>The gardener's second prop, in its home on the ground; no job uses it, so it stays there until moved.</summary>
+    public static Prop personSpareProp;
+    /// <summary>The vegetable patch: the gardener herds geese out of it towards its gate (shooTowards).</summary>
+    public static ShooZone shooZone;
+    /// <summary>The in-game UI's notice of a completed goal or a new checklist item.</summary>
+    public static GoalPopUp goalPopUp;
 
     /// <summary>Where the light prop starts: two steps ahead of where the geese spawn.</summary>
     public static readonly Vector3 lightPropPosition = new Vector3(0f, 0.1f, 2f);
@@ -90,9 +97,12 @@ public static class WorldScene
 
         BuildCamera(gameManager);
         BuildInGameUI();
-        Create<GoalManager>("GoalManager", null, g => {
+        GoalManager goalManager = Create<GoalManager>("GoalManager", null, g => {
             g.goals = new List<Goal>();
         });
+        // Developer cheats (they act only when the settings allow cheats).
+        Create<CheatManager>("CheatManager");
+        Create<GameSpeedManager>("GameSpeedManager");
 
         // Where the camera rests when an area has nobody to watch, and where the finale tour ends.
         Create<ManagedReference>("camera fallback", null, r => { r.registeredName = cameraFallbackName; });
@@ -110,6 +120,15 @@ public static class WorldScene
         BuildGoalHome();
         peckSwitch = BuildTap();
         pond = BuildPond();
+        BuildPicnicHunt();
+        shooZone = BuildVegetablePatch();
+        BuildZonesAndAmbience(gameManager);
+        goalManager.speedyGoalTimer = BuildSpeedyGoalTimer();
+        BuildSigns(goalManager.speedyGoalTimer);
+
+        // Where the cheat teleport sends a goose, in order: the garden, then the high street.
+        Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = spawnPosition; });
+        Create<TeleportPoint>("teleport high street", null, t => { t.order = 1; t.transform.position = new Vector3(40f, 0f, 7f); });
     }
 
     /// <summary>
@@ -138,6 +157,20 @@ public static class WorldScene
     static ParticleSystem Particles(string name, Transform parent)
     {
         return Child(name, parent, Vector3.zero).AddComponent<ParticleSystem>();
+    }
+
+    /// <summary>Sets a private serialized field, as the scene's serializer does.</summary>
+    static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
+
+    /// <summary>A text mesh with its LocalizedText, on a new child object.</summary>
+    static LocalizedText Text(string name, Transform parent)
+    {
+        GameObject go = Child(name, parent, Vector3.zero);
+        go.AddComponent<TMPro.TextMeshPro>();
+        return go.AddComponent<LocalizedText>();
     }
 
     static Goose BuildGoose()
@@ -271,11 +304,12 @@ public static class WorldScene
         imagines.particleSys = Particles("imagine particles", go.transform);
         imagines.idealMaterial = new Material((Shader)null) { name = "ideal" };
         imagines.onShowEvent = "event:/Human/Imagine";
-        Child("left grasper", go.transform, new Vector3(-0.2f, 1f, 0.3f)).AddComponent<Grasper>();
-        Child("right grasper", go.transform, new Vector3(0.2f, 1f, 0.3f)).AddComponent<Grasper>();
+        // the hold points sit low in front, where the reach IK brings the hands to pick things up
+        Child("left grasper", go.transform, new Vector3(0f, 0f, 0.1f)).AddComponent<Grasper>();
+        Child("right grasper", go.transform, new Vector3(0f, 0f, 0.1f)).AddComponent<Grasper>();
         Brain brain = go.AddComponent<Brain>();
-        brain.footstepperL = Child("foot L", go.transform, Vector3.zero).AddComponent<GooseFoot>();
-        brain.footstepperR = Child("foot R", go.transform, Vector3.zero).AddComponent<GooseFoot>();
+        brain.footstepperL = Foot("foot L", go.transform);
+        brain.footstepperR = Foot("foot R", go.transform);
         brain.headParticles = Child("head particles", go.transform, Vector3.zero).transform;
         brain.fallbackThrowPosition = Child("throw position", go.transform, new Vector3(0f, 1f, 1f)).transform;
         GameObject walkTarget = new GameObject("walk target");
@@ -294,10 +328,25 @@ public static class WorldScene
             brain.jobPerformerGroup.defaultClips.Add(new AnimationClip { name = "placeholderJob" + i });
             brain.reactionPerformerGroup.defaultClips.Add(new AnimationClip { name = "placeholderReaction" + i });
         }
+        // every reaction has its clip (a blank placeholder named after it, one second long)
         brain.defaultReactionSet = ScriptableObject.CreateInstance<ReactionSet>();
+        foreach (FieldInfo f in typeof(ReactionSet).GetFields()) {
+            if (f.FieldType == typeof(ReactionSet.ReactionParts)) {
+                f.SetValue(brain.defaultReactionSet, new ReactionSet.ReactionParts { clip = new AnimationClip { name = f.Name, length = 1f } });
+            }
+        }
         brain.defaultTwoHandedReactionSet = ScriptableObject.CreateInstance<ReactionSet>();
         go.SetActive(true);
         return go;
+    }
+
+    /// <summary>A person's foot: the footstepper and the tracker of the ground it steps on.</summary>
+    static GooseFoot Foot(string name, Transform parent)
+    {
+        GameObject go = Child(name, parent, Vector3.zero);
+        GooseFoot foot = go.AddComponent<GooseFoot>();
+        foot.surfaceTracker = go.AddComponent<SurfaceTracker>();
+        return foot;
     }
 
     /// <summary>
@@ -318,13 +367,15 @@ public static class WorldScene
         Transform spine = Child("spine", hips, new Vector3(0f, 0.1f, 0f)).transform;
         Transform chest = Child("chest", spine, new Vector3(0f, 0.3f, 0f)).transform;
         Transform neck = Child("neck", chest, new Vector3(0f, 0.2f, 0f)).transform;
-        Child("head", neck, new Vector3(0f, 0.1f, 0f));
+        // The bones as the model's IK leaves them (the IK stand-in poses nothing): the head tilted
+        // down to the ground ahead, the hands at hip height a little in front.
+        Child("head", neck, new Vector3(0f, 0.1f, 0f)).transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
         foreach (string side in new[] { "L", "R" }) {
             float x = side == "L" ? -1f : 1f;
             Transform collar = Child("collar_" + side, chest, new Vector3(0.1f * x, 0.15f, 0f)).transform;
             Transform upper = Child("arm-upper_" + side, collar, new Vector3(0.1f * x, 0f, 0f)).transform;
             Transform lower = Child("arm-lower_" + side, upper, new Vector3(0f, -0.25f, 0f)).transform;
-            Child("arm-lower_" + side + "_001", lower, new Vector3(0f, -0.25f, 0f));
+            Child("arm-lower_" + side + "_001", lower, new Vector3(0f, -0.7f, 0.2f));
             Transform legUpper = Child("leg-upper_" + side, hips, new Vector3(0.1f * x, 0f, 0f)).transform;
             Transform legLower = Child("Leg-lower_" + side, legUpper, new Vector3(0f, -0.45f, 0f)).transform;
             Transform foot = Child("foot_" + side, legLower, new Vector3(0f, -0.45f, 0f)).transform;
@@ -345,6 +396,14 @@ public static class WorldScene
         Prop ownProp = BuildProp("trowel", home.transform.position, false, p => {
             p.owner = Folk.gardener;
             p.startHome = home;
+        });
+        // a cup of the gardener's on the ground by the table, which no job uses
+        PropHome cupHome = Create<PropHome>("cup home", null, h => {
+            h.transform.position = new Vector3(4f, 0f, 4.5f);
+        });
+        personSpareProp = BuildProp("cup", cupHome.transform.position, false, p => {
+            p.owner = Folk.gardener;
+            p.startHome = cupHome;
         });
         // the gardener's work: digging a bed beside the table
         Create<Job>("gardener job", null, j => {
@@ -422,7 +481,6 @@ public static class WorldScene
         }, peck => {
             peck.owner = Folk.gardener;
             peck.humanUseTime = 0.5f;
-            peck.doesntRequirePerception = true;
         });
     }
 
@@ -473,6 +531,124 @@ public static class WorldScene
         current.AddComponent<FloatieCurrentPoint>().force = 0.1f;
         go.SetActive(true);
         return zone;
+    }
+
+    /// <summary>
+    /// The picnic blanket: a scavenger hunt for the gardener's trowel (the sandwich's sub-goal) and
+    /// the apple; both on it awards the picnic goal.
+    /// </summary>
+    static void BuildPicnicHunt()
+    {
+        GameObject go = new GameObject("picnic blanket");
+        go.SetActive(false);
+        go.transform.position = new Vector3(6f, 0f, -6f);
+        BoxCollider zone = go.AddComponent<BoxCollider>();
+        zone.isTrigger = true;
+        zone.size = new Vector3(2f, 1f, 2f);
+        ScavengerHunt hunt = go.AddComponent<ScavengerHunt>();
+        hunt.SingleHuntables = new[] {
+            new ScavengerHunt.SingleHuntable { propReference = new PropReference { directReference = personProp },
+                subGoalInfo = new ScavengerHunt.SubGoalInfo { subGoalName = "subGoalSandwich" } },
+            new ScavengerHunt.SingleHuntable { propReference = new PropReference { directReference = lightProp },
+                subGoalInfo = new ScavengerHunt.SubGoalInfo { subGoalName = "subGoalApple" } },
+        };
+        hunt.huntCompleteEventName = "award-" + goalName;
+        go.SetActive(true);
+    }
+
+    /// <summary>The vegetable patch beyond the gardener's table: geese in it are herded out through its gate.</summary>
+    static ShooZone BuildVegetablePatch()
+    {
+        GameObject go = new GameObject("vegetable patch");
+        go.SetActive(false);
+        go.transform.position = new Vector3(7f, 0f, 4.5f);
+        BoxCollider zone = go.AddComponent<BoxCollider>();
+        zone.isTrigger = true;
+        zone.center = new Vector3(0f, 0.5f, 0f);
+        zone.size = new Vector3(3f, 1f, 3f);
+        ShooZone shoo = go.AddComponent<ShooZone>();
+        shoo.owners = new List<Folk> { Folk.gardener };
+        shoo.shooTowards = new[] { Child("patch gate", go.transform, new Vector3(0f, 0f, 4f)).transform };
+        go.SetActive(true);
+        return shoo;
+    }
+
+    /// <summary>
+    /// The backyards' music zone (a goose in it plays their music) and the ambience: the garden's
+    /// and the high street's volumes both reach the garden gate the camera starts at, each with a
+    /// sample; the camera rig carries the collider they detect.
+    /// </summary>
+    static void BuildZonesAndAmbience(GameManager gameManager)
+    {
+        GameObject music = new GameObject("backyards music");
+        music.SetActive(false);
+        music.transform.position = new Vector3(-10f, 0f, 10f);
+        BoxCollider box = music.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(4f, 2f, 4f);
+        GooseZone gooseZone = music.AddComponent<GooseZone>();
+        MusicZone musicZone = music.AddComponent<MusicZone>();
+        musicZone.gooseZone = gooseZone;
+        musicZone.area = GoalListArea.Backyards;
+        music.SetActive(true);
+
+        GameObject rig = gameManager.cameraManager.gameObject;
+        rig.AddComponent<SphereCollider>().radius = 0.5f;
+        rig.AddComponent<Rigidbody>().isKinematic = true;
+        gameManager.ambienceManager = Create<AmbienceManager>("AmbienceManager", null, a => a.eventName = "event:/Ambience");
+        void Area(GoalListArea area, Vector3 volumeCenter, Vector3 volumeSize, Vector3 sample) {
+            Create<AmbienceVolume>(area + " ambience", null, v => {
+                v.area = area;
+                v.transform.position = volumeCenter;
+                BoxCollider volume = v.gameObject.AddComponent<BoxCollider>();
+                volume.isTrigger = true;
+                volume.size = volumeSize;
+            });
+            Create<AmbienceSample>(area + " ambience sample", null, a => { a.area = area; a.transform.position = sample; });
+        }
+        Area(GoalListArea.Garden, Vector3.zero, new Vector3(60f, 20f, 60f), new Vector3(0f, 0f, 5f));
+        Area(GoalListArea.Shops, new Vector3(0f, 0f, 30f), new Vector3(60f, 20f, 70f), new Vector3(0f, 0f, 35f));
+    }
+
+    /// <summary>
+    /// The speed challenges' clock: a timer that counts while its switch is at rest and, when the
+    /// time is up, pecks the switch, which raises the times-up event.
+    /// </summary>
+    static TimerSwitchTrigger BuildSpeedyGoalTimer()
+    {
+        PeckSwitch clock = BuildSwitch("speed challenge clock", new Vector3(0f, -5f, 0f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            EventSwitchEffect timesUp = go.AddComponent<EventSwitchEffect>();
+            timesUp.eventId = SpeedyGoal.timesUpEventName;
+            timesUp.specificState = 1;
+        }, peck => { peck.notForGoose = true; });
+        return Create<TimerSwitchTrigger>("speedy goal timer", null, t => {
+            t.switchReference.directReference = clock;
+            t.timeToWait = 600f;
+            t.tickUpWhenInThisState = 0;
+        });
+    }
+
+    /// <summary>
+    /// The world's signs: the play timer, the demo's time-left hint, and a sign that shows one
+    /// face alone and another with two players.
+    /// </summary>
+    static void BuildSigns(TimerSwitchTrigger speedyGoalTimer)
+    {
+        Create<GameTimerText>("play timer", null, t => t.textField = t.gameObject.AddComponent<TMPro.TextMeshPro>());
+        Create<DemoTimerText>("demo time left", null, t => {
+            t.teaching = t.gameObject.AddComponent<TeachingSwitchEffect>();
+            t.textWithTag = "<seconds> seconds left";
+            t.dontLocalize = true;
+            t.timer = speedyGoalTimer;
+        });
+        Create<MultiplayerToggler>("players sign", null, t => {
+            t.onInSingleplayer = Child("single player face", t.transform, Vector3.zero).transform;
+            t.onInMultiplayer = Child("two players face", t.transform, Vector3.zero).transform;
+            t.myRenderer = t.gameObject.AddComponent<MeshRenderer>();
+            t.myRenderer.materials = new[] { new Material((Shader)null) { name = "sign" } };
+            t.materialOnInSingleplayer = new Material((Shader)null) { name = "single player sign" };
+            t.materialOnInMultiplayer = new Material((Shader)null) { name = "two players sign" };
+        });
     }
 
     static Job BuildJob(string name, Transform parent)
@@ -536,6 +712,9 @@ public static class WorldScene
         pause.resetSign = Child("reset sign", pause.transform, Vector3.zero).transform;
         pause.quitSign = Child("quit sign", pause.transform, Vector3.zero).transform;
         ui.pauseMenu = pause;
+        // the "are you sure" screens of the pause menu's reset and quit
+        ui.resetWaitMenu = WaitScreen("reset wait menu", WaitMenu.WaitType.Reset, pauseParent.transform);
+        ui.quitWaitMenu = WaitScreen("quit wait menu", WaitMenu.WaitType.Quit, pauseParent.transform);
 
         ui.goalMenu = BuildGoalMenu(root);
         ui.goalMenuAnimator = ui.goalMenu.gameObject.AddComponent<Animator>();
@@ -552,7 +731,32 @@ public static class WorldScene
         creditsMenu.myAnimator = credits.AddComponent<Animator>();
         finale.finaleCredits = creditsMenu;
         ui.finaleCreditsSequence = finale;
+
+        // the title card the intro's event shows
+        IntroTitleSequence intro = Child("IntroTitleSequence", root, Vector3.zero).AddComponent<IntroTitleSequence>();
+        intro.myAnimator = intro.gameObject.AddComponent<Animator>();
+
+        // the notice of a completed goal (or a new checklist item): its animator waits until ready
+        GameObject popUpObject = Child("goal pop-up", root, Vector3.zero);
+        popUpObject.AddComponent<Animator>();
+        goalPopUp = popUpObject.AddComponent<GoalPopUp>();
+        goalPopUp.textField = popUpObject.AddComponent<TMPro.TextMeshPro>();
+        goalPopUp.normalScrap = Child("normal scrap", popUpObject.transform, Vector3.zero);
+        goalPopUp.extraChallengeScrap = Child("extra challenge scrap", popUpObject.transform, Vector3.zero);
+        goalPopUp.newItemTextKey = "NEWTODO";
+        goalPopUp.newChecklistItemTextField = Text("new item notice", popUpObject.transform);
+        goalPopUp.newChecklistItemTextField.StringTableId = goalPopUp.newItemTextKey;
         canvasObject.SetActive(true);
+    }
+
+    static WaitMenu WaitScreen(string name, WaitMenu.WaitType type, Transform parent)
+    {
+        GameObject go = Child(name, parent, Vector3.zero);
+        WaitMenu menu = go.AddComponent<WaitMenu>();
+        menu.waitType = type;
+        menu.elements = new[] { Child("yes", go.transform, Vector3.zero), Child("no", go.transform, Vector3.zero) };
+        menu.enabled = false;
+        return menu;
     }
 
     /// <summary>The to-do list: one page per area, each with its checklist text, and the page pips.</summary>
@@ -579,7 +783,10 @@ public static class WorldScene
         }
         GameObject strikePrefab = Child("strikethrough prefab", go.transform, Vector3.zero);
         strikePrefab.SetActive(false);
-        strikePrefab.AddComponent<Strikethrough>();
+        StrikethroughStyleSet style = ScriptableObject.CreateInstance<StrikethroughStyleSet>();
+        style.strikethroughLinePrefab = Child("strikethrough line", assets, Vector3.zero);
+        style.strikethroughLinePrefab.AddComponent<MeshRenderer>().material = new Material((Shader)null) { name = "strikethrough line" };
+        strikePrefab.AddComponent<Strikethrough>().styleSet = style;
         GameObject stampPrefab = Child("stamp prefab", go.transform, Vector3.zero);
         stampPrefab.SetActive(false);
 
@@ -613,7 +820,32 @@ public static class WorldScene
         menu.extraList1 = Page("extra 1");
         menu.extraList2 = Page("extra 2");
         menu.extraList3 = Page("extra 3");
+        BuildControlsPage(go.transform);
         return menu;
+    }
+
+    /// <summary>The goal menu's controls page: a title and one picture for each kind of controller.</summary>
+    static void BuildControlsPage(Transform goalMenu)
+    {
+        GameObject go = Child("controls page", goalMenu, Vector3.zero);
+        go.SetActive(false);
+        ControllerDiagramManager manager = go.AddComponent<ControllerDiagramManager>();
+        manager.singlePlayerTitle = "CONTROLS_TITLE";
+        manager.titleText = Text("title", go.transform);
+        KeyboardMouseDiagram keyboard = Child("keyboardDiagram", go.transform, Vector3.zero).AddComponent<KeyboardMouseDiagram>();
+        foreach (string button in new[] { "leftMouseButton", "rightMouseButton", "middleMouseButton" }) {
+            ControllerDiagramAction action = Child(button, keyboard.transform, Vector3.zero).AddComponent<ControllerDiagramAction>();
+            SetField(action, "actionLabel", Text("label", action.transform));
+            SetField(keyboard, button, action);
+        }
+        SetField(manager, "keyboardDiagram", keyboard);
+        foreach (string field in new[] { "switchScreenDiagram", "switchJoyconsDiagram", "switchSingleJoyconLDiagram",
+            "switchSingleJoyconRDiagram", "switchProDiagram", "ds4Diagram", "xboxDiagram" }) {
+            ControllerDiagram diagram = Child(field, go.transform, Vector3.zero).AddComponent<ControllerDiagram>();
+            SetField(diagram, "dynamicDiagram", Child("dynamic", diagram.transform, Vector3.zero));
+            SetField(manager, field, diagram);
+        }
+        go.SetActive(true);
     }
 
     static Prop BuildProp(string name, Vector3 position, bool heavy, System.Action<Prop> setFields = null)

@@ -2,7 +2,6 @@ using System.Linq;
 using FMODUnity;
 using Rewired;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CameraAudioTests
@@ -12,37 +11,6 @@ public class CameraAudioTests
     const string shopsMusic = "event:/Music/Shops";
     const string backyardsMusic = "event:/Music/Backyards";
 
-    /// Boots the base scene with the music machine's bites set (as the base scene holds them),
-    /// then goes into the world through the menu (one player) or loads it for two players.
-    static void EnterWorld(int players = 1, System.Action atMenu = null)
-    {
-        Scene.Fresh();
-        BaseScene.Register();
-        SceneManager.LoadScene(SceneList.baseScene);
-        MusicDecider music = MusicMachine.instance.musicDecider;
-        music.mainMenuMusic = Music(GoalListArea.Intro, menuMusic);
-        music.areas = new[] { Music(GoalListArea.Garden, gardenMusic), Music(GoalListArea.Shops, shopsMusic), Music(GoalListArea.Backyards, backyardsMusic) };
-        Assert.True(Scene.FramesUntil(() => MainMenuBase.instance.splashScreenMenu.enabled, 10));
-        atMenu?.Invoke();
-        BaseManager.instance.gameSettings.spawnArea = GoalListArea.Garden;
-        if (players == 1)
-        {
-            Scene.IntoWorld();
-        }
-        else
-        {
-            BaseMultiplayerManager.instance.preferredPlayerCount = players;
-            SaveManager.SetSlot(0);
-            Loading.LoadWorld();
-        }
-        Assert.True(Scene.FramesUntil(() => Object.FindObjectOfType<GameManager>() != null && GameManager.instance.readyForGeese, 200));
-    }
-
-    static AreaMusic Music(GoalListArea area, string eventName)
-    {
-        return new AreaMusic { area = area, coasting = new[] { new MusicBite { eventName = eventName } } };
-    }
-
     static bool Playing(string eventName)
     {
         return RuntimeManager.Playing(eventName).Count > 0;
@@ -51,7 +19,7 @@ public class CameraAudioTests
     [Fact]
     public void BothPlayersHonkInAndTheTetherKeepsTheGeeseTogether()
     {
-        EnterWorld(players: 2);
+        Scene.World(players: 2, honkIn: false);
         Goose gooseA = GameManager.instance.allGeese[0];
         Goose gooseB = GameManager.instance.allGeese[1];
         Assert.False(gooseA.isActiveAndEnabled || gooseB.isActiveAndEnabled);
@@ -84,8 +52,7 @@ public class CameraAudioTests
     [Fact]
     public void CameraFollowsTheGooseAndZoomsWithTheCameraButtons()
     {
-        EnterWorld();
-        Scene.Press(RewiredConsts.Action.Honk);
+        Scene.World();
         CameraManager cam = GameManager.instance.cameraManager;
         Goose goose = GameManager.instance.allGeese[0];
         Scene.Frames(50);
@@ -126,8 +93,7 @@ public class CameraAudioTests
     [Fact]
     public void ZoomTogglesStepBetweenZoomsAndAnOpposingHoldCancels()
     {
-        EnterWorld();
-        Scene.Press(RewiredConsts.Action.Honk);
+        Scene.World();
         SettingsWardrobe.GetPerPlayerSetting(0).ZoomToggle.Value = SettingInfo.TOGGLE_OPTION_TOGGLE;
         CameraButtons buttons = GameManager.instance.cameraManager.cameraButtons;
 
@@ -148,7 +114,7 @@ public class CameraAudioTests
     [Fact]
     public void MusicFollowsTheMenuAndTheAreasAndAmbienceFollowsTheCamera()
     {
-        EnterWorld(atMenu: () => Assert.True(Playing(menuMusic)));
+        Scene.World(atMenu: () => Assert.True(Playing(menuMusic)));
         Assert.False(Playing(menuMusic));
         Assert.True(Playing(gardenMusic));
 
@@ -162,20 +128,10 @@ public class CameraAudioTests
         Assert.Equal(started, RuntimeManager.instances.Count);
 
         // A goose walking into a music zone plays that zone's area.
-        Scene.Press(RewiredConsts.Action.Honk);
         Goose goose = GameManager.instance.allGeese[0];
-        Vector3 yard = new Vector3(-10f, 0f, 10f);
-        Scene.Add<GooseZone>("backyards music", z => {
-            z.transform.position = yard;
-            BoxCollider box = z.gameObject.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(4f, 2f, 4f);
-            MusicZone zone = z.gameObject.AddComponent<MusicZone>();
-            zone.gooseZone = z;
-            zone.area = GoalListArea.Backyards;
-        });
-        Scene.Frame();
-        goose.transform.position = yard;
+        MusicZone yard = Object.FindObjectOfType<MusicZone>();
+        Assert.Equal(GoalListArea.Backyards, yard.area);
+        goose.transform.position = yard.transform.position;
         Scene.Frames(2);
         Assert.True(Playing(backyardsMusic));
         Assert.True(MusicMachine.instance.musicDecider.isInArea);
@@ -183,22 +139,11 @@ public class CameraAudioTests
         Scene.Frames(2);
         Assert.False(MusicMachine.instance.musicDecider.isInArea);
 
-        // Ambience: areas whose volume holds the camera sound, the nearer sample the louder.
-        GameObject rig = GameManager.instance.cameraManager.gameObject;
-        rig.AddComponent<SphereCollider>().radius = 0.5f;
-        rig.AddComponent<Rigidbody>().isKinematic = true;
-        GameManager.instance.ambienceManager = Scene.Add<AmbienceManager>("ambience", a => a.eventName = "event:/Ambience");
-        Vector3 at = rig.transform.position;
-        Scene.Add<AmbienceSample>("garden sample", a => { a.area = GoalListArea.Garden; a.transform.position = at + Vector3.right * 10f; });
-        Scene.Add<AmbienceSample>("shops sample", a => { a.area = GoalListArea.Shops; a.transform.position = at - Vector3.right * 30f; });
-        foreach (GoalListArea area in new[] { GoalListArea.Garden, GoalListArea.Shops })
-            Scene.Add<AmbienceVolume>(area + " volume", v => {
-                v.area = area;
-                v.transform.position = at;
-                BoxCollider box = v.gameObject.AddComponent<BoxCollider>();
-                box.isTrigger = true;
-                box.size = Vector3.one * 100f;
-            });
+        // Ambience: areas whose volume holds the camera sound, the nearer sample the louder (the
+        // garden's sample 10 m from the camera, the high street's 30 m).
+        Vector3 at = GameManager.instance.cameraManager.transform.position;
+        foreach (AmbienceSample sample in Object.FindObjectsOfType<AmbienceSample>())
+            sample.transform.position = at + Vector3.right * (sample.area == GoalListArea.Garden ? 10f : -30f);
         Scene.Frames(3);
         FMOD.Studio.EventInstance ambience = RuntimeManager.Playing("event:/Ambience").Single();
         Assert.Equal(0.75f, ambience.parameters["distance_garden"], 2);
@@ -210,7 +155,7 @@ public class CameraAudioTests
     [Fact]
     public void RadioChangesStationsTurnsOffAndSilencesTheMusicNearTheCamera()
     {
-        EnterWorld();
+        Scene.World();
         SwitchSystem radio = Scene.Add<SwitchSystem>("radio", s => {
             s.states = new PeckSwitchState[3];
             Radio r = s.gameObject.AddComponent<Radio>();

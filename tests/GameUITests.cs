@@ -6,53 +6,12 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// Brings the game from the base scene into the world with player 0's goose honked in.
-static class InWorld
-{
-    public static void Enter(System.Action<GameSettings> settings = null)
-    {
-        // A fresh process starts with no controller noted for either player.
-        ControllerSorter.playerControlDetails = new[] { new PlayerControlDetails(0), new PlayerControlDetails(1) };
-        Steamworks.Data.Achievement.Triggered.Clear();
-        Scene.Boot();
-        settings?.Invoke(BaseManager.instance.gameSettings);
-        Scene.IntoWorld();
-        Assert.True(Scene.FramesUntil(() => GameManager.instance.readyForGeese, 200));
-        // The speed challenges' timer, which the goal pages read.
-        GoalManager.instance.speedyGoalTimer = Add<TimerSwitchTrigger>("speedy goal timer", null, t => {
-            t.switchReference.directReference = WorldScene.peckSwitch;
-            t.timeToWait = 600f;
-            t.tickUpWhenInThisState = -1;
-        });
-        Scene.Press(RewiredConsts.Action.Honk);
-        Assert.True(GameManager.instance.allGeese[0].isActiveAndEnabled);
-    }
-
-    /// Adds a component on a new inactive object under parent, lets setFields fill it, then activates it.
-    public static T Add<T>(string name, Transform parent, System.Action<T> setFields = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        if (parent != null) go.transform.SetParent(parent, false);
-        T component = go.AddComponent<T>();
-        setFields?.Invoke(component);
-        go.SetActive(true);
-        return component;
-    }
-
-    /// Sets a private serialized field, as the scene's serializer would.
-    public static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    }
-}
-
 public class GameUITests
 {
     [Fact]
     public void PauseStopsTimeAndPausesTheVolumeSettingsBusesAndResumeBringsThemBack()
     {
-        InWorld.Enter();
+        Scene.World();
         SettingsWardrobe.Instance.SfxVolume.Value = 3;
         SettingsWardrobe.Instance.SfxVolume.Apply();
         FMOD.Studio.Bus sfx = RuntimeManager.buses["Bus:/sfx"];
@@ -81,7 +40,7 @@ public class GameUITests
     [Fact]
     public void PauseAndGoalsMenusCloseEachOtherAndBackResumes()
     {
-        InWorld.Enter();
+        Scene.World();
         InGameUI ui = InGameUI.instance;
         GameObject pauseParent = ui.pauseMenu.transform.parent.gameObject;
 
@@ -101,10 +60,10 @@ public class GameUITests
     [Fact]
     public void GoalsMenuOpensPagesToTheControlsPageAndCloses()
     {
-        InWorld.Enter(s => s.spawnArea = GoalListArea.Intro);
+        Scene.World(atMenu: () => BaseManager.instance.gameSettings.spawnArea = GoalListArea.Intro);
         SwitchEventManager.TriggerEvent("enterAreaGarden");
         GoalMenu menu = InGameUI.instance.goalMenu;
-        ControllerDiagramManager controls = AddControlsPage(menu.transform);
+        ControllerDiagramManager controls = menu.GetComponentInChildren<ControllerDiagramManager>(true);
 
         Scene.Press(RewiredConsts.Action.goals);
         Assert.True(menu.gameObject.activeSelf);
@@ -128,8 +87,8 @@ public class GameUITests
     [Fact]
     public void ControlsPageShowsThePictureOfTheControllerLastUsed()
     {
-        InWorld.Enter();
-        ControllerDiagramManager controls = AddControlsPage(InGameUI.instance.goalMenu.transform);
+        Scene.World();
+        ControllerDiagramManager controls = InGameUI.instance.goalMenu.GetComponentInChildren<ControllerDiagramManager>(true);
         Scene.Press(RewiredConsts.Action.goals);
         Assert.True(Diagram(controls, "keyboardDiagram").activeSelf);
 
@@ -145,33 +104,6 @@ public class GameUITests
         Scene.NoExceptions();
     }
 
-    static readonly string[] diagramFields = { "switchScreenDiagram", "switchJoyconsDiagram", "switchSingleJoyconLDiagram",
-        "switchSingleJoyconRDiagram", "switchProDiagram", "ds4Diagram", "xboxDiagram" };
-
-    /// The goal menu's controls page: a title and one picture for each kind of controller.
-    static ControllerDiagramManager AddControlsPage(Transform goalMenu)
-    {
-        return InWorld.Add<ControllerDiagramManager>("controls page", goalMenu, m => {
-            m.singlePlayerTitle = "CONTROLS_TITLE";
-            m.titleText = InWorld.Add<TextMeshPro>("title", m.transform).gameObject.AddComponent<LocalizedText>();
-            InWorld.SetField(m, "keyboardDiagram", InWorld.Add<KeyboardMouseDiagram>("keyboard", m.transform, k => {
-                foreach (string button in new[] { "leftMouseButton", "rightMouseButton", "middleMouseButton" })
-                {
-                    InWorld.SetField(k, button, InWorld.Add<ControllerDiagramAction>(button, k.transform, a =>
-                        InWorld.SetField(a, "actionLabel", a.gameObject.AddComponent<TextMeshPro>().gameObject.AddComponent<LocalizedText>())));
-                }
-            }));
-            foreach (string field in diagramFields)
-            {
-                InWorld.SetField(m, field, InWorld.Add<ControllerDiagram>(field, m.transform, d => {
-                    GameObject dynamic = new GameObject("dynamic");
-                    dynamic.transform.SetParent(d.transform, false);
-                    InWorld.SetField(d, "dynamicDiagram", dynamic);
-                }));
-            }
-        });
-    }
-
     static GameObject Diagram(ControllerDiagramManager m, string field)
     {
         return ((Component)typeof(ControllerDiagramManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m)).gameObject;
@@ -180,13 +112,10 @@ public class GameUITests
     [Fact]
     public void ExhibitionModeStartsOnFreshSaveDataWithTheShortPauseMenu()
     {
-        string dir = Scene.Fresh();
-        Scene.Base();
-        Scene.Add<GameManager>("GameManager");
-        SaveManager.SetSlot(0);
-        SaveGameData.SetBoolValue("goalCabbage", true);
-
-        InWorld.Enter(s => { s.isInExhibitionMode = true; Application.persistentDataPath = dir; });
+        Scene.World(atMenu: () => {
+            Scene.WriteSlot(0, data => data.GetSaveEntry("goalCabbage").boolValue = true);
+            BaseManager.instance.gameSettings.isInExhibitionMode = true;
+        });
 
         Assert.False(SaveGameData.GetBoolValue("goalCabbage"));
         Scene.Press(RewiredConsts.Action.pause);
@@ -202,18 +131,11 @@ public class GameUITests
     {
         foreach (bool allowed in new[] { false, true })
         {
-            InWorld.Enter(s => s.allowCheats = allowed);
-            InWorld.Add<GameSpeedManager>("GameSpeedManager", null);
-            InWorld.Add<CheatManager>("CheatManager", null);
-            TeleportPoint point = InWorld.Add<TeleportPoint>("teleport", null, t => t.transform.position = new Vector3(40f, 0f, 7f));
+            Goose goose = Scene.World(atMenu: () => BaseManager.instance.gameSettings.allowCheats = allowed);
+            // the next point after the first, where the goose starts
+            TeleportPoint point = GameCollections.Instance.allTeleportPoints[1];
             Brain brain = GameCollections.Instance.allBrains[0];
-            Goose goose = GameManager.instance.allGeese[0];
             Player system = ReInput.players.GetPlayer("System");
-            // the person's feet hold the trackers of the ground they step on
-            foreach (GooseFoot foot in brain.GetComponentsInChildren<GooseFoot>(true))
-            {
-                foot.surfaceTracker = foot.surfaceTracker ?? foot.gameObject.AddComponent<SurfaceTracker>();
-            }
 
             system.SetButton(RewiredConsts.Action.turbo, true);
             Scene.Frames(2);
@@ -239,11 +161,9 @@ public class GameUITests
     [Fact]
     public void FinaleSequenceRunsOnItsEventAndEndsWithTheCreditsAndIntroTitleRunsOnItsEvent()
     {
-        InWorld.Enter();
+        Scene.World();
         FinaleCreditsSequence finale = InGameUI.instance.finaleCreditsSequence;
-        Animator introAnimator = null;
-        InWorld.Add<IntroTitleSequence>("IntroTitleSequence", null, s => s.myAnimator = introAnimator = s.gameObject.AddComponent<Animator>());
-        Scene.Frames(1);
+        Animator introAnimator = Object.FindObjectOfType<IntroTitleSequence>().myAnimator;
 
         SwitchEventManager.TriggerEvent(IntroTitleSequence.triggerParamName);
         Assert.True(introAnimator.GetBool(IntroTitleSequence.triggerParamName));
@@ -275,16 +195,11 @@ public class GameUITests
     [Fact]
     public void PlayTimerAndDemoTimerTextsCountAndMultiplayerTogglerFollowsThePlayerCount()
     {
-        InWorld.Enter();
-        TextMeshPro playText = InWorld.Add<TextMeshPro>("play timer", null);
-        InWorld.Add<GameTimerText>("play timer", null, t => t.textField = playText);
-        TeachingSwitchEffect teaching = InWorld.Add<TeachingSwitchEffect>("teaching", null);
-        InWorld.Add<DemoTimerText>("demo timer", null, t => {
-            t.teaching = teaching;
-            t.textWithTag = "<seconds> seconds left";
-            t.dontLocalize = true;
-            t.timer = GoalManager.instance.speedyGoalTimer;
-        });
+        Scene.World();
+        TMP_Text playText = Object.FindObjectOfType<GameTimerText>().textField;
+        DemoTimerText demoTimer = Object.FindObjectOfType<DemoTimerText>();
+        TeachingSwitchEffect teaching = demoTimer.teaching;
+        Assert.Same(GoalManager.instance.speedyGoalTimer, demoTimer.timer);
         Scene.Frames(50);
 
         float time = GameManager.instance.totalPlayTime;
@@ -293,25 +208,17 @@ public class GameUITests
         Assert.Equal(Mathf.Ceil(GoalManager.instance.speedyGoalTimer.timeLeft) + " seconds left", teaching.textKey);
         Assert.NotEqual("600 seconds left", teaching.textKey);
 
-        Material single = new Material((Shader)null) { name = "single" }, multi = new Material((Shader)null) { name = "multi" };
-        MultiplayerToggler toggler = InWorld.Add<MultiplayerToggler>("toggler", null, t => {
-            t.onInSingleplayer = new GameObject("single").transform;
-            t.onInMultiplayer = new GameObject("multi").transform;
-            t.myRenderer = t.gameObject.AddComponent<MeshRenderer>();
-            t.myRenderer.materials = new[] { new Material((Shader)null) };
-            t.materialOnInSingleplayer = single;
-            t.materialOnInMultiplayer = multi;
-        });
+        MultiplayerToggler toggler = Object.FindObjectOfType<MultiplayerToggler>();
         Assert.True(toggler.onInSingleplayer.gameObject.activeSelf);
         Assert.False(toggler.onInMultiplayer.gameObject.activeSelf);
-        Assert.StartsWith("single", toggler.myRenderer.materials[0].name);
+        Assert.StartsWith(toggler.materialOnInSingleplayer.name, toggler.myRenderer.materials[0].name);
 
         BaseMultiplayerManager.instance.preferredPlayerCount = 2;
         toggler.gameObject.SetActive(false);
         toggler.gameObject.SetActive(true);
         Assert.False(toggler.onInSingleplayer.gameObject.activeSelf);
         Assert.True(toggler.onInMultiplayer.gameObject.activeSelf);
-        Assert.StartsWith("multi", toggler.myRenderer.materials[0].name);
+        Assert.StartsWith(toggler.materialOnInMultiplayer.name, toggler.myRenderer.materials[0].name);
         Scene.NoExceptions();
     }
 }

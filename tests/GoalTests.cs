@@ -1,47 +1,9 @@
-using System;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class GoalTests
 {
-    /// Boots into the world on save slot 0 (after `beforeLoad` has filled its data), with the
-    /// speed-challenge timer the goal pages read, player 0's goose honked in, and a goal pop-up.
-    static GoalPopUp EnterWorld(Action beforeLoad = null)
-    {
-        // A fresh process starts with stamps off; the flag is static and outlives Engine.Reset.
-        GoalManager.readyForStamps = false;
-        Scene.Boot();
-        SaveManager.SetSlot(0);
-        beforeLoad?.Invoke();
-        Loading.LoadWorld();
-        Assert.True(Scene.FramesUntil(() => UnityEngine.Object.FindObjectOfType<GameManager>() != null && GameManager.instance.readyForGeese, 200));
-        GoalManager.instance.speedyGoalTimer = Scene.Add<TimerSwitchTrigger>("speedy goal timer", t => {
-            t.switchReference.directReference = WorldScene.peckSwitch;
-            t.timeToWait = 600f;
-            t.tickUpWhenInThisState = -1;
-        });
-        Scene.Press(RewiredConsts.Action.Honk);
-        // The checklist lines' look (the world's strikethrough prefab has none).
-        StrikethroughStyleSet style = ScriptableObject.CreateInstance<StrikethroughStyleSet>();
-        style.strikethroughLinePrefab = new GameObject("line");
-        style.strikethroughLinePrefab.AddComponent<MeshRenderer>().material = new Material((Shader)null);
-        foreach (Goal goal in GoalManager.instance.goals.Where(g => g.strikethrough != null))
-            foreach (Strikethrough strike in (goal.subGoalStrikethroughs ?? new Strikethrough[0]).Append(goal.strikethrough))
-                strike.styleSet = style;
-        return Scene.Add<GoalPopUp>("goal pop-up", p => {
-            p.gameObject.AddComponent<Animator>();
-            p.textField = p.gameObject.AddComponent<TextMeshPro>();
-            p.normalScrap = new GameObject("normal scrap");
-            p.extraChallengeScrap = new GameObject("extra challenge scrap");
-            GameObject notice = new GameObject("new item notice");
-            notice.AddComponent<TextMeshPro>();
-            p.newChecklistItemTextField = notice.AddComponent<LocalizedText>();
-            p.newItemTextKey = "NEWTODO";
-        });
-    }
-
     /// The pop-up's animator enters its waiting state (the state's GoalReadyBehaviour runs).
     static void Ready(GoalPopUp popUp)
     {
@@ -68,7 +30,8 @@ public class GoalTests
     [Fact]
     public void CompletingAGoalSavesItPopsItUpAndStrikesItsChecklistLine()
     {
-        GoalPopUp popUp = EnterWorld();
+        Scene.World();
+        GoalPopUp popUp = WorldScene.goalPopUp;
         Goal goal = GoalManager.GetGoalByName(WorldScene.goalName);
         Strikethrough strike = goal.strikethrough;
         Assert.False(strike.gameObject.activeSelf);
@@ -96,10 +59,11 @@ public class GoalTests
     [Fact]
     public void AfterTheFinaleAReplayedGoalIsAnnouncedAgainAndStamped()
     {
-        GoalPopUp popUp = EnterWorld(() => {
-            SaveGameData.SetBoolValue("goalFinale", true, autoSave: false);
-            SaveGameData.SetBoolValue(WorldScene.goalName, true, autoSave: false);
-        });
+        Scene.World(atMenu: () => Scene.WriteSlot(0, data => {
+            data.GetSaveEntry("goalFinale").boolValue = true;
+            data.GetSaveEntry(WorldScene.goalName).boolValue = true;
+        }));
+        GoalPopUp popUp = WorldScene.goalPopUp;
         Goal goal = GoalManager.GetGoalByName(WorldScene.goalName);
         Assert.True(GoalManager.readyForStamps);
         Assert.True(goal.awarded && goal.canBeReawarded);
@@ -122,7 +86,7 @@ public class GoalTests
     [Fact]
     public void ReawardsAreSilentDuringTheFinaleAndCreditsMakeDoneGoalsReplayable()
     {
-        GoalPopUp popUp = EnterWorld();
+        Scene.World();
         Goal goal = GoalManager.GetGoalByName("goalGarden");
         Award("goalGarden");
         Assert.Same(goal, GoalManager.instance.GetGoalAwaitingPopUp());
@@ -144,29 +108,13 @@ public class GoalTests
     [Fact]
     public void ScavengerHuntCrossesOffItsSubGoalsThenAwardsAndRetiresThem()
     {
-        EnterWorld(() => {
-            LocalizationManager.instance.localizedText["GOAL_PICNICEXTRA"] = "~~sandwich~~, ~~apple~~";
-        });
+        Scene.World(atMenu: () => LocalizationManager.instance.localizedText["GOAL_PICNICEXTRA"] = "~~sandwich~~, ~~apple~~");
         Goal goal = GoalManager.GetGoalByName("goalPicnic");
         Strikethrough sandwich = goal.subGoalStrikethroughs[0];
         Strikethrough apple = goal.subGoalStrikethroughs[1];
         Assert.Equal("apple", apple.spanString);
 
-        Vector3 blanket = new Vector3(6f, 0f, -6f);
-        Scene.Add<ScavengerHunt>("picnic blanket", h => {
-            h.transform.position = blanket;
-            BoxCollider zone = h.gameObject.AddComponent<BoxCollider>();
-            zone.isTrigger = true;
-            zone.size = new Vector3(2f, 1f, 2f);
-            h.SingleHuntables = new[] {
-                new ScavengerHunt.SingleHuntable { propReference = new PropReference { directReference = WorldScene.personProp },
-                    subGoalInfo = new ScavengerHunt.SubGoalInfo { subGoalName = "subGoalSandwich" } },
-                new ScavengerHunt.SingleHuntable { propReference = new PropReference { directReference = WorldScene.lightProp },
-                    subGoalInfo = new ScavengerHunt.SubGoalInfo { subGoalName = "subGoalApple" } },
-            };
-            h.huntCompleteEventName = "award-goalPicnic";
-        });
-        Scene.Frames(2);
+        Vector3 blanket = Object.FindObjectOfType<ScavengerHunt>().transform.position;
 
         WorldScene.lightProp.transform.position = blanket;
         Scene.Frames(2);
@@ -191,7 +139,7 @@ public class GoalTests
     [Fact]
     public void AreaGoalsUnhideTheHiddenGoalWinTheSpeedChallengeAndLeadToTheHundredPercentGoal()
     {
-        EnterWorld();
+        Scene.World();
         string[] garden = { "goalGarden", "goalWet", "goalKeys", "goalHat", "goalRake", "goalPicnic", "goalHammering" };
         Goal hammering = GoalManager.GetGoalByName("goalHammering");
         foreach (string name in garden.Take(4)) Award(name);

@@ -9,26 +9,10 @@ public class GooseTests
 {
     static Player P0 { get { return ReInput.players.GetPlayer(0); } }
 
-    /// The world loaded from the main menu and a honk to bring the goose in, placed at position,
-    /// facing +z.
-    static Goose World(Vector3 position)
-    {
-        Scene.Boot();
-        Scene.IntoWorld();
-        Assert.True(Scene.FramesUntil(() => GameManager.instance != null && GameManager.instance.readyForGeese, 300));
-        Scene.Press(RewiredConsts.Action.Honk);
-        Goose goose = GameManager.instance.allGeese[0];
-        Assert.True(goose.isActiveAndEnabled);
-        goose.transform.SetPositionAndRotation(position, Quaternion.identity);
-        Scene.Frames(2);
-        RuntimeManager.Reset();
-        return goose;
-    }
-
     [Fact]
     public void MoveStickWalksAndTurnsTheGooseRunIsFasterAndSneakingIsQuieter()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
 
         P0.SetAxis(RewiredConsts.Action.Move_X, 1f);
         Scene.Frames(50);
@@ -56,7 +40,7 @@ public class GooseTests
     [Fact]
     public void FlapButtonSpreadsAndFoldsTheWings()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
 
         P0.SetAxis(RewiredConsts.Action.FlapAxis, 1f);
         Scene.Frames(20);
@@ -69,13 +53,11 @@ public class GooseTests
         Scene.NoExceptions();
     }
 
-    /// The gardener, idle, with clips for the reactions to a honk (the scene's reaction set has none).
+    /// The gardener, kept idle (no jobs), with the sounds so far forgotten.
     static Brain Gardener()
     {
         Brain gardener = GameCollections.Instance.allBrains.Single();
-        ReactionSet set = gardener.defaultReactionSet;
-        set.reactionHeardNoise = new ReactionSet.ReactionParts { clip = new AnimationClip { name = "heardNoise", length = 1f } };
-        set.reactionStartled = new ReactionSet.ReactionParts { clip = new AnimationClip { name = "startled", length = 1f } };
+        RuntimeManager.Reset();
         gardener.allowPropJobs = false;
         gardener.brainStates.propJobState.isDesired = false;
         Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 100));
@@ -92,7 +74,7 @@ public class GooseTests
     [Fact]
     public void HonkIsHeardByThePersonInRangeWhoReacts()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         Brain gardener = Gardener();
         goose.transform.position = Behind(gardener, 4f);
         Scene.Frames(2);
@@ -116,7 +98,7 @@ public class GooseTests
     [Fact]
     public void BeakGrabsCarriesAndDropsAProp()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         Prop apple = WorldScene.lightProp;
         InReachOf(goose, apple.beakHandles[0].transform);
 
@@ -142,7 +124,7 @@ public class GooseTests
     [Fact]
     public void BeakDragsAHeavyProp()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         Prop crate = WorldScene.heavyProp;
         BeakHandle handle = crate.beakHandles[0];
         InReachOf(goose, handle.transform);
@@ -174,7 +156,7 @@ public class GooseTests
     [Fact]
     public void PeckingASwitchRunsItsEffectAndAGrabTriggerPecksItToo()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         PeckSwitch tap = WorldScene.peckSwitch;
         SwitchSystem system = tap.switchSystem;
         GameObject spray = system.GetComponent<ToggleSwitchEffect>().entireObject;
@@ -210,7 +192,7 @@ public class GooseTests
     [Fact]
     public void RunAndSneakToggleSettingsLatchOnOnePress()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         SettingsWardrobe.GetPerPlayerSetting(0).RunToggle.Value = 1;
         SettingsWardrobe.GetPerPlayerSetting(0).BendToggle.Value = 1;
 
@@ -232,7 +214,7 @@ public class GooseTests
     [Fact]
     public void BeakGrabsNothingBehindOutOfReachOrNotForGoose()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         BeakHandle handle = WorldScene.lightProp.beakHandles[0];
 
         InReachOf(goose, handle.transform);
@@ -256,7 +238,7 @@ public class GooseTests
     [Fact]
     public void HonkStartlesAPersonCloseByIsMuffledByAPropAndGoesUnheardFarAway()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         Brain gardener = Gardener();
 
         goose.transform.position = Behind(gardener, 8f);
@@ -283,7 +265,7 @@ public class GooseTests
     [Fact]
     public void SwitchConditionsDecideWhosePeckCountsAndStatesWrapAround()
     {
-        Goose goose = World(Vector3.zero);
+        Goose goose = Scene.World();
         SwitchUser gooseB = new SwitchUser(GameManager.instance.allGeese[1], null);
         GameObject go = new GameObject("second goose's bell");
         go.SetActive(false);

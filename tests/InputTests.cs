@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Rewired;
 using TMPro;
 using UnityEngine;
@@ -14,16 +15,18 @@ public class InputTests
 
     static Player Player0 { get { return ReInput.players.GetPlayer(0); } }
 
-    /// Opens the settings screen, then its "adjust controller" row, the gamepad rebind screen.
-    static RebindMenu OpenPadRebind()
+    /// Boots to the main menu with a pad connected, opens the settings screen, then its "adjust
+    /// controller" row (the gamepad rebind screen), and goes down to the honk row
+    /// (rows: player, move stick, run, grab, honk ...).
+    static RebindMenu ToHonkRow(out Joystick pad)
     {
-        MenuRig.OpenSettings();
-        MenuRig.Press(Down, 20);
+        MenuRig.ToMainMenu();
+        pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        MenuRig.OpenSettings(20);
         Scene.Press(Accept);
-        RebindMenu menu = (RebindMenu)MainMenuBase.instance.optionsMenu.GetType()
-            .GetField("rebindMenu", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .GetValue(MainMenuBase.instance.optionsMenu);
+        RebindMenu menu = MainMenuBase.instance.GetComponentsInChildren<RebindMenu>(true).Single(m => m.rebindType == Rebinder.RebindType.Joystick);
         Assert.True(menu.isActiveAndEnabled);
+        MenuRig.Press(Down, 4);
         return menu;
     }
 
@@ -59,11 +62,9 @@ public class InputTests
     [Fact]
     public void ReboundControlAndSwappedStickDriveTheActions_AndLoadBackOnNextStart()
     {
-        string dir = MenuRig.ToMainMenu();
-        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
-        OpenPadRebind();
-        // Rows: player, move stick, run, grab, honk ...
-        MenuRig.Press(Down, 4);
+        Joystick pad;
+        ToHonkRow(out pad);
+        string dir = Application.persistentDataPath;
         Scene.Press(Accept);
         Tap(pad, PadLeftStickClick);
         // The rows unlock a moment after the rebind.
@@ -72,25 +73,25 @@ public class InputTests
         Scene.Press(Right);
         MenuRig.Press(Back, 2);
         Assert.Equal((IMenuScreen)MainMenuBase.instance.mainMenu, MainMenuBase.instance.currentScreen);
-        Assert.Equal(1f, Drives(pad, PadLeftStickClick, RewiredConsts.Action.Honk));
-        Assert.Equal(1f, Drives(pad, RightStickX, RewiredConsts.Action.Move_X));
-        Assert.Equal(0f, Drives(pad, LeftStickX, RewiredConsts.Action.Move_X));
+        HonkIsOnTheStickClickAndMovingOnTheRightStick(pad);
 
         MenuRig.ToMainMenu(dir);
-        pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        HonkIsOnTheStickClickAndMovingOnTheRightStick(ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid));
+        Scene.NoExceptions();
+    }
+
+    static void HonkIsOnTheStickClickAndMovingOnTheRightStick(Joystick pad)
+    {
         Assert.Equal(1f, Drives(pad, PadLeftStickClick, RewiredConsts.Action.Honk));
         Assert.Equal(1f, Drives(pad, RightStickX, RewiredConsts.Action.Move_X));
         Assert.Equal(0f, Drives(pad, LeftStickX, RewiredConsts.Action.Move_X));
-        Scene.NoExceptions();
     }
 
     [Fact]
     public void ClearedBindingBlocksLeavingUntilBindingsAreReset()
     {
-        MenuRig.ToMainMenu();
-        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
-        RebindMenu menu = OpenPadRebind();
-        MenuRig.Press(Down, 4);
+        Joystick pad;
+        RebindMenu menu = ToHonkRow(out pad);
         Scene.Press(Clear);
         Assert.Empty(Bound(pad, RewiredConsts.Action.Honk));
 
@@ -111,10 +112,8 @@ public class InputTests
     [Fact]
     public void RebindRefusesProtectedElementsAndOtherDevices()
     {
-        MenuRig.ToMainMenu();
-        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
-        RebindMenu menu = OpenPadRebind();
-        MenuRig.Press(Down, 4);
+        Joystick pad;
+        RebindMenu menu = ToHonkRow(out pad);
         Scene.Press(Accept);
         Tap(pad, PadStart);
         Tap(pad, LeftStickX);
@@ -133,10 +132,12 @@ public class InputTests
         MenuRig.ToMainMenu();
         MenuRig.Table("english", "HONK_HINT=Honk: <honkButton>", "HONK_HINT_KEYS=Honk with keys: <honkButton>");
         LocalizationManager.instance.LoadLocalizedText(LocalizationManager.instance.GetLanguageFilePath());
-        LocalizedText hint = MenuRig.Text("Hint", MainMenuBase.instance.transform);
-        hint.hasControlIcon = true;
-        hint.StringTableId = "HONK_HINT";
-        hint.keyboardOnlyId = "HONK_HINT_KEYS";
+        LocalizedText hint = Scene.Add<LocalizedText>("Hint", t => {
+            t.text = t.gameObject.AddComponent<TextMeshPro>();
+            t.hasControlIcon = true;
+            t.StringTableId = "HONK_HINT";
+            t.keyboardOnlyId = "HONK_HINT_KEYS";
+        });
         Scene.Frames(1);
         TMP_Text text = hint.text;
         Assert.Equal("Honk with keys: [RMB]", text.text);

@@ -12,15 +12,6 @@ public class MenuTests
 {
     static MainMenuBase Menu => MainMenuBase.instance;
 
-    /// Presses an element of one controller (what the ready check listens to), then lets it go.
-    static void Tap(Controller controller, int element)
-    {
-        controller.SetElement(element, 1f);
-        Scene.Frame();
-        controller.SetElement(element, 0f);
-        Scene.Frame();
-    }
-
     /// As NoExceptions, but for the world's unload: the world scene's second goose is awake yet never
     /// started (its component stays off until its player joins), so its OnDestroy meets no music
     /// contributor. Reported to the scene's owner; remove this once that goose starts inactive.
@@ -45,13 +36,6 @@ public class MenuTests
     }
 
     static string SlotFile(int slot) => Path.Combine(Application.persistentDataPath, "savegame" + slot + ".save");
-
-    static void WriteSlot(int slot, string key, int value)
-    {
-        SaveGameData data = new SaveGameData();
-        data.GetSaveEntry(key).intValue = value;
-        new StandaloneSaveSystem().SaveToSlot(slot, data);
-    }
 
     // Job 1
     [Fact]
@@ -100,8 +84,8 @@ public class MenuTests
         Scene.Press(Action.DPadDown);
         Scene.Press(Action.UIConfirm);
         Assert.True(Menu.readyMenu.enabled);
-        Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
-        Tap(pad, 4);
+        Scene.Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
+        Scene.Tap(pad, 4);
         Assert.True(Scene.FramesUntil(() => Menu.saveMenu.enabled, 60));
         Assert.True(BaseMultiplayerManager.isMultiplayer);
         Assert.True(ReInput.players.GetPlayer(1).controllers.ContainsController(pad));
@@ -115,7 +99,7 @@ public class MenuTests
         Scene.Press(Action.UIConfirm);
         Scene.Press(Action.DPadDown);
         Scene.Press(Action.UIConfirm);
-        Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
+        Scene.Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
         Scene.Frames(60);
         Assert.Equal(ReadyMenuUserState.Ready, Menu.readyMenu.users[0].state);
         Assert.Equal(ReadyMenuUserState.noControllerAvailable, Menu.readyMenu.users[1].state);
@@ -135,7 +119,7 @@ public class MenuTests
     public void ChoosingASaveSlotLoadsItsDataAndTheWorld()
     {
         ToSaveMenu();
-        WriteSlot(1, "apples", 7);
+        Scene.WriteSlot(1, data => data.GetSaveEntry("apples").intValue = 7);
         Scene.Press(Action.DPadRight);
         Scene.Press(Action.UIConfirm);
         Assert.True(Scene.FramesUntil(() => BaseManager.gameWorldActive, 60));
@@ -153,7 +137,7 @@ public class MenuTests
     public void ErasingASlotDeletesItsFileAndEmptySlotsCannotBePicked()
     {
         ToSaveMenu();
-        WriteSlot(0, "apples", 1);
+        Scene.WriteSlot(0, data => data.GetSaveEntry("apples").intValue = 1);
         for (int i = 0; i < 3; i++) Scene.Press(Action.DPadRight);
         Scene.Press(Action.UIConfirm);
         Assert.True(Menu.eraseSelectMenu.enabled);
@@ -180,7 +164,7 @@ public class MenuTests
     public void BackingOutOfEraseKeepsTheFile()
     {
         ToSaveMenu();
-        WriteSlot(0, "apples", 1);
+        Scene.WriteSlot(0, data => data.GetSaveEntry("apples").intValue = 1);
         for (int i = 0; i < 3; i++) Scene.Press(Action.DPadRight);
         Scene.Press(Action.UIConfirm);
         for (int i = 0; i < 3; i++) Scene.Press(Action.DPadLeft);
@@ -269,36 +253,12 @@ public class MenuTests
         Scene.NoExceptions();
     }
 
-    /// Into the world on slot 0, and the goose honked in so the pause menu opens. The world scene
-    /// lacks what these tests reach, so it is added here as the scene would hold it: the pause
-    /// menu's two wait screens and the people's feet's surface trackers.
+    /// Into the world with the goose honked in, and the pause menu open.
     static void IntoWorldAndPause()
     {
-        Scene.Boot();
-        Scene.IntoWorld();
-        foreach (GooseFoot foot in UnityEngine.Object.FindObjectsOfType<GooseFoot>())
-            if (foot.surfaceTracker == null) foot.surfaceTracker = foot.gameObject.AddComponent<SurfaceTracker>();
-        InGameUI ui = InGameUI.instance;
-        ui.resetWaitMenu = AddWaitMenu("reset wait menu", WaitMenu.WaitType.Reset);
-        ui.quitWaitMenu = AddWaitMenu("quit wait menu", WaitMenu.WaitType.Quit);
-        Assert.True(Scene.FramesUntil(() => GameManager.instance.readyForGeese, 100));
-        Scene.Press(Action.Honk);
+        Scene.World();
         Scene.Press(Action.pause);
         Assert.True(InGameUI.instance.pauseMenu.enabled);
-    }
-
-    static WaitMenu AddWaitMenu(string name, WaitMenu.WaitType type)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.SetParent(InGameUI.instance.pauseMenu.transform.parent, false);
-        WaitMenu menu = go.AddComponent<WaitMenu>();
-        menu.waitType = type;
-        menu.elements = new[] { new GameObject("yes"), new GameObject("no") };
-        foreach (GameObject element in menu.elements) element.transform.SetParent(go.transform, false);
-        menu.enabled = false;
-        go.SetActive(true);
-        return menu;
     }
 
     // Job 11

@@ -21,7 +21,7 @@ public class PlatformTests
     [Fact]
     public void AwardingAGoalUnlocksItsAchievementAndTheLastGoalOfAnAreaUnlocksTheArea()
     {
-        InWorld.Enter();
+        Scene.World();
 
         SwitchEventManager.TriggerEvent("award-goalCabbage");
         Assert.Contains("ACH_YUMMY", SteamAchievement.Triggered);
@@ -38,13 +38,12 @@ public class PlatformTests
     [Fact]
     public void UnlocksAreDroppedWithoutSteamAndSavedGoalsDoNotUnlockOnLoad()
     {
-        string dir = Scene.Fresh();
-        Scene.Base();
+        string dir = Scene.Boot();
         Scene.Add<GameManager>("GameManager");
         SaveManager.SetSlot(0);
         SaveGameData.SetBoolValue("goalCabbage", true);
 
-        InWorld.Enter(s => Application.persistentDataPath = dir);
+        Scene.World(atMenu: () => Application.persistentDataPath = dir);
         Assert.True(GoalManager.GetGoalByName("goalCabbage").awarded);
         Assert.DoesNotContain("ACH_YUMMY", SteamAchievement.Triggered);
 
@@ -56,7 +55,7 @@ public class PlatformTests
     [Fact]
     public void AutosaveWritesThePlayTimeAndTheNextSessionCarriesItOn()
     {
-        InWorld.Enter();
+        Scene.World();
         Scene.Frames(200);
         float played = GameManager.instance.totalPlayTime;
 
@@ -70,7 +69,7 @@ public class PlatformTests
         Assert.Equal((int)played, SaveGameData.GetIntValue(GameManager.savedTimeKey));
         Assert.True(played >= 4f);
 
-        GameManager next = InWorld.Add<GameManager>("GameManager next session", null, g => g.allGeese = GameManager.instance.allGeese);
+        GameManager next = Scene.Add<GameManager>("GameManager next session", g => g.allGeese = GameManager.instance.allGeese);
         Scene.Frame();
         Assert.Equal((int)played, next.timeFromPreviousSessions);
         Assert.True(next.totalPlayTime >= (int)played);
@@ -79,7 +78,7 @@ public class PlatformTests
     [Fact]
     public void LightBarStartsWhiteOnAPadAndFlashesOrangeWhenTheGooseHonks()
     {
-        InWorld.Enter();
+        Scene.World();
         Joystick pad = ReInput.controllers.ConnectJoystick("DualShock 4", ControllerManager.DS4_CONTROLLER_GUID, true);
         PS4GamepadExtension light = pad.GetExtension<PS4GamepadExtension>();
         Assert.Equal(PS4LightBar.GetColor(LightBarColor.LightBarWhite), light.lightColor);

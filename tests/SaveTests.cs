@@ -7,8 +7,7 @@ public class SaveTests
     [Fact]
     public void SlotIsWrittenAndLoadedBackAndAnEmptySlotLoadsEmpty()
     {
-        string dir = Scene.Fresh();
-        Scene.Base();
+        string dir = Scene.Boot();
         Scene.Add<GameManager>("GameManager");
         SaveManager.SetSlot(1);
 
@@ -16,9 +15,7 @@ public class SaveTests
         SaveGameData.SetBoolValue("goalDone", true);
 
         Assert.True(File.Exists(Path.Combine(dir, "savegame1.save")));
-        Scene.Fresh();
-        Application.persistentDataPath = dir;
-        Scene.Base();
+        Scene.Restart(dir);
         SaveManager.SetSlot(1);
         Assert.Equal(7, SaveGameData.GetIntValue("apples"));
         Assert.True(SaveGameData.GetBoolValue("goalDone"));

@@ -12,20 +12,31 @@ using Xunit;
 /// Builds the objects that the game's scenes would hold, as example/ does, on a fresh engine.
 static class Scene
 {
-    /// Resets the engine and points the game's save folder at a new temporary folder.
+    /// Resets the engine and points the game's save folder at a new temporary folder, with no preferences stored and no achievement unlocked.
     public static string Fresh()
+    {
+        PlayerPrefs.DeleteAll();
+        Steamworks.Data.Achievement.Triggered.Clear();
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        NewProcess(dir);
+        return dir;
+    }
+
+    /// What a new process starts with: a fresh engine, input and sound, the game's static state as
+    /// it starts (no controller noted for either player), the stand-in's first quality level, and
+    /// the given save folder. The preferences stay, as the disk keeps them.
+    static void NewProcess(string saveFolder)
     {
         Engine.Reset();
         Debug.lines.Clear();
         ResetStatics();
         ReInput.Setup();
         FMODUnity.RuntimeManager.Reset();
-        PlayerPrefs.DeleteAll();
+        ControllerSorter.playerControlDetails = new[] { new PlayerControlDetails(0), new PlayerControlDetails(1) };
+        QualitySettings.SetQualityLevel(5);
         Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Application.persistentDataPath = dir;
-        return dir;
+        Application.persistentDataPath = saveFolder;
     }
 
     /// Adds a component to a new object that starts inactive and is then activated, as a scene loads.
@@ -39,19 +50,25 @@ static class Scene
         return component;
     }
 
-    /// The base scene's managers that saving reaches: BaseManager with its GameSettings, and SaveManager.
-    public static BaseManager Base()
+    /// Boots the game as the player does: loads the base scene (example/BaseScene.cs) and runs
+    /// frames until the splash screens play. Returns the save folder.
+    public static string Boot()
     {
-        BaseManager baseManager = Add<BaseManager>("BaseManager", b => b.gameSettings = ScriptableObject.CreateInstance<GameSettings>());
-        Add<SaveManager>("SaveManager");
-        return baseManager;
+        string dir = Fresh();
+        LoadBaseScene();
+        return dir;
     }
 
-    /// Boots the game as the player does: loads the base scene (example/BaseScene.cs) and runs
-    /// frames until the splash screens play.
-    public static void Boot()
+    /// The next start of the game: a new process on the same save folder and preferences, booted
+    /// to the splash screens.
+    public static void Restart(string dir)
     {
-        Fresh();
+        NewProcess(dir);
+        LoadBaseScene();
+    }
+
+    static void LoadBaseScene()
+    {
         BaseScene.Register();
         SceneManager.LoadScene(SceneList.baseScene);
         Assert.True(FramesUntil(() => MainMenuBase.instance != null && MainMenuBase.instance.splashScreenMenu.enabled, 10));
@@ -133,6 +150,7 @@ static class Scene
         SetStatic(typeof(SettingsWardrobe), "Iniitialised", false);
         SetStatic(typeof(ControllerManager), "IsInitialized", false);
         BaseManager.gameWorldActive = false;
+        GoalManager.readyForStamps = false;
         UIInputManager.currentMenuPlayer = null;
         BaseMultiplayerManager.playerWhoPressedQuit = null;
         BaseMultiplayerManager.playerWhoHonkedToStart = null;
@@ -149,5 +167,60 @@ static class Scene
     static void SetStatic(Type type, string property, object value)
     {
         type.GetProperty(property, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
+    }
+
+    // World helpers.
+
+    /// Into the world as the player goes (example/WorldScene.cs): boots, runs atMenu at the splash
+    /// screens (settings, save files), goes through the menus with one player or, for two, readies
+    /// a second controller, takes save slot 0, waits until the world is ready for geese and honks
+    /// them in (unless honkIn is false). Returns player 0's goose.
+    public static Goose World(int players = 1, Action atMenu = null, bool honkIn = true)
+    {
+        Boot();
+        atMenu?.Invoke();
+        if (players == 1)
+        {
+            IntoWorld();
+        }
+        else
+        {
+            Joystick pad = ReInput.controllers.ConnectJoystick("pad", Guid.NewGuid());
+            Press(RewiredConsts.Action.UIConfirm);
+            Assert.True(FramesUntil(() => MainMenu.instance.enabled, 200));
+            Press(RewiredConsts.Action.UIConfirm);
+            Press(RewiredConsts.Action.DPadDown);
+            Press(RewiredConsts.Action.UIConfirm);
+            Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
+            Tap(pad, 4);
+            Assert.True(FramesUntil(() => MainMenuBase.instance.saveMenu.enabled, 60));
+            Press(RewiredConsts.Action.UIConfirm);
+            Assert.True(FramesUntil(() => BaseManager.gameWorldActive, 200));
+        }
+        Assert.True(FramesUntil(() => GameManager.instance != null && GameManager.instance.readyForGeese, 300));
+        Goose goose = GameManager.instance.allGeese[0];
+        if (honkIn)
+        {
+            Press(RewiredConsts.Action.Honk);
+            Assert.True(goose.isActiveAndEnabled);
+        }
+        return goose;
+    }
+
+    /// Presses an element of one controller for a frame, then lets it go.
+    public static void Tap(Controller controller, int element)
+    {
+        controller.SetElement(element, 1f);
+        Frame();
+        controller.SetElement(element, 0f);
+        Frame();
+    }
+
+    /// Writes a save slot's file as an earlier session left it.
+    public static void WriteSlot(int slot, Action<SaveGameData> fill)
+    {
+        SaveGameData data = new SaveGameData();
+        fill(data);
+        new StandaloneSaveSystem().SaveToSlot(slot, data);
     }
 }

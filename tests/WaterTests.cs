@@ -1,4 +1,3 @@
-using System.Linq;
 using FMODUnity;
 using Rewired;
 using UnityEngine;
@@ -7,88 +6,60 @@ using Xunit;
 /// Job 11: the goose swims in the pond and props float in it (FloatieZone, GooseSwimmer, Floaties).
 public class WaterTests
 {
-    static void Frames(int n)
-    {
-        for (int i = 0; i < n; i++) BaseScene.Frame();
-    }
-
-    /// The world scene with both geese in play; the second goose kept away from the pond.
-    static Goose World()
-    {
-        Scene.Fresh();
-        ReInput.Setup();
-        RuntimeManager.Reset();
-        BaseScene.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(SceneList.baseScene);
-        Frames(5);
-        Loading.LoadWorld();
-        Frames(10);
-        GameManager.instance.ActivateAllGeese();
-        Frames(2);
-        GameManager.instance.allGeese[1].transform.position = new Vector3(3f, 0f, 3f);
-        return GameManager.instance.allGeese[0];
-    }
-
-    static void NoExceptions()
-    {
-        string[] thrown = Debug.lines.Where(l => l.StartsWith("Exception: ") && !l.Contains("Camera") && !l.Contains("InGameUI.Awake")).ToArray();
-        Assert.True(thrown.Length == 0, string.Join("\n", thrown.Take(3)));
-    }
-
     [Fact]
     public void GooseWalkingIntoThePondSwimsAndAPropUnderTheSurfaceFloatsUpAndDrifts()
     {
-        Goose goose = World();
+        Goose goose = Scene.World();
         Prop apple = WorldScene.lightProp;
         Vector3 sunk = WorldScene.pondPosition + new Vector3(1f, -0.2f, 0f);
         apple.transform.position = sunk;
         ReInput.players.GetPlayer(0).SetAxis(RewiredConsts.Action.Move_Y, -1f);
 
-        Frames(3);
+        Scene.Frames(3);
         Assert.True(apple.floaties.enabled);
         Assert.True(apple.floaties.floating);
         Assert.Equal(1f, apple.rb.drag);
-        Frames(10);
+        Scene.Frames(10);
         Assert.True(apple.transform.position.y > sunk.y + 0.3f);
         Assert.True(apple.transform.position.x > sunk.x);
 
         Assert.True(Engine.FramesUntil(() => goose.isSwimming, 150));
         Assert.Contains(WorldScene.pond, goose.gooseSwimmer.floatieZones);
         Assert.True(goose.gooseEngine.GetBool(GooseAnimationParameters.inWater));
-        Frames(20);
+        Scene.Frames(20);
         Assert.True(goose.gooseEngine.GetFloat(GooseAnimationParameters.swimmingness) > 0.5f);
-        NoExceptions();
+        Scene.NoExceptions();
     }
 
     [Fact]
     public void SwimmingStartsOnlyBelowTheSurfaceEndsOnLeavingAndAFallInSplashes()
     {
-        Goose goose = World();
+        Goose goose = Scene.World();
         Prop crate = WorldScene.heavyProp;
-        Frames(2);
+        Scene.Frames(2);
         // a prop that never entered water keeps its floaties off
         Assert.False(crate.floaties.enabled);
 
         // in the pond but only 0.15 under a surface at 0.3: touching, not swimming
         goose.transform.position = WorldScene.pondPosition + new Vector3(0f, 0.15f, 0f);
-        Frames(3);
+        Scene.Frames(3);
         Assert.Contains(WorldScene.pond, goose.gooseSwimmer.floatieZones);
         Assert.False(goose.isSwimming);
         goose.transform.position = WorldScene.pondPosition;
-        Frames(2);
+        Scene.Frames(2);
         Assert.True(goose.isSwimming, goose.transform.position + " " + goose.gooseSwimmer.floatieZones.Count + " " + goose.rb.velocity);
 
         // out of the pond the zone is dropped and swimming ends
         goose.transform.position = new Vector3(0f, 0f, 2f);
-        Frames(3);
+        Scene.Frames(3);
         Assert.Empty(goose.gooseSwimmer.floatieZones);
         Assert.False(goose.isSwimming);
 
         // falling into the water fast plays the splash
         goose.transform.position = WorldScene.pondPosition + new Vector3(0f, 0.35f, 0f);
-        Frames(2);
+        Scene.Frames(2);
         goose.rb.velocity = new Vector3(0f, -3f, 0f);
-        Frames(3);
+        Scene.Frames(3);
         Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Goose/FallInWater");
 
         // a prop floating up out of the pond leaves the zone: floaties off, drag restored
@@ -97,6 +68,6 @@ public class WaterTests
         Assert.True(Engine.FramesUntil(() => !crate.floaties.enabled, 300));
         Assert.False(crate.floaties.floating);
         Assert.Equal(0f, crate.rb.drag);
-        NoExceptions();
+        Scene.NoExceptions();
     }
 }

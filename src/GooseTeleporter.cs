@@ -16,7 +16,7 @@ public class GooseTeleporter
 
 	public void Update()
 	{
-		// Holding Teleport1 and Mode while double-pressing PreviousTeleport arms teleporting until
+		// Holding teleportUp and DebugSwitch while double-pressing teleportDown arms teleporting until
 		// the teleporter is discarded.
 		if (GameSettings.currentSettings.allowCheats && goose.player.GetButton((int)RewiredConsts.Action.teleportUp) && goose.player.GetButton((int)RewiredConsts.Action.DebugSwitch) && goose.player.GetButtonDoublePressDown((int)RewiredConsts.Action.teleportDown))
 		{

@@ -101,6 +101,7 @@ public class GooseTests
         Goose goose = Scene.World();
         Prop apple = WorldScene.lightProp;
         InReachOf(goose, apple.beakHandles[0].transform);
+        Assert.True(goose.isHighlightingItem);
 
         Scene.Press(RewiredConsts.Action.Beak);
         Assert.Same(apple, goose.holder.holding);

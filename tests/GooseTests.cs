@@ -138,19 +138,40 @@ public class GooseTests
         Assert.True(crate.propPhysics.isBeingDragged);
         Assert.Same(handle.rb, goose.GetComponent<ConfigurableJoint>().connectedBody);
 
-        // pulling back: the goose keeps facing the handle and backs away at the drag speed
+        // pulling back: the goose keeps facing the handle and backs away at the drag speed; the joint
+        // holds the handle within its limit of the goose's anchor, so the crate comes along
+        ConfigurableJoint joint = goose.GetComponent<ConfigurableJoint>();
+        float limit = joint.linearLimit.limit;
         Vector3 start = goose.transform.position;
+        Vector3 crateStart = crate.transform.position;
         P0.SetAxis(RewiredConsts.Action.Move_Y, -1f);
-        Scene.Frames(20);
+        for (int i = 0; i < 20; i++)
+        {
+            Scene.Frame();
+            Assert.True(Vector3.Distance(goose.transform.TransformPoint(joint.anchor), handle.transform.position) < limit + 0.001f);
+        }
         P0.SetAxis(RewiredConsts.Action.Move_Y, 0f);
         Assert.True(goose.transform.position.z < start.z - 0.3f);
-        Assert.True(Vector3.Angle(goose.transform.forward, Vector3.forward) < 5f);
+        Vector3 toHandle = handle.transform.position - goose.transform.position;
+        toHandle.y = 0f;
+        Assert.True(Vector3.Angle(goose.transform.forward, toHandle) < 5f);
+        Vector3 away = goose.transform.position - start;
+        away.y = 0f;
+        Assert.True(Vector3.Dot(crate.transform.position - crateStart, away.normalized) > 0.15f);
 
         Scene.Press(RewiredConsts.Action.Beak);
         Assert.False(goose.dragger.active);
         Assert.Null(handle.isBeingDraggedBy);
         Assert.False(crate.propPhysics.isBeingDragged);
         Assert.Null(goose.GetComponent<ConfigurableJoint>());
+
+        // released, the crate stays behind when the goose walks off sideways
+        Vector3 released = crate.transform.position;
+        P0.SetAxis(RewiredConsts.Action.Move_X, 1f);
+        Scene.Frames(30);
+        P0.SetAxis(RewiredConsts.Action.Move_X, 0f);
+        Assert.True(goose.transform.position.x > released.x + 0.5f);
+        Assert.True(crate.transform.position.x < released.x + 0.01f);
         Scene.NoExceptions();
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics queries and step (UnityEngine.Physics, RaycastHit, Collision, QueryTriggerInteraction): not the engine; casts hit nothing, a step moves bodies by their velocity and reports trigger overlaps.
+// Stand-in for the Unity engine's physics queries and step (UnityEngine.Physics, RaycastHit, Collision, QueryTriggerInteraction): not the engine; casts hit nothing, a step moves bodies by their velocity, lets joints hold their limits and reports trigger overlaps.
 using System;
 using System.Collections.Generic;
 
@@ -77,8 +77,9 @@ namespace UnityEngine
             return collider.ShapeClosestPoint(point, position, rotation, collider.transform.lossyScale);
         }
 
-        // One fixed step: every non-kinematic body moves by its velocity, then trigger overlaps
-        // that began or ended are reported with OnTriggerEnter / OnTriggerExit.
+        // One fixed step: every non-kinematic body moves by its velocity, joints pull their bodies back
+        // within their limits, then trigger overlaps that began or ended are reported with
+        // OnTriggerEnter / OnTriggerExit.
         public static void Simulate(float step)
         {
             foreach (Rigidbody body in Object.FindAllLive<Rigidbody>())
@@ -88,6 +89,7 @@ namespace UnityEngine
                     body.Step(step);
                 }
             }
+            Joint.Solve(step);
             UpdateTriggers();
         }
 

@@ -698,12 +698,16 @@ public static class WorldScene
         Transform root = canvasObject.transform;
         ui.overlayAnimator = Child("overlay", root, Vector3.zero).AddComponent<Animator>();
         ui.overlayToggler = ui.overlayAnimator.transform;
-        ui.settingsMenuParent = Child("settings menu parent", root, Vector3.zero).transform;
 
-        // pause menu: its parent is switched on when the game pauses
+        // pause menu: its parent is switched on when the game pauses; its animator moves between
+        // the pause menu and the settings menu (GoToPauseMenu, GoToOptionsMenu)
         GameObject pauseParent = Child("pause menu parent", root, Vector3.zero);
         pauseParent.SetActive(false);
         ui.pauseMenuAnimator = pauseParent.AddComponent<Animator>();
+        // the world's own settings menu, the pause menu's Settings entry (Back returns to the
+        // pause menu), built as the main menu's is
+        ui.settingsMenuParent = Child("settings menu parent", pauseParent.transform, Vector3.zero).transform;
+        BaseScene.BuildSettingsMenu(ui.settingsMenuParent, true);
         PauseMenu pause = Child("PauseMenu", pauseParent.transform, Vector3.zero).AddComponent<PauseMenu>();
         pause.pauseElements = new[] {
             Child("resume", pause.transform, Vector3.zero), Child("reset", pause.transform, Vector3.zero),

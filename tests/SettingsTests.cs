@@ -81,32 +81,36 @@ public class SettingsTests
         Scene.NoExceptions();
     }
 
+    /// In the world, the pause action, then the pause menu's Settings entry (third), then down to the given row.
+    static void OpenPauseSettings(int row)
+    {
+        Scene.Press(RewiredConsts.Action.pause);
+        MenuRig.Press(RewiredConsts.Action.DPadDown, 2);
+        Scene.Press(Accept);
+        Assert.True(InGameUI.instance.settingsMenu.enabled);
+        MenuRig.Press(RewiredConsts.Action.DPadDown, row);
+    }
+
     [Fact]
     public void GraphicsQualityOptionSetsPostProcessing()
     {
-        MenuRig.ToMainMenu();
-        // The world camera's post-processing, as WorldScene builds it (not updated: no world camera here).
-        GameObject cameraObject = new GameObject("Main Camera");
-        cameraObject.SetActive(false);
-        PostProcessLayer layer = cameraObject.AddComponent<PostProcessLayer>();
-        PostProcessVolume volume = cameraObject.AddComponent<PostProcessVolume>();
-        volume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
-        volume.profile.settings.Add(ScriptableObject.CreateInstance<AmbientOcclusion>());
-        PostProcessingManager post = cameraObject.AddComponent<PostProcessingManager>();
-        post.enabled = false;
-        post.postProcessVolume = volume;
-        post.postProcessLayer = layer;
-        cameraObject.SetActive(true);
+        Scene.World();
+        // The world camera's post-processing (WorldScene's), set for the start's highest quality.
+        PostProcessLayer layer = PostProcessingManager.instance.postProcessLayer;
+        PostProcessVolume volume = PostProcessingManager.instance.postProcessVolume;
         Assert.Equal(PostProcessLayer.Antialiasing.TemporalAntialiasing, layer.antialiasingMode);
 
-        MenuRig.OpenSettings(3);
+        OpenPauseSettings(3);
         MenuRig.Press(Left, 2);
         Scene.Press(Back);
+        Assert.True(InGameUI.instance.pauseMenu.enabled);
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Equal(PostProcessLayer.Antialiasing.None, layer.antialiasingMode);
         Assert.False(volume.enabled);
 
-        MenuRig.OpenSettings(3);
+        // Pause again to close the pause menu, then back in through Settings.
+        Scene.Press(RewiredConsts.Action.pause);
+        OpenPauseSettings(3);
         Scene.Press(Right);
         Scene.Press(Back);
         Assert.Equal(2, QualitySettings.GetQualityLevel());

@@ -32,6 +32,14 @@ public static class WorldScene
     /// <summary>The in-game UI's notice of a completed goal or a new checklist item.</summary>
     public static GoalPopUp goalPopUp;
 
+    /// <summary>
+    /// The goose model's scale: the goose's root is scaled to its model's units, as the game's goose
+    /// code takes for granted (Dragger's joint anchor and moved head collider are local points on it).
+    /// Its parts' local positions and collider sizes are in those units, so they sit where they would
+    /// at scale 1.
+    /// </summary>
+    public const float gooseScale = 0.1f;
+
     /// <summary>Where the light prop starts: two steps ahead of where the geese spawn.</summary>
     public static readonly Vector3 lightPropPosition = new Vector3(0f, 0.1f, 2f);
     /// <summary>Where the geese spawn (the area's GooseSpawn), facing +z.</summary>
@@ -179,13 +187,16 @@ public static class WorldScene
         go.SetActive(false);
         go.layer = LayerMask.NameToLayer("Player");
         go.transform.position = spawnPosition;
+        go.transform.localScale = Vector3.one * gooseScale;
+        // A local point on the goose given in metres, turned into the model's units.
+        Vector3 L(float x, float y, float z) { return new Vector3(x, y, z) / gooseScale; }
 
         Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.interpolation = RigidbodyInterpolation.Interpolate;
         CapsuleCollider body = go.AddComponent<CapsuleCollider>();
-        body.center = new Vector3(0f, 0.25f, 0f);
-        body.radius = 0.2f;
-        body.height = 0.5f;
+        body.center = L(0f, 0.25f, 0f);
+        body.radius = 0.2f / gooseScale;
+        body.height = 0.5f / gooseScale;
         Animator animator = go.AddComponent<Animator>();
         animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "goose" };
         go.AddComponent<AimIK>();
@@ -194,16 +205,16 @@ public static class WorldScene
         go.AddComponent<VisionTarget>();
 
         // neck and head: the beak (holdParent) sits under the head, the head collider beside it
-        Transform neck = Child("neck", go.transform, new Vector3(0f, 0.25f, 0.1f)).transform;
-        Transform head = Child("head", neck, new Vector3(0f, 0.2f, 0.1f)).transform;
-        Transform beak = Child("beak", head, new Vector3(0f, 0f, 0.15f)).transform;
+        Transform neck = Child("neck", go.transform, L(0f, 0.25f, 0.1f)).transform;
+        Transform head = Child("head", neck, L(0f, 0.2f, 0.1f)).transform;
+        Transform beak = Child("beak", head, L(0f, 0f, 0.15f)).transform;
         beak.gameObject.AddComponent<Grasper>();
         GameObject headCollider = Child("head collider", head, Vector3.zero);
-        headCollider.AddComponent<SphereCollider>().radius = 0.08f;
+        headCollider.AddComponent<SphereCollider>().radius = 0.08f / gooseScale;
         HearAtDistance hear = Child("honk hearing", head, Vector3.zero).AddComponent<HearAtDistance>();
         hear.distance = 6f;
-        Transform behindNeck = Child("behind neck", neck, new Vector3(0f, 0f, -0.1f)).transform;
-        GameObject lookTarget = Child("look target", go.transform, new Vector3(0f, 0.5f, 1f));
+        Transform behindNeck = Child("behind neck", neck, L(0f, 0f, -0.1f)).transform;
+        GameObject lookTarget = Child("look target", go.transform, L(0f, 0.5f, 1f));
         GameObject highlight = Child("target highlight", assets, Vector3.zero);
         GameObject poseHighlight = Child("pose highlight", go.transform, Vector3.zero);
         ParticleAligner aligner = Child("coop strain", go.transform, Vector3.zero).AddComponent<ParticleAligner>();

@@ -139,7 +139,8 @@ public class GooseTests
         Assert.Same(handle.rb, goose.GetComponent<ConfigurableJoint>().connectedBody);
 
         // pulling back: the goose keeps facing the handle and backs away at the drag speed; the joint
-        // holds the handle within its limit of the goose's anchor, so the crate comes along
+        // holds the handle within its limit of the goose's anchor, so the crate comes along, dragged
+        // along the ground rather than hauled up
         ConfigurableJoint joint = goose.GetComponent<ConfigurableJoint>();
         float limit = joint.linearLimit.limit;
         Vector3 start = goose.transform.position;
@@ -149,6 +150,7 @@ public class GooseTests
         {
             Scene.Frame();
             Assert.True(Vector3.Distance(goose.transform.TransformPoint(joint.anchor), handle.transform.position) < limit + 0.001f);
+            Assert.True(handle.transform.position.y < 1f);
         }
         P0.SetAxis(RewiredConsts.Action.Move_Y, 0f);
         Assert.True(goose.transform.position.z < start.z - 0.3f);

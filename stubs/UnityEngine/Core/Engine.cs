@@ -67,7 +67,7 @@ namespace UnityEngine
                     if (inv.repeat > 0f) inv.at += inv.repeat; else mb.invocations.Remove(inv);
                     Messages.Call(mb, inv.method);
                 }
-            });
+            }, includeDisabled: true);
             ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.Ready()) c.Advance(); }, includeDisabled: true);
             RunPendingStarts();
             ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "LateUpdate"); });

@@ -29,6 +29,7 @@ static class Scene
     static void NewProcess(string saveFolder)
     {
         Engine.Reset();
+        UnityEngine.Random.InitState(1);
         Debug.lines.Clear();
         ResetStatics();
         ReInput.Setup();

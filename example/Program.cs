@@ -62,19 +62,12 @@ public static class Program
         {
             case "wait":
                 if (words.Length != 2 || !int.TryParse(words[1], out frames)) { error = "expected: wait FRAMES"; return null; }
-                return () => Frames(frames);
+                return () => BaseScene.Frames(frames);
             case "press":
                 if (words.Length < 2 || words.Length > 3) { error = "expected: press ACTION [player]"; return null; }
                 if (!Action(words[1], out actionId, out error)) return null;
                 if (words.Length == 3 && !int.TryParse(words[2], out player)) { error = "bad player: " + words[2]; return null; }
-                return () =>
-                {
-                    Player p = ReInput.players.GetPlayer(player);
-                    p.SetButton(actionId, true);
-                    BaseScene.Frame();
-                    p.SetButton(actionId, false);
-                    BaseScene.Frame();
-                };
+                return () => BaseScene.Press(actionId, player);
             case "hold":
                 if (words.Length < 4 || words.Length > 5 || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) || !int.TryParse(words[3], out frames))
                 {
@@ -83,14 +76,7 @@ public static class Program
                 }
                 if (!Action(words[1], out actionId, out error)) return null;
                 if (words.Length == 5 && !int.TryParse(words[4], out player)) { error = "bad player: " + words[4]; return null; }
-                return () =>
-                {
-                    Player p = ReInput.players.GetPlayer(player);
-                    p.SetAxis(actionId, value);
-                    Frames(frames);
-                    p.SetAxis(actionId, 0f);
-                    BaseScene.Frame();
-                };
+                return () => BaseScene.Hold(actionId, value, frames, player);
             default:
                 error = "unknown step '" + words[0] + "' (expected press, hold or wait)";
                 return null;
@@ -124,10 +110,5 @@ public static class Program
             : "at " + goose.transform.position + (goose.holder.holding ? ", holding " + goose.holder.holding.name : ", holding nothing");
         if (state != lastGoose) Console.WriteLine("  goose 1: " + state);
         lastGoose = state;
-    }
-
-    static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++) BaseScene.Frame();
     }
 }

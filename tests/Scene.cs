@@ -78,10 +78,7 @@ static class Scene
     /// Runs one frame, then the animation clip events the animators were asked for.
     public static void Frame() => BaseScene.Frame();
 
-    public static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++) BaseScene.Frame();
-    }
+    public static void Frames(int count) => BaseScene.Frames(count);
 
     /// Runs frames until the condition holds or the limit is reached; returns whether it holds.
     public static bool FramesUntil(Func<bool> condition, int limit = 1000)
@@ -91,24 +88,10 @@ static class Scene
     }
 
     /// The action's button goes down for one frame, then up (two frames run).
-    public static void Press(int actionId, int player = 0)
-    {
-        Player p = ReInput.players.GetPlayer(player);
-        p.SetButton(actionId, true);
-        Frame();
-        p.SetButton(actionId, false);
-        Frame();
-    }
+    public static void Press(int actionId, int player = 0) => BaseScene.Press(actionId, player);
 
     /// The action is held at value (an axis, or 1 for a button) for the given frames, then released (one more frame).
-    public static void Hold(int actionId, float value, int frames, int player = 0)
-    {
-        Player p = ReInput.players.GetPlayer(player);
-        p.SetAxis(actionId, value);
-        Frames(frames);
-        p.SetAxis(actionId, 0f);
-        Frame();
-    }
+    public static void Hold(int actionId, float value, int frames, int player = 0) => BaseScene.Hold(actionId, value, frames, player);
 
     /// From the splash screens through the main menu (Begin, one player) into a save slot, until the world is loaded.
     public static void IntoWorld(int slot = 0)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -41,7 +40,6 @@ public static class Program
         string saveFolder = Path.Combine(AppContext.BaseDirectory, "save");
         Directory.CreateDirectory(saveFolder);
         Application.persistentDataPath = saveFolder;
-        ReInput.Setup();
         BaseScene.Register();
         SceneManager.LoadScene(SceneList.baseScene);
 

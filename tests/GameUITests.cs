@@ -127,32 +127,33 @@ public class GameUITests
     }
 
     [Fact]
-    public void CheatsChangeGameSpeedRaptureAndTeleportOnlyWhenAllowed()
+    public void CheatKeysChangeGameSpeedRaptureAndTeleportOnlyWhenAllowed()
     {
         foreach (bool allowed in new[] { false, true })
         {
-            Goose goose = Scene.World(atMenu: () => BaseManager.instance.gameSettings.allowCheats = allowed);
+            // The example's settings are a development build's, with cheats allowed.
+            Goose goose = Scene.World(atMenu: () => { if (!allowed) BaseManager.instance.gameSettings.allowCheats = false; });
             // the next point after the first, where the goose starts
             TeleportPoint point = GameCollections.Instance.allTeleportPoints[1];
             Brain brain = GameCollections.Instance.allBrains[0];
-            Player system = ReInput.players.GetPlayer("System");
+            Keyboard keys = ReInput.controllers.Keyboard;
 
-            system.SetButton(RewiredConsts.Action.turbo, true);
+            keys.SetElement((int)KeyboardKeyCode.F1, 1f);
             Scene.Frames(2);
             Assert.Equal(allowed ? 8f : 1f, Time.timeScale);
-            system.SetButton(RewiredConsts.Action.turbo, false);
+            keys.SetElement((int)KeyboardKeyCode.F1, 0f);
             Scene.Frames(1);
             Assert.Equal(1f, Time.timeScale);
-            Scene.Press(RewiredConsts.Action.slowmo, ReInput.SystemPlayerId);
+            Scene.Tap(keys, (int)KeyboardKeyCode.F2);
             Assert.Equal(allowed ? 0.1f : 1f, Time.timeScale);
-            Scene.Press(RewiredConsts.Action.slowmo, ReInput.SystemPlayerId);
+            Scene.Tap(keys, (int)KeyboardKeyCode.F2);
             Assert.Equal(allowed ? 0f : 1f, Time.timeScale);
             Time.timeScale = 1f;
 
-            Scene.Press(RewiredConsts.Action.rapture, ReInput.SystemPlayerId);
+            Scene.Tap(keys, (int)KeyboardKeyCode.F5);
             Assert.Equal(!allowed, brain.gameObject.activeSelf);
 
-            Scene.Press(RewiredConsts.Action.teleportUp);
+            Scene.Tap(keys, (int)KeyboardKeyCode.F6);
             Assert.Equal(allowed, Vector3.Distance(goose.transform.position, point.transform.position) < 0.5f);
             Scene.NoExceptions();
         }

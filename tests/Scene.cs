@@ -32,7 +32,7 @@ static class Scene
         UnityEngine.Random.InitState(1);
         Debug.lines.Clear();
         ResetStatics();
-        ReInput.Setup();
+        ReInput.Reset();
         FMODUnity.RuntimeManager.Reset();
         ControllerSorter.playerControlDetails = new[] { new PlayerControlDetails(0), new PlayerControlDetails(1) };
         QualitySettings.SetQualityLevel(5);

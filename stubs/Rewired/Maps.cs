@@ -1,5 +1,6 @@
 // Stand-in for the Rewired input library's maps (ControllerMap, ActionElementMap, ControllerMapSaveData)
-// and its default maps: not Rewired. A map's XML (ToXmlString) loads back through AddMapFromXml.
+// and its default maps, made from the Input Manager's setup: not Rewired. A map's XML (ToXmlString)
+// loads back through AddMapFromXml.
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -216,114 +217,26 @@ namespace Rewired
         }
     }
 
-    // The input setup's default maps, by controller type, map category and layout (names as in the
-    // game's RewiredConsts); the system player has only the keyboard debug map.
+    // The Input Manager's maps, made into controller maps: one for a controller type, category and
+    // layout, built afresh each time it is asked for.
     internal static class DefaultMaps
     {
-        sealed class Binding
-        {
-            public string action;
-            public int element;
-            public AxisRange range;
-            public Pole pole;
-        }
-
-        sealed class Definition
-        {
-            public ControllerType type;
-            public string category;
-            public string layout;
-            public bool enabled;
-            public bool system;
-            public Binding[] bindings;
-        }
-
-        static Binding B(string action, int element, Pole pole = Pole.Positive)
-        {
-            return new Binding { action = action, element = element, range = AxisRange.Full, pole = pole };
-        }
-
-        static Binding K(string action, KeyboardKeyCode key, Pole pole = Pole.Positive)
-        {
-            return B(action, (int)key, pole);
-        }
-
-        static Definition D(ControllerType type, string category, bool enabled, params Binding[] bindings)
-        {
-            return new Definition { type = type, category = category, layout = "Default", enabled = enabled, bindings = bindings };
-        }
-
-        static readonly Definition[] definitions =
-        {
-            D(ControllerType.Keyboard, "Default", true,
-                K("Move_X", KeyboardKeyCode.D), K("Move_X", KeyboardKeyCode.A, Pole.Negative),
-                K("Move_Y", KeyboardKeyCode.W), K("Move_Y", KeyboardKeyCode.S, Pole.Negative),
-                K("Beak", KeyboardKeyCode.Space), K("Honk", KeyboardKeyCode.Q), K("Crouch", KeyboardKeyCode.LeftControl),
-                K("FlapAxis", KeyboardKeyCode.E), K("Run", KeyboardKeyCode.LeftShift),
-                K("ZoomIn", KeyboardKeyCode.Z), K("Camera", KeyboardKeyCode.X)),
-            D(ControllerType.Keyboard, "ui", true,
-                K("UIConfirm", KeyboardKeyCode.Return), K("UIBack", KeyboardKeyCode.Backspace), K("UITertiary", KeyboardKeyCode.R),
-                K("pause", KeyboardKeyCode.P), K("goals", KeyboardKeyCode.Tab), K("Esc", KeyboardKeyCode.Escape),
-                K("DPadUp", KeyboardKeyCode.UpArrow), K("DPadDown", KeyboardKeyCode.DownArrow),
-                K("DPadLeft", KeyboardKeyCode.LeftArrow), K("DPadRight", KeyboardKeyCode.RightArrow)),
-            new Definition { type = ControllerType.Keyboard, category = "debug", layout = "debug", enabled = true, system = true, bindings = new[] {
-                K("turbo", KeyboardKeyCode.F1), K("slowmo", KeyboardKeyCode.F2), K("Plus", KeyboardKeyCode.F3),
-                K("Minus", KeyboardKeyCode.F4), K("rapture", KeyboardKeyCode.F5) } },
-            D(ControllerType.Mouse, "Default", true, B("MouseMove", 3), B("Honk", 4)),
-            D(ControllerType.Mouse, "ui", true, B("UIScroll", 2)),
-            D(ControllerType.Joystick, "Default", true,
-                B("Beak", 12), B("Honk", 4), B("Run", 5), B("Crouch", 7), B("FlapAxis", 11), B("ZoomIn", 10), B("Camera", 8)),
-            D(ControllerType.Joystick, "ui", true,
-                B("pause", 15), B("goals", 14), B("UITertiary", 7),
-                B("DPadUp", 19), B("DPadRight", 20), B("DPadDown", 21), B("DPadLeft", 22),
-                B("UIStickX", 0), B("UIStickY", 1)),
-            D(ControllerType.Joystick, "uiYesNoDefault", true, B("UIConfirm", 4), B("UIBack", 5)),
-            D(ControllerType.Joystick, "uiYesNoSwapped", false, B("UIConfirm", 5), B("UIBack", 4)),
-            D(ControllerType.Joystick, "donotrebind", true, B("Dummy", 15), B("Dummy", 14)),
-            D(ControllerType.Joystick, "uiRStick", false, B("UIStickX", 2), B("UIStickY", 3)),
-            D(ControllerType.Joystick, "moveStickL", true, B("Move_X", 0), B("Move_Y", 1)),
-            D(ControllerType.Joystick, "moveStickR", false, B("Move_X", 2), B("Move_Y", 3)),
-        };
-
-        static ControllerMap Build(Definition definition, int index, Controller controller)
-        {
-            ControllerMap map = ControllerMap.New(definition.type, controller,
-                ReInput.CategoryId(definition.category), ReInput.LayoutId(definition.type, definition.layout));
-            map.sourceMapId = index;
-            map.enabled = definition.enabled;
-            foreach (Binding binding in definition.bindings)
-            {
-                int actionId = ReInput.ActionId(binding.action);
-                if (actionId >= 0) map.CreateElementMap(actionId, binding.element, binding.range, binding.pole);
-            }
-            return map;
-        }
-
         public static ControllerMap Create(ControllerType type, Controller controller, int categoryId, int layoutId)
         {
+            InputManager.MapDefinition[] definitions = ReInput.mapDefinitions;
             for (int i = 0; i < definitions.Length; i++)
             {
-                Definition definition = definitions[i];
-                if (definition.type == type && ReInput.CategoryId(definition.category) == categoryId
-                    && ReInput.LayoutId(type, definition.layout) == layoutId)
+                InputManager.MapDefinition definition = definitions[i];
+                if (definition.controllerType != type || definition.categoryId != categoryId || definition.layoutId != layoutId) continue;
+                ControllerMap map = ControllerMap.New(type, controller, categoryId, layoutId);
+                map.sourceMapId = i;
+                foreach (InputManager.ElementBinding binding in definition.bindings)
                 {
-                    return Build(definition, i, controller);
+                    map.CreateElementMap(binding.actionId, binding.elementIdentifierId, binding.axisRange, binding.axisContribution);
                 }
+                return map;
             }
             return null;
-        }
-
-        public static List<ControllerMap> CreateAll(Controller controller, bool systemPlayer)
-        {
-            List<ControllerMap> maps = new List<ControllerMap>();
-            for (int i = 0; i < definitions.Length; i++)
-            {
-                if (definitions[i].type == controller.type && definitions[i].system == systemPlayer)
-                {
-                    maps.Add(Build(definitions[i], i, controller));
-                }
-            }
-            return maps;
         }
     }
 }

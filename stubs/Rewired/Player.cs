@@ -26,12 +26,14 @@ namespace Rewired
 
         public int id { get; private set; }
         internal string name { get; private set; }
+        internal InputManager.MapLoad[] defaultMaps { get; private set; }
         public ControllerHelper controllers { get; private set; }
 
-        internal Player(int id, string name)
+        internal Player(int id, string name, InputManager.MapLoad[] defaultMaps)
         {
             this.id = id;
             this.name = name;
+            this.defaultMaps = defaultMaps;
             controllers = new ControllerHelper(this);
             foreach (int actionId in ReInput.actions.Keys) states[actionId] = new ActionState();
         }
@@ -378,10 +380,15 @@ namespace Rewired
                     }
                 }
 
+                // The player's default maps for the controller's type, enabled or not as the setup says.
                 internal void LoadDefaultMaps(Controller controller)
                 {
-                    foreach (ControllerMap map in DefaultMaps.CreateAll(controller, player.id == ReInput.SystemPlayerId))
+                    foreach (InputManager.MapLoad load in player.defaultMaps)
                     {
+                        if (load.controllerType != controller.type) continue;
+                        ControllerMap map = DefaultMaps.Create(load.controllerType, controller, load.categoryId, load.layoutId);
+                        if (map == null) continue;
+                        map.enabled = load.enabled;
                         Replace(map);
                     }
                 }

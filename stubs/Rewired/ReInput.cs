@@ -1,9 +1,9 @@
 // Stand-in for the Rewired input library's ReInput (players, controllers, mapping, events): not Rewired.
-// Its input setup is built on first use, or again by ReInput.Setup(): the system player, players 0 and 1,
-// the actions of the game's RewiredConsts.Action, a keyboard, a mouse and the default maps.
+// It is ready once the scene's Input Manager has started it with the game's input setup: the players
+// (each with its default maps), the actions and their behaviours, the map categories, the layouts and
+// the maps; a keyboard and a mouse are plugged in.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace Rewired
 {
@@ -12,6 +12,7 @@ namespace Rewired
         public const int SystemPlayerId = 9999999;
 
         static bool ready;
+        static InputManager setup;
         internal static readonly Dictionary<int, InputAction> actions = new Dictionary<int, InputAction>();
         internal static readonly List<InputBehavior> behaviors = new List<InputBehavior>();
         internal static readonly List<InputMapper> runningMappers = new List<InputMapper>();
@@ -25,93 +26,76 @@ namespace Rewired
         public static ControllerHelper controllers { get; private set; }
         public static MappingHelper mapping { get; private set; }
 
-        public static bool isReady { get { Ensure(); return ready; } }
+        public static bool isReady { get { return ready; } }
 
         static ReInput()
         {
             players = new PlayerHelper();
             controllers = new ControllerHelper();
             mapping = new MappingHelper();
+            controllers.Reset();
         }
 
-        internal static void Ensure()
-        {
-            if (!ready) Build();
-        }
-
-        // Stand-in only: builds the input setup afresh (players, actions, keyboard, mouse, default maps),
-        // dropping joysticks, rebinds and every event listener. Tests call it to start clean; without
-        // it the setup is built on first use.
-        public static void Setup()
+        // Stand-in only: the library as a new process starts it: not ready (no Input Manager has woken),
+        // no players, no joysticks, no event listeners. Tests call it to start clean.
+        public static void Reset()
         {
             ControllerConnectedEvent = null;
             ControllerPreDisconnectEvent = null;
             InitializedEvent = null;
             PreShutDownEvent = null;
             controllers.ClearListeners();
+            ready = false;
+            setup = null;
             Build();
+        }
+
+        // The Input Manager hands in its setup as it wakes.
+        internal static void Initialize(InputManager manager)
+        {
+            setup = manager;
+            ready = true;
+            Build();
+            if (InitializedEvent != null) InitializedEvent();
         }
 
         static void Build()
         {
-            ready = true;
             runningMappers.Clear();
             actions.Clear();
-            Type actionConsts = GameConstType("Action");
-            if (actionConsts != null)
-            {
-                foreach (FieldInfo field in actionConsts.GetFields(BindingFlags.Public | BindingFlags.Static))
-                {
-                    if (!field.IsLiteral || field.FieldType != typeof(int)) continue;
-                    InputAction action = new InputAction();
-                    action.id = (int)field.GetValue(null);
-                    action.name = field.Name;
-                    action.descriptiveName = field.Name;
-                    Dev.ActionIdFieldInfo info = field.GetCustomAttribute<Dev.ActionIdFieldInfo>();
-                    if (info != null)
-                    {
-                        action.descriptiveName = info.friendlyName;
-                        action.behaviorId = info.categoryName == "ui" ? 1 : 0;
-                    }
-                    actions[action.id] = action;
-                }
-            }
-
             behaviors.Clear();
-            behaviors.Add(new InputBehavior { id = 0, buttonRepeatDelay = 0.5f, buttonRepeatRate = 10f });
-            behaviors.Add(new InputBehavior { id = 1, buttonRepeatDelay = 0.5f, buttonRepeatRate = 10f });
-
+            if (setup != null)
+            {
+                foreach (InputAction action in setup.actions) actions[action.id] = action;
+                behaviors.AddRange(setup.behaviors);
+            }
             controllers.Reset();
             players.Reset();
         }
 
-        // The game's generated constants (RewiredConsts.Action, .Category, .Layout+Keyboard) name the
-        // ids of the input setup; the stand-in reads its setup from them.
-        internal static Type GameConstType(string name)
+        internal static InputManager.MapDefinition[] mapDefinitions
         {
-            return Type.GetType("RewiredConsts." + name + ", Assembly-CSharp");
-        }
-
-        internal static int ConstId(string typeName, string name)
-        {
-            Type type = GameConstType(typeName);
-            if (type == null) return -1;
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
-            {
-                if (field.IsLiteral && field.FieldType == typeof(int) && string.Equals(field.Name, name, StringComparison.OrdinalIgnoreCase))
-                    return (int)field.GetValue(null);
-            }
-            return -1;
+            get { return setup != null ? setup.maps : new InputManager.MapDefinition[0]; }
         }
 
         internal static int CategoryId(string name)
         {
-            return ConstId("Category", name);
+            if (setup == null) return -1;
+            foreach (InputManager.MapCategory category in setup.mapCategories)
+            {
+                if (string.Equals(category.name, name, StringComparison.OrdinalIgnoreCase)) return category.id;
+            }
+            return -1;
         }
 
         internal static int LayoutId(ControllerType type, string name)
         {
-            return ConstId("Layout+" + type, name);
+            if (setup == null) return -1;
+            foreach (InputManager.Layout layout in setup.layouts)
+            {
+                if (layout.controllerType == type && string.Equals(layout.name, name, StringComparison.OrdinalIgnoreCase)) return layout.id;
+            }
+            return -1;
         }
 
         internal static int ActionId(string name)
@@ -140,26 +124,24 @@ namespace Rewired
             internal void Reset()
             {
                 all.Clear();
-                all.Add(new Player(SystemPlayerId, "System"));
-                all.Add(new Player(0, "Player0"));
-                all.Add(new Player(1, "Player1"));
-                foreach (Player player in all)
+                if (setup == null) return;
+                foreach (InputManager.PlayerDefinition definition in setup.players)
                 {
+                    Player player = new Player(definition.id, definition.name, definition.defaultMaps);
+                    all.Add(player);
                     player.controllers.maps.LoadDefaultMaps(ControllerType.Keyboard);
                     player.controllers.maps.LoadDefaultMaps(ControllerType.Mouse);
+                    if (definition.assignKeyboard) player.controllers.AddController(controllers.Keyboard, false);
+                    if (definition.assignMouse) player.controllers.AddController(controllers.Mouse, false);
                 }
-                all[0].controllers.AddController(controllers.Keyboard, false);
-                all[1].controllers.AddController(controllers.Keyboard, false);
-                all[1].controllers.AddController(controllers.Mouse, false);
             }
 
-            internal IEnumerable<Player> All { get { Ensure(); return all; } }
+            internal IEnumerable<Player> All { get { return all; } }
 
-            public int playerCount { get { Ensure(); return all.Count - 1; } }
+            public int playerCount { get { return all.FindAll(p => p.id != SystemPlayerId).Count; } }
 
             public Player GetPlayer(int playerId)
             {
-                Ensure();
                 foreach (Player player in all)
                 {
                     if (player.id == playerId) return player;
@@ -169,7 +151,6 @@ namespace Rewired
 
             public Player GetPlayer(string name)
             {
-                Ensure();
                 foreach (Player player in all)
                 {
                     if (player.name == name) return player;
@@ -179,7 +160,6 @@ namespace Rewired
 
             public IList<Player> GetPlayers(bool includeSystemPlayer = false)
             {
-                Ensure();
                 List<Player> result = new List<Player>();
                 foreach (Player player in all)
                 {
@@ -197,8 +177,8 @@ namespace Rewired
             Keyboard keyboard;
             Mouse mouse;
 
-            public Keyboard Keyboard { get { Ensure(); return keyboard; } }
-            public Mouse Mouse { get { Ensure(); return mouse; } }
+            public Keyboard Keyboard { get { return keyboard; } }
+            public Mouse Mouse { get { return mouse; } }
 
             internal void ClearListeners()
             {
@@ -215,17 +195,15 @@ namespace Rewired
                 all.Add(mouse);
             }
 
-            public Controller[] Controllers { get { Ensure(); return all.ToArray(); } }
+            public Controller[] Controllers { get { return all.ToArray(); } }
 
             public Controller[] GetControllers(ControllerType type)
             {
-                Ensure();
                 return all.FindAll(c => c.type == type).ToArray();
             }
 
             public Controller GetController(ControllerType type, int controllerId)
             {
-                Ensure();
                 return all.Find(c => c.type == type && c.id == controllerId);
             }
 
@@ -258,7 +236,6 @@ namespace Rewired
             // would; then raises ControllerConnectedEvent.
             public Joystick ConnectJoystick(string hardwareName, Guid hardwareTypeGuid, bool ps4Extension = false)
             {
-                Ensure();
                 int id = 0;
                 while (GetController(ControllerType.Joystick, id) != null) id++;
                 Joystick joystick = new Joystick(id, hardwareName, hardwareTypeGuid, ps4Extension);
@@ -287,20 +264,17 @@ namespace Rewired
         {
             public InputAction GetAction(int actionId)
             {
-                Ensure();
                 InputAction action;
                 return actions.TryGetValue(actionId, out action) ? action : null;
             }
 
             public ControllerMap GetControllerMapInstance(Controller controller, int categoryId, int layoutId)
             {
-                Ensure();
                 return DefaultMaps.Create(controller.type, controller, categoryId, layoutId);
             }
 
             public JoystickMap GetJoystickMapInstance(Guid hardwareGuid, int categoryId, int layoutId)
             {
-                Ensure();
                 JoystickMap map = (JoystickMap)DefaultMaps.Create(ControllerType.Joystick, null, categoryId, layoutId);
                 if (map != null) map.hardwareGuid = hardwareGuid;
                 return map;
@@ -308,7 +282,6 @@ namespace Rewired
 
             public ControllerTemplateMap GetControllerTemplateMapInstance(Guid templateGuid, int categoryId, int layoutId)
             {
-                Ensure();
                 if (templateGuid != GamepadTemplate.typeGuid) return null;
                 ControllerMap joystickMap = DefaultMaps.Create(ControllerType.Joystick, null, categoryId, layoutId);
                 if (joystickMap == null) return null;
@@ -348,14 +321,14 @@ namespace Rewired
     public class InputAction
     {
         public int id;
-        internal string name;
-        internal string descriptiveName;
-        internal int behaviorId;
+        public string name;
+        public string descriptiveName;
+        public int behaviorId;
     }
 
     public class InputBehavior
     {
-        internal int id;
+        public int id;
         public float buttonRepeatDelay;
         public float buttonRepeatRate;
     }

@@ -133,6 +133,8 @@ public static class WorldScene
         BuildZonesAndAmbience(gameManager);
         goalManager.speedyGoalTimer = BuildSpeedyGoalTimer();
         BuildSigns(goalManager.speedyGoalTimer);
+        BuildOwl();
+        BuildHonkHint();
 
         // Where the cheat teleport sends a goose, in order: the garden, then the high street.
         Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = spawnPosition; });
@@ -662,6 +664,57 @@ public static class WorldScene
         });
     }
 
+    /// <summary>The owl's animator, whose clips FinishAnimations plays, and the message they bring up and take away.</summary>
+    static Animator owlAnimator;
+    static GameObject owlMessage;
+
+    /// <summary>
+    /// The owl that shows the teaching messages: its animator, and under it the message (hidden
+    /// until the show clip brings it up) with its text.
+    /// </summary>
+    static void BuildOwl()
+    {
+        Create<Owl>("Owl", null, o => {
+            owlAnimator = o.gameObject.AddComponent<Animator>();
+            owlMessage = Child("teaching message", o.transform, Vector3.zero);
+            owlMessage.SetActive(false);
+            o.textField = Text("text", owlMessage.transform);
+            o.defaultDuration = 5f;
+        });
+    }
+
+    /// <summary>
+    /// The honk hint: a switch that the first goose's start pecks (XToHonkSwitchTrigger), whose
+    /// teaching message tells the honk button; keyboard players get one that tells the mouse's move
+    /// too.
+    /// </summary>
+    static void BuildHonkHint()
+    {
+        PeckSwitch hint = BuildSwitch("honk hint", new Vector3(0f, -5f, 2f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            TeachingSwitchEffect teaching = go.AddComponent<TeachingSwitchEffect>();
+            teaching.textKey = "TEACH_HONK";
+            teaching.keyboardOnlyTextKey = "TEACH_HONK_KEYBOARD";
+        }, peck => { peck.notForGoose = true; });
+        Create<XToHonkSwitchTrigger>("honk hint trigger", null, t => { t.switchReference.directReference = hint; });
+    }
+
+    /// <summary>
+    /// Plays the world's animation clips that the game waits for, as the animator would: the owl's
+    /// show clip brings its message up, its stop clip takes it away.
+    /// </summary>
+    public static void FinishAnimations()
+    {
+        if (owlAnimator == null) return;
+        if (owlAnimator.GetBool("ShowTeachMessage")) {
+            owlAnimator.ResetTrigger("ShowTeachMessage");
+            owlMessage.SetActive(true);
+        }
+        if (owlAnimator.GetBool("StopTeachMessage")) {
+            owlAnimator.ResetTrigger("StopTeachMessage");
+            owlMessage.SetActive(false);
+        }
+    }
+
     static Job BuildJob(string name, Transform parent)
     {
         return Create<Job>(name, parent, j => {
@@ -846,6 +899,7 @@ public static class WorldScene
         go.SetActive(false);
         ControllerDiagramManager manager = go.AddComponent<ControllerDiagramManager>();
         manager.singlePlayerTitle = "CONTROLS_TITLE";
+        manager.titlesByActivePlayer = new[] { "READYMENU_P1", "READYMENU_P2" };
         manager.titleText = Text("title", go.transform);
         KeyboardMouseDiagram keyboard = Child("keyboardDiagram", go.transform, Vector3.zero).AddComponent<KeyboardMouseDiagram>();
         foreach (string button in new[] { "leftMouseButton", "rightMouseButton", "middleMouseButton" }) {
@@ -853,14 +907,54 @@ public static class WorldScene
             SetField(action, "actionLabel", Text("label", action.transform));
             SetField(keyboard, button, action);
         }
+        SetField(keyboard, "keyboardMouseDiagramActions", BuildKeyRows(keyboard.transform));
         SetField(manager, "keyboardDiagram", keyboard);
         foreach (string field in new[] { "switchScreenDiagram", "switchJoyconsDiagram", "switchSingleJoyconLDiagram",
             "switchSingleJoyconRDiagram", "switchProDiagram", "ds4Diagram", "xboxDiagram" }) {
             ControllerDiagram diagram = Child(field, go.transform, Vector3.zero).AddComponent<ControllerDiagram>();
-            SetField(diagram, "dynamicDiagram", Child("dynamic", diagram.transform, Vector3.zero));
+            GameObject dynamic = Child("dynamic", diagram.transform, Vector3.zero);
+            SetField(diagram, "dynamicDiagram", dynamic);
+            BuildPadButtons(diagram, dynamic.transform);
             SetField(manager, field, diagram);
         }
         go.SetActive(true);
+    }
+
+    /// <summary>
+    /// A pad picture's buttons: a labelled part for each button the picture has, under its dynamic
+    /// part; the picture shows and labels those the player's maps bind.
+    /// </summary>
+    static void BuildPadButtons(ControllerDiagram diagram, Transform dynamic)
+    {
+        foreach (FieldInfo f in typeof(ControllerDiagram).GetFields()) {
+            if (f.FieldType != typeof(ControllerDiagramAction)) continue;
+            ControllerDiagramAction button = Child(f.Name, dynamic, Vector3.zero).AddComponent<ControllerDiagramAction>();
+            SetField(button, "actionLabel", Text("label", button.transform));
+            f.SetValue(diagram, button);
+        }
+    }
+
+    /// <summary>
+    /// The keyboard picture's key rows: one for each gameplay action with a control tag, its name
+    /// and the keys bound to it.
+    /// </summary>
+    static KeyboardMouseDiagramAction[] BuildKeyRows(Transform keyboard)
+    {
+        string[] tags = { "<moveStickButton>", "<runButton>", "<useButton>", "<honkButton>", "<crouchButton>", "<flapButton>",
+            "<zoomOutButton>", "<zoomInButton>", "<goalsButton>", "<pauseButton>", "<mouseMoveButton>" };
+        KeyboardMouseDiagramAction[] rows = new KeyboardMouseDiagramAction[tags.Length];
+        for (int i = 0; i < tags.Length; i++) {
+            KeyboardMouseDiagramAction row = Child(tags[i].Trim('<', '>'), keyboard, Vector3.zero).AddComponent<KeyboardMouseDiagramAction>();
+            SetField(row, "actionTag", tags[i]);
+            LocalizedText label = Text("label", row.transform);
+            label.StringTableId = ControllerText.actionLocStringTable[ControllerText.actionTagTable[tags[i]]];
+            SetField(row, "labelText", label);
+            LocalizedText keys = Text("keys", row.transform);
+            keys.dontLocalize = true;
+            SetField(row, "glyphText", keys);
+            rows[i] = row;
+        }
+        return rows;
     }
 
     static Prop BuildProp(string name, Vector3 position, bool heavy, System.Action<Prop> setFields = null)

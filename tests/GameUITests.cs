@@ -104,6 +104,50 @@ public class GameUITests
         Scene.NoExceptions();
     }
 
+    [Fact]
+    public void ControlsPageLabelsThePadsButtonsWithTheirActions_AndWithTwoPlayersTertiarySwitchesPlayers()
+    {
+        Scene.World(players: 2);
+        ControllerDiagramManager controls = InGameUI.instance.goalMenu.GetComponentInChildren<ControllerDiagramManager>(true);
+        Scene.Press(RewiredConsts.Action.goals);
+        Scene.Press(RewiredConsts.Action.DPadLeft);
+        Scene.Frames(60);
+        Assert.Equal("Player 1", controls.titleText.text.text);
+        Assert.True(Diagram(controls, "keyboardDiagram").activeSelf);
+
+        Scene.Press(RewiredConsts.Action.UITertiary);
+        Assert.Equal("Player 2", controls.titleText.text.text);
+        GameObject pad = Diagram(controls, "xboxDiagram");
+        Assert.True(pad.activeSelf);
+        ControllerDiagram diagram = pad.GetComponent<ControllerDiagram>();
+        Assert.Equal("Honk [A]", diagram.faceDown.GetComponentInChildren<TMP_Text>().text);
+        Assert.Equal("Grab [RB]", diagram.shoulderRight.GetComponentInChildren<TMP_Text>().text);
+
+        Scene.Press(RewiredConsts.Action.UITertiary);
+        Assert.Equal("Player 1", controls.titleText.text.text);
+        Assert.True(Diagram(controls, "keyboardDiagram").activeSelf);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void HonkHintShowsOnTheOwlWithTheGlyphOfTheControllerLastUsed()
+    {
+        Scene.World();
+        Owl owl = Object.FindObjectOfType<Owl>();
+        Scene.Frames(2);
+        Assert.True(owl.textField.gameObject.activeInHierarchy);
+        Assert.Equal("[RMB] to honk, [LMB] to move to the mouse", owl.textField.text.text);
+
+        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", ControllerManager.XBOX_ONE_CONTROLLER_GUID);
+        Scene.Tap(pad, 5);
+        Assert.Equal("[A] to honk", owl.textField.text.text);
+        Scene.Tap(ReInput.controllers.Keyboard, (int)KeyboardKeyCode.Space);
+        Assert.Equal("[RMB] to honk, [LMB] to move to the mouse", owl.textField.text.text);
+
+        Assert.True(Scene.FramesUntil(() => !owl.textField.gameObject.activeInHierarchy, 300));
+        Scene.NoExceptions();
+    }
+
     static GameObject Diagram(ControllerDiagramManager m, string field)
     {
         return ((Component)typeof(ControllerDiagramManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m)).gameObject;

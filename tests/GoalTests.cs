@@ -43,14 +43,14 @@ public class GoalTests
         SaveManager.SetSlot(0);
         Assert.True(SaveGameData.GetBoolValue(WorldScene.goalName));
         Assert.True(popUp.GetComponent<Animator>().GetBool("ShowGoalPopUp"));
-        Assert.Equal("have a picnic", popUp.textField.text);
+        Assert.Equal("the picnic", popUp.textField.text);
         Assert.True(popUp.normalScrap.activeSelf);
         Assert.False(popUp.extraChallengeScrap.activeSelf);
         Assert.True(strike.gameObject.activeSelf);
 
         // Opening the to-do list draws the line across the goal's text.
         Scene.Press(RewiredConsts.Action.goals);
-        Assert.Equal("have a picnic", strike.spanString);
+        Assert.Equal("the picnic", strike.spanString);
         Assert.Single(strike.strikethroughLines);
         Assert.True(strike.strikethroughLines[0].transform.localScale.x > 0f);
         Scene.NoExceptions();
@@ -108,7 +108,7 @@ public class GoalTests
     [Fact]
     public void ScavengerHuntCrossesOffItsSubGoalsThenAwardsAndRetiresThem()
     {
-        Scene.World(atMenu: () => LocalizationManager.instance.localizedText["GOAL_PICNICEXTRA"] = "~~sandwich~~, ~~apple~~");
+        Scene.World();
         Goal goal = GoalManager.GetGoalByName("goalPicnic");
         Strikethrough sandwich = goal.subGoalStrikethroughs[0];
         Strikethrough apple = goal.subGoalStrikethroughs[1];
@@ -154,11 +154,13 @@ public class GoalTests
         Award("goalHammering");
         Assert.True(speedyGarden.awarded);
 
+        Goal speedyShops = GoalManager.GetGoalByName("goalSpeedyShops");
+        Assert.Equal("9 minutes left", LocalizationManager.GetLocalizedValue(speedyShops.getGoalTimingText()));
+
         // After time is up the shops' challenge is lost, however the shops are finished.
         SwitchEventManager.TriggerEvent(SpeedyGoal.timesUpEventName);
         foreach (string name in new[] { "goalBroom", "goalPhonebooth", "goalGetInShop", "goalWrongGlasses", "goalBuyBack", "goalShopping", "goalGarage" })
             Award(name);
-        Goal speedyShops = GoalManager.GetGoalByName("goalSpeedyShops");
         Assert.False(speedyShops.awarded);
         Assert.Equal(SpeedyGoal.goalTooLate, speedyShops.getGoalTimingText());
 

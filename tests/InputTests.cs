@@ -60,6 +60,26 @@ public class InputTests
     }
 
     [Fact]
+    public void BothRebindScreensEndWithABackRowThatReturnsToTheOptions()
+    {
+        MenuRig.ToMainMenu();
+        ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
+        MenuRig.OpenSettings(20);
+        SettingsMenu settings = MainMenuBase.instance.optionsMenu;
+        foreach (Rebinder.RebindType type in new[] { Rebinder.RebindType.Joystick, Rebinder.RebindType.KeyboardMouse })
+        {
+            Scene.Press(Accept);
+            RebindMenu menu = MainMenuBase.instance.GetComponentsInChildren<RebindMenu>().Single(m => m.rebindType == type);
+            Assert.Equal("Back", menu.GetComponentsInChildren<ButtonUI>().Last().transform.Find("Label").GetComponent<TMP_Text>().text);
+            MenuRig.Press(Down, 16);
+            Scene.Press(Accept);
+            Assert.True(settings.enabled);
+            Scene.Press(Down);
+        }
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void ReboundControlAndSwappedStickDriveTheActions_AndLoadBackOnNextStart()
     {
         Joystick pad;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using TMPro;
 using UnityEngine;
@@ -151,6 +152,19 @@ public class SettingsTests
         Assert.False(SettingsWardrobe.GetPerPlayerSetting(0).RunIsToggle);
         Assert.Equal(1, PlayerPrefs.GetInt("P2_SETTING_RUN_TOGGLE"));
         Assert.False(PlayerPrefs.HasKey("SETTING_RUN_TOGGLE"));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void EachPlayersRunRowIsLabelledWithItsPlayer()
+    {
+        MenuRig.ToMainMenu();
+        MenuRig.OpenSettings();
+        string[] prefixed = MainMenuBase.instance.optionsMenu.GetComponentsInChildren<SettingUI>()
+            .Where(row => row.transform.Find("Prefix").gameObject.activeSelf)
+            .Select(row => row.transform.Find("Prefix").GetComponent<TMP_Text>().text + " " + row.transform.Find("Label").GetComponent<TMP_Text>().text)
+            .ToArray();
+        Assert.Equal(new[] { "Player 1 Run", "Player 2 Run" }, prefixed);
         Scene.NoExceptions();
     }
 

@@ -10,7 +10,7 @@ public class CheatManager : MonoBehaviour
     void Start()
     {
         players = ReInput.players.GetPlayers(false);
-        // Looked up by name, so the Rewired setup must have a player called SYSTEM.
+        // Looked up by name, so the Rewired setup must have a player called System.
         systemPlayer = ReInput.players.GetPlayer("System");
     }
 

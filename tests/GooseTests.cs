@@ -71,23 +71,6 @@ public class GooseTests
         return new Vector3(brain.transform.position.x, 0f, brain.transform.position.z) + back.normalized * distance;
     }
 
-    [Fact]
-    public void HonkIsHeardByThePersonInRangeWhoReacts()
-    {
-        Goose goose = Scene.World();
-        Brain gardener = Gardener();
-        goose.transform.position = Behind(gardener, 4f);
-        Scene.Frames(2);
-
-        Scene.Press(RewiredConsts.Action.Honk);
-
-        Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/Honk");
-        Assert.True(goose.honkHearAtDistance.CanBeHeardBy(gardener));
-        Assert.Same(gardener.brainStates.reactionHeardNoise, gardener.currentState);
-        Assert.True(gardener.myAnimator.GetBool("isReacting"));
-        Scene.NoExceptions();
-    }
-
     /// Puts the goose on the ground just short of the handle, facing +z, so its beak reaches it.
     static void InReachOf(Goose goose, Transform handle)
     {
@@ -260,7 +243,7 @@ public class GooseTests
     }
 
     [Fact]
-    public void HonkStartlesAPersonCloseByIsMuffledByAPropAndGoesUnheardFarAway()
+    public void HonkIsHeardInRangeStartlesCloseByIsMuffledByAPropAndGoesUnheardFarAway()
     {
         Goose goose = Scene.World();
         Brain gardener = Gardener();
@@ -268,8 +251,17 @@ public class GooseTests
         goose.transform.position = Behind(gardener, 8f);
         Scene.Frames(2);
         Scene.Press(RewiredConsts.Action.Honk);
+        Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/Honk");
         Assert.Same(gardener.brainStates.idleState, gardener.currentState);
 
+        goose.transform.position = Behind(gardener, 4f);
+        Scene.Frames(160);
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.True(goose.honkHearAtDistance.CanBeHeardBy(gardener));
+        Assert.Same(gardener.brainStates.reactionHeardNoise, gardener.currentState);
+        Assert.True(gardener.myAnimator.GetBool("isReacting"));
+
+        Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 600));
         goose.transform.position = Behind(gardener, 2f);
         Scene.Frames(160);
         Scene.Press(RewiredConsts.Action.Honk);
@@ -282,7 +274,7 @@ public class GooseTests
         Scene.Press(RewiredConsts.Action.Honk);
         Assert.Same(goose, honkedWith);
         Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/HonkMuffled");
-        Assert.Equal(2, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
+        Assert.Equal(3, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
         Scene.NoExceptions();
     }
 

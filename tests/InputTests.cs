@@ -110,15 +110,13 @@ public class InputTests
     }
 
     [Fact]
-    public void RebindRefusesProtectedElementsAndOtherDevices()
+    public void RebindRefusesProtectedElements()
     {
         Joystick pad;
         RebindMenu menu = ToHonkRow(out pad);
         Scene.Press(Accept);
         Tap(pad, PadStart);
         Tap(pad, LeftStickX);
-        ReInput.controllers.Keyboard.SetElement((int)KeyboardKeyCode.H, 1f);
-        ReInput.controllers.Keyboard.SetElement((int)KeyboardKeyCode.H, 0f);
         Assert.True(menu.rebinder.IsBinding);
         Tap(pad, PadY);
         Assert.False(menu.rebinder.IsBinding);

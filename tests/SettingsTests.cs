@@ -123,21 +123,21 @@ public class SettingsTests
     public void SwitchingLanguageChangesTheTexts_AndALanguageWithNoTableLogsTheMissingFile()
     {
         MenuRig.ToMainMenu();
-        MenuRig.Table("english", "SETTINGS_TITLE=Settings", "MENU_OPTIONS=Options");
-        MenuRig.Table("spanish", "SETTINGS_TITLE=Ajustes", "MENU_OPTIONS=Opciones");
-        LocalizedText menuText = MainMenu.instance.mainMenuSwappable.Find("OptionsHighlightLabel").GetComponent<LocalizedText>();
+        LocalizedText menuText = MainMenu.instance.mainMenuSwappable.Find("BeginHighlightLabel").GetComponent<LocalizedText>();
+        Assert.Equal("Begin", menuText.text.text);
         MenuRig.OpenSettings(6);
         TMP_Text title = MainMenuBase.instance.optionsMenu.transform.Find("Title").GetComponent<TMP_Text>();
         Scene.Press(Right);
         Assert.Equal(LocalizationLanguage.spanish, LocalizationManager.GetLanguage());
-        Assert.Equal("Ajustes", title.text);
-        Assert.Equal("Opciones", menuText.text.text);
+        Assert.Contains(Debug.lines, l => l.StartsWith("Error: Cannot find langauge file at: ") && l.EndsWith(Path.Combine("StringTables", "spanish.json")));
+        Assert.Equal("Localized text not found", title.text);
         Assert.Equal(1, PlayerPrefs.GetInt("SETTING_LANGUAGE"));
 
+        // the shipped french table
         Scene.Press(Right);
         Assert.Equal(LocalizationLanguage.french, LocalizationManager.GetLanguage());
-        Assert.Contains(Debug.lines, l => l.StartsWith("Error: Cannot find langauge file at: ") && l.EndsWith(Path.Combine("StringTables", "french.json")));
-        Assert.Equal("Localized text not found", title.text);
+        Assert.Equal("Options", title.text);
+        Assert.Equal("Commencer", menuText.text.text);
         Scene.NoExceptions();
     }
 

@@ -13,8 +13,10 @@ using UnityEngine.SceneManagement;
 ///   press ACTION [player]          button down for one frame, then up (runs 2 frames)
 ///   hold ACTION VALUE FRAMES [player]   action held at VALUE (-1..1) for FRAMES frames, then released
 ///   wait FRAMES                    runs frames with no input
+///   mouse X Y                      moves the pointer to screen position X, Y (pixels from the bottom left), runs a frame
 ///   # comment
-/// ACTION is a field name of RewiredConsts.Action (e.g. UIConfirm, Move_Y, Honk, Beak).
+/// ACTION is a field name of RewiredConsts.Action (e.g. UIConfirm, Move_Y, Honk, Beak). MouseMove is
+/// the pointer's button: press and hold give it on the mouse button that player's maps bind it to.
 public static class Program
 {
     public static int Main(string[] args)
@@ -67,6 +69,7 @@ public static class Program
                 if (words.Length < 2 || words.Length > 3) { error = "expected: press ACTION [player]"; return null; }
                 if (!Action(words[1], out actionId, out error)) return null;
                 if (words.Length == 3 && !int.TryParse(words[2], out player)) { error = "bad player: " + words[2]; return null; }
+                if (actionId == RewiredConsts.Action.MouseMove) return () => { MouseButton(player, 1f, 1); MouseButton(player, 0f, 1); };
                 return () => BaseScene.Press(actionId, player);
             case "hold":
                 if (words.Length < 4 || words.Length > 5 || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) || !int.TryParse(words[3], out frames))
@@ -76,11 +79,29 @@ public static class Program
                 }
                 if (!Action(words[1], out actionId, out error)) return null;
                 if (words.Length == 5 && !int.TryParse(words[4], out player)) { error = "bad player: " + words[4]; return null; }
+                if (actionId == RewiredConsts.Action.MouseMove) return () => { MouseButton(player, value, frames); MouseButton(player, 0f, 1); };
                 return () => BaseScene.Hold(actionId, value, frames, player);
+            case "mouse":
+                float x, y;
+                if (words.Length != 3 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)
+                    || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y))
+                {
+                    error = "expected: mouse X Y";
+                    return null;
+                }
+                return () => { ReInput.controllers.Mouse.screenPosition = new Vector2(x, y); BaseScene.Frame(); };
             default:
-                error = "unknown step '" + words[0] + "' (expected press, hold or wait)";
+                error = "unknown step '" + words[0] + "' (expected press, hold, mouse or wait)";
                 return null;
         }
+    }
+
+    /// Sets the mouse button bound to MouseMove in the player's maps (on or off) for the given frames.
+    static void MouseButton(int player, float value, int frames)
+    {
+        ActionElementMap bound = ReInput.players.GetPlayer(player).controllers.maps.GetFirstElementMapWithAction(ControllerType.Mouse, RewiredConsts.Action.MouseMove, false);
+        ReInput.controllers.Mouse.SetElement(bound.elementIdentifierId, value);
+        BaseScene.Frames(frames);
     }
 
     /// Resolves an action name to its id through the fields of RewiredConsts.Action.

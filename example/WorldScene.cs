@@ -240,6 +240,10 @@ public static class WorldScene
         goose.goosePoseHighlighter = poseHighlight;
         goose.honkHearAtDistance = hear;
         goose.iconEmoter.system = Particles("player icon", go.transform);
+        // the goose walks toward the mouse while its button is held, as its keyboard picture says
+        goose.useMouseAim = true;
+        goose.mouseAimScalar = 4f;
+        goose.centerAroundGoose = true;
         goose.runningnessSmoothTime = 0.1f;
         goose.runningnessGracePeriod = 0.3f;
         goose.runningnessMinSpeed = 1f;

@@ -314,4 +314,57 @@ public class MenuTests
         Assert.Equal(0f, Time.timeScale);
         Scene.NoExceptions();
     }
+
+    /// The pointer moved onto what the interface camera shows of the target (one frame runs).
+    static void PointAt(Transform target)
+    {
+        Camera camera = Menu.GetComponentInParent<Canvas>().worldCamera;
+        Vector3 v = camera.WorldToViewportPoint(target.position);
+        ReInput.controllers.Mouse.screenPosition = new Vector2(v.x * camera.pixelWidth, v.y * camera.pixelHeight);
+        Scene.Frame();
+    }
+
+    static Transform Entry(MonoBehaviour menu, int selection)
+    {
+        return Array.Find(UnityEngine.Object.FindObjectsOfType<MouseableMenuCollider>(), m => m.menu == menu && m.selection == selection).transform;
+    }
+
+    // Job: the menus by mouse
+    [Fact]
+    public void PointerSelectsAndClicksMenuEntriesRowArrowsAndBack_ButAStaleCursorSelectsNothing()
+    {
+        ToMainMenu();
+        Controller mouse = ReInput.controllers.Mouse;
+        PointAt(Entry(Menu.mainMenu, 1));
+        Assert.Equal(1, Menu.mainMenu.littleMenu.currentSelection);
+        Scene.Tap(mouse, 3);
+        Assert.True(Menu.optionsMenu.enabled);
+
+        int music = SettingsWardrobe.Instance.MusicVolume.Value;
+        SettingUI musicRow = Array.Find(UnityEngine.Object.FindObjectsOfType<SettingUI>(), r => r.GetComponentInChildren<LocalizedText>().StringTableId == "SETTING_MUSIC");
+        PointAt(musicRow.transform.Find("LeftArrow"));
+        Scene.Tap(mouse, 3);
+        Assert.Equal(music - 1, SettingsWardrobe.Instance.MusicVolume.Value);
+
+        PointAt(UnityEngine.Object.FindObjectOfType<BackButton>().transform);
+        Scene.Tap(mouse, 3);
+        Assert.True(Scene.FramesUntil(() => Menu.mainMenu.enabled, 60));
+        Assert.False(Menu.optionsMenu.enabled);
+
+        // On the quit screen the pointer rests on Back until it is stale (2 s); Back, taken by
+        // the keyboard, brings the main menu's Credits under it, and Credits is not selected.
+        PointAt(Entry(Menu.mainMenu, 3));
+        Scene.Tap(mouse, 3);
+        Assert.True(Menu.quitConfirmMenu.enabled);
+        PointAt(Entry(Menu.quitConfirmMenu, 1));
+        Assert.Equal(1, Menu.quitConfirmMenu.littleMenu.currentSelection);
+        Scene.Frames(110);
+        Scene.Press(Action.UIConfirm);
+        Assert.True(Menu.mainMenu.enabled);
+        Scene.Frames(2);
+        Assert.NotEqual(2, Menu.mainMenu.littleMenu.currentSelection);
+        PointAt(Entry(Menu.mainMenu, 0));
+        Assert.Equal(0, Menu.mainMenu.littleMenu.currentSelection);
+        Scene.NoExceptions();
+    }
 }

@@ -170,6 +170,9 @@ namespace Rewired
 
         // The setter is stand-in only: the pointer's position in screen pixels.
         public UnityEngine.Vector2 screenPosition { get; set; }
+
+        // Whether the left button ("Button 0") is down this frame; the engine stand-in's EventSystem reads it.
+        internal bool leftButton { get { return ElementValue(3, UnityEngine.Time.frameCount) >= 0.5f; } }
     }
 
     public sealed class Joystick : Controller

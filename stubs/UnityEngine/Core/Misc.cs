@@ -108,7 +108,11 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition { get; set; }
+        // One pointer: the Rewired stand-in's mouse, which the example and tests move.
+        public static Vector3 mousePosition
+        {
+            get { Vector2 p = Rewired.ReInput.controllers.Mouse.screenPosition; return new Vector3(p.x, p.y, 0f); }
+        }
     }
 
     public enum CursorMode { Auto, ForceSoftware }

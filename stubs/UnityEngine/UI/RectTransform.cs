@@ -1,9 +1,9 @@
-// Stand-in for the Unity engine's UnityEngine.RectTransform: not the engine; keeps its layout values, lays out nothing.
+// Stand-in for the Unity engine's UnityEngine.RectTransform: not the engine; keeps its layout values; its anchored position is its local position
+// measured from its anchors' reference point in the parent's rect, as the engine keeps them.
 namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        private Vector2 _anchoredPosition = Vector2.zero;
         private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
@@ -11,8 +11,18 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition
         {
-            get { return _anchoredPosition; }
-            set { _anchoredPosition = value; }
+            get { Vector2 r = AnchorReference(); return new Vector2(localPosition.x - r.x, localPosition.y - r.y); }
+            set { Vector2 r = AnchorReference(); localPosition = new Vector3(r.x + value.x, r.y + value.y, localPosition.z); }
+        }
+
+        // The point in the parent's rect that the pivot is anchored to: the anchors blended by the pivot.
+        Vector2 AnchorReference()
+        {
+            RectTransform parentRect = parent as RectTransform;
+            if (parentRect == null) return Vector2.zero;
+            Rect p = parentRect.rect;
+            return new Vector2(p.x + p.width * Mathf.Lerp(_anchorMin.x, _anchorMax.x, _pivot.x),
+                p.y + p.height * Mathf.Lerp(_anchorMin.y, _anchorMax.y, _pivot.y));
         }
 
         public Vector2 anchorMin

@@ -38,6 +38,24 @@ public class GooseTests
     }
 
     [Fact]
+    public void HoldingTheMouseButtonWalksTheGooseTowardThePointer()
+    {
+        Goose goose = Scene.World();
+        Camera camera = GameManager.instance.mainCamera;
+        Vector3 seen = camera.WorldToViewportPoint(goose.transform.position);
+        ReInput.controllers.Mouse.screenPosition = new Vector2(seen.x * camera.pixelWidth + 300f, seen.y * camera.pixelHeight);
+        Scene.Frames(10);
+        Assert.True(goose.transform.position.x < 0.01f);
+
+        ReInput.controllers.Mouse.SetElement(3, 1f);
+        Scene.Frames(60);
+        ReInput.controllers.Mouse.SetElement(3, 0f);
+        Assert.True(goose.transform.position.x > 1f);
+        Assert.True(Vector3.Angle(goose.transform.forward, Vector3.right) < 15f);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void FlapButtonSpreadsAndFoldsTheWings()
     {
         Goose goose = Scene.World();

@@ -708,7 +708,8 @@ public static class WorldScene
     {
         GameObject canvasObject = new GameObject("InGameUI");
         canvasObject.SetActive(false);
-        canvasObject.AddComponent<Canvas>();
+        // drawn by the base scene's interface camera, as the main menu is
+        canvasObject.AddComponent<Canvas>().worldCamera = Object.FindObjectOfType<ScreenWipe>().myCanvas.worldCamera;
         InGameUI ui = canvasObject.AddComponent<InGameUI>();
         Transform root = canvasObject.transform;
         ui.overlayAnimator = Child("overlay", root, Vector3.zero).AddComponent<Animator>();
@@ -727,7 +728,16 @@ public static class WorldScene
         pause.pauseElements = new[] {
             Child("resume", pause.transform, Vector3.zero), Child("reset", pause.transform, Vector3.zero),
             Child("settings", pause.transform, Vector3.zero), Child("quit", pause.transform, Vector3.zero) };
-        pause.hideInExhibtionMode = new[] { pause.pauseElements[2], pause.pauseElements[3] };
+        // the entries the mouse points at, where the interface camera shows them
+        GameObject[] entries = new GameObject[pause.pauseElements.Length];
+        for (int i = 0; i < entries.Length; i++) {
+            entries[i] = Child(pause.pauseElements[i].name + " entry", pause.transform, new Vector3(-5f, 1.5f - i, 0f));
+            entries[i].AddComponent<BoxCollider>().size = new Vector3(2.5f, 0.8f, 0.1f);
+            MouseableMenuCollider mouseable = entries[i].AddComponent<MouseableMenuCollider>();
+            mouseable.menu = pause;
+            mouseable.selection = i;
+        }
+        pause.hideInExhibtionMode = new[] { pause.pauseElements[2], pause.pauseElements[3], entries[2], entries[3] };
         pause.resetSign = Child("reset sign", pause.transform, Vector3.zero).transform;
         pause.quitSign = Child("quit sign", pause.transform, Vector3.zero).transform;
         ui.pauseMenu = pause;

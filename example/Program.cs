@@ -96,11 +96,14 @@ public static class Program
         }
     }
 
-    /// Sets the mouse button bound to MouseMove in the player's maps (on or off) for the given frames.
+    /// Sets the mouse button bound to MouseMove in the player's maps (on or off) for the given
+    /// frames; with none bound, the action itself.
     static void MouseButton(int player, float value, int frames)
     {
-        ActionElementMap bound = ReInput.players.GetPlayer(player).controllers.maps.GetFirstElementMapWithAction(ControllerType.Mouse, RewiredConsts.Action.MouseMove, false);
-        ReInput.controllers.Mouse.SetElement(bound.elementIdentifierId, value);
+        Player p = ReInput.players.GetPlayer(player);
+        ActionElementMap bound = p.controllers.maps.GetFirstElementMapWithAction(ControllerType.Mouse, RewiredConsts.Action.MouseMove, false);
+        if (bound != null) ReInput.controllers.Mouse.SetElement(bound.elementIdentifierId, value);
+        else p.SetAxis(RewiredConsts.Action.MouseMove, value);
         BaseScene.Frames(frames);
     }
 

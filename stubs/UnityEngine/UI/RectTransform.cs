@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's UnityEngine.RectTransform: not the engine; keeps its layout values; its anchored position is its local position
-// measured from its anchors' reference point in the parent's rect, as the engine keeps them.
+// Stand-in for the Unity engine's UnityEngine.RectTransform: not the engine; keeps its layout values,
+// lays out nothing. Its anchored position is its local position measured from its anchors' reference
+// point in the parent's rect.
 namespace UnityEngine
 {
     public class RectTransform : Transform

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using TMPro;
 using UnityEngine;
@@ -123,21 +124,21 @@ public class SettingsTests
     public void SwitchingLanguageChangesTheTexts_AndALanguageWithNoTableLogsTheMissingFile()
     {
         MenuRig.ToMainMenu();
-        MenuRig.Table("english", "SETTINGS_TITLE=Settings", "MENU_OPTIONS=Options");
-        MenuRig.Table("spanish", "SETTINGS_TITLE=Ajustes", "MENU_OPTIONS=Opciones");
-        LocalizedText menuText = MainMenu.instance.mainMenuSwappable.Find("OptionsHighlightLabel").GetComponent<LocalizedText>();
+        LocalizedText menuText = MainMenu.instance.mainMenuSwappable.Find("BeginHighlightLabel").GetComponent<LocalizedText>();
+        Assert.Equal("Begin", menuText.text.text);
         MenuRig.OpenSettings(6);
         TMP_Text title = MainMenuBase.instance.optionsMenu.transform.Find("Title").GetComponent<TMP_Text>();
         Scene.Press(Right);
         Assert.Equal(LocalizationLanguage.spanish, LocalizationManager.GetLanguage());
-        Assert.Equal("Ajustes", title.text);
-        Assert.Equal("Opciones", menuText.text.text);
+        Assert.Contains(Debug.lines, l => l.StartsWith("Error: Cannot find langauge file at: ") && l.EndsWith(Path.Combine("StringTables", "spanish.json")));
+        Assert.Equal("Localized text not found", title.text);
         Assert.Equal(1, PlayerPrefs.GetInt("SETTING_LANGUAGE"));
 
+        // the shipped french table
         Scene.Press(Right);
         Assert.Equal(LocalizationLanguage.french, LocalizationManager.GetLanguage());
-        Assert.Contains(Debug.lines, l => l.StartsWith("Error: Cannot find langauge file at: ") && l.EndsWith(Path.Combine("StringTables", "french.json")));
-        Assert.Equal("Localized text not found", title.text);
+        Assert.Equal("Options", title.text);
+        Assert.Equal("Commencer", menuText.text.text);
         Scene.NoExceptions();
     }
 
@@ -151,6 +152,19 @@ public class SettingsTests
         Assert.False(SettingsWardrobe.GetPerPlayerSetting(0).RunIsToggle);
         Assert.Equal(1, PlayerPrefs.GetInt("P2_SETTING_RUN_TOGGLE"));
         Assert.False(PlayerPrefs.HasKey("SETTING_RUN_TOGGLE"));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void EachPlayersRunRowIsLabelledWithItsPlayer()
+    {
+        MenuRig.ToMainMenu();
+        MenuRig.OpenSettings();
+        string[] prefixed = MainMenuBase.instance.optionsMenu.GetComponentsInChildren<SettingUI>()
+            .Where(row => row.transform.Find("Prefix").gameObject.activeSelf)
+            .Select(row => row.transform.Find("Prefix").GetComponent<TMP_Text>().text + " " + row.transform.Find("Label").GetComponent<TMP_Text>().text)
+            .ToArray();
+        Assert.Equal(new[] { "Player 1 Run", "Player 2 Run" }, prefixed);
         Scene.NoExceptions();
     }
 

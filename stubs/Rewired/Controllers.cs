@@ -31,7 +31,7 @@ namespace Rewired
         public int id { get; private set; }
         public ControllerType type { get; private set; }
         public string hardwareName { get; private set; }
-        public bool isConnected { get; internal set; }
+        public bool isConnected { get; private set; }
 
         internal Controller(int id, ControllerType type, string hardwareName, IControllerTemplate template, object extension)
         {
@@ -190,12 +190,6 @@ namespace Rewired
         public void SetVibration(int motorIndex, float motorLevel, float duration)
         {
             if (motorIndex >= 0 && motorIndex < motorLevels.Length) motorLevels[motorIndex] = motorLevel;
-        }
-
-        // Stand-in only: the level last set on a motor.
-        public float GetVibration(int motorIndex)
-        {
-            return motorLevels[motorIndex];
         }
     }
 

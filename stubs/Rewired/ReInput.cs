@@ -112,11 +112,6 @@ namespace Rewired
             if (ControllerConnectedEvent != null) ControllerConnectedEvent(new ControllerStatusChangedEventArgs(controller));
         }
 
-        internal static void RaisePreDisconnect(Controller controller)
-        {
-            if (ControllerPreDisconnectEvent != null) ControllerPreDisconnectEvent(new ControllerStatusChangedEventArgs(controller));
-        }
-
         public sealed class PlayerHelper
         {
             readonly List<Player> all = new List<Player>();
@@ -135,8 +130,6 @@ namespace Rewired
                     if (definition.assignMouse) player.controllers.AddController(controllers.Mouse, false);
                 }
             }
-
-            internal IEnumerable<Player> All { get { return all; } }
 
             public int playerCount { get { return all.FindAll(p => p.id != SystemPlayerId).Count; } }
 
@@ -243,20 +236,6 @@ namespace Rewired
                 players.GetPlayer(0).controllers.AddController(joystick, true);
                 RaiseConnected(joystick);
                 return joystick;
-            }
-
-            // Stand-in only: unplugs a gamepad: raises ControllerPreDisconnectEvent, takes it from its
-            // player, and marks it disconnected.
-            public void DisconnectJoystick(Joystick joystick)
-            {
-                RaisePreDisconnect(joystick);
-                foreach (Player player in players.All)
-                {
-                    player.controllers.RemoveController(joystick);
-                }
-                all.Remove(joystick);
-                joystick.isConnected = false;
-                if (lastActive == joystick) lastActive = null;
             }
         }
 

@@ -13,16 +13,12 @@ namespace UnityEngine
 
         public GameObject gameObject => owner;
         public Transform transform => owner?.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
         public override string name { get => owner != null ? owner.name : base.name; set { if (owner != null) owner.name = value; else base.name = value; } }
 
         internal void Attach(GameObject go) => owner = go;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
         public T[] GetComponents<T>() => Collect<T>(new[] { owner }, true).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -36,14 +32,11 @@ namespace UnityEngine
             transform.Walk(go => includeInactive || go.activeInHierarchy, go => objects.Add(go));
             return Collect<T>(objects, true).ToArray();
         }
-        public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>()); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public T GetComponentInParent<T>()
         {
             T[] all = GetComponentsInParent<T>(false);
             return all.Length > 0 ? all[0] : default;
         }
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             List<GameObject> objects = new List<GameObject>();
@@ -62,10 +55,6 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) => owner.CompareTag(tag);
-        public void SendMessage(string methodName) => owner.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.BroadcastMessage(methodName, value, options);
 
         /// Called once per frame on each enabled component of an active object, before MonoBehaviour.Update.
         internal virtual void EngineUpdate() { }
@@ -136,8 +125,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Engine.Invocation> invocations = new List<Engine.Invocation>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -150,18 +137,11 @@ namespace UnityEngine
             c.Advance();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Messages.Call(this, methodName));
-        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.Stop(); coroutines.Remove(routine); } }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) StopCoroutine(c); }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); coroutines.Clear(); }
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate)
             => invocations.Add(new Engine.Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
-        public void CancelInvoke() => invocations.Clear();
-        public void CancelInvoke(string methodName) => invocations.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking() => invocations.Count > 0;
-        public bool IsInvoking(string methodName) => invocations.Exists(i => i.method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -20,9 +20,6 @@ namespace UnityEngine
 
         internal static void Schedule(float at, Action action) => scheduled.Add((at, action));
 
-        /// Runs the given number of frames.
-        public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
-
         /// Runs frames until the condition holds or the limit is reached; returns whether it holds.
         public static bool FramesUntil(Func<bool> condition, int limit = 1000)
         {
@@ -71,7 +68,6 @@ namespace UnityEngine
             ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.Ready()) c.Advance(); }, includeDisabled: true);
             RunPendingStarts();
             ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "LateUpdate"); });
-            ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.waitingForEndOfFrame) { c.waitingForEndOfFrame = false; c.Advance(); } }, includeDisabled: true);
 
             foreach (Object o in pendingDestroy.ToArray()) o.DestroyNow();
             pendingDestroy.Clear();
@@ -142,7 +138,6 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
 
         internal static void Reset()
         {
@@ -152,59 +147,34 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : IEnumerator
-    {
-        public virtual bool keepWaiting => false;
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-    public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForSecondsRealtime : YieldInstruction { internal readonly float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitUntil : YieldInstruction { internal readonly Func<bool> predicate; public WaitUntil(Func<bool> predicate) { this.predicate = predicate; } }
-    public sealed class WaitWhile : YieldInstruction { internal readonly Func<bool> predicate; public WaitWhile(Func<bool> predicate) { this.predicate = predicate; } }
 
+    // Waits on WaitForSecondsRealtime (the one yield instruction the game uses); anything else it
+    // yields (null) waits for the next frame.
     public sealed class Coroutine : YieldInstruction
     {
         readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        readonly IEnumerator routine;
         Func<bool> ready = () => true;
-        internal bool waitingForEndOfFrame;
-        internal bool finished;
+        bool finished;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
 
-        internal bool Ready() => !finished && !waitingForEndOfFrame && ready();
-        internal void Stop() { finished = true; stack.Clear(); }
+        internal bool Ready() => !finished && ready();
+        internal void Stop() { finished = true; }
 
         internal void Advance()
         {
-            while (stack.Count > 0 && !finished)
+            if (finished) return;
+            bool more;
+            try { more = routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); Stop(); return; }
+            if (!more) { finished = true; owner.coroutines.Remove(this); return; }
+            switch (routine.Current)
             {
-                IEnumerator top = stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); Stop(); break; }
-                if (!more) { stack.Pop(); continue; }
-                object y = top.Current;
-                switch (y)
-                {
-                    case null: ready = () => true; return;
-                    case WaitForSeconds w: { float until = Time.time + w.seconds; ready = () => Time.time >= until - 1e-5f; return; }
-                    case WaitForSecondsRealtime w: { float until = Time.unscaledTime + w.seconds; ready = () => Time.unscaledTime >= until - 1e-5f; return; }
-                    case WaitUntil w: if (w.predicate()) continue; ready = w.predicate; return;
-                    case WaitWhile w: if (!w.predicate()) continue; ready = () => !w.predicate(); return;
-                    case WaitForEndOfFrame _: waitingForEndOfFrame = true; ready = () => true; return;
-                    case Coroutine c: if (c.finished) continue; ready = () => c.finished; return;
-                    case AsyncOperation op: if (op.isDone) continue; ready = () => op.isDone; return;
-                    case IEnumerator nested: stack.Push(nested); continue;
-                    default: ready = () => true; return;
-                }
+                case WaitForSecondsRealtime w: { float until = Time.unscaledTime + w.seconds; ready = () => Time.unscaledTime >= until - 1e-5f; return; }
+                default: ready = () => true; return;
             }
-            if (stack.Count == 0 && !finished) { finished = true; owner.coroutines.Remove(this); }
         }
     }
 
@@ -212,8 +182,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal Action work;
         internal void Complete() { work?.Invoke(); progress = 1f; isDone = true; completed?.Invoke(this); }

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public Scene scene { get; internal set; }
         public Transform transform => transformValue;
         public GameObject gameObject => this;
@@ -54,8 +53,7 @@ namespace UnityEngine
             SerializedState.Fill(c);
             components.Add(c);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (activeInHierarchy) c.Wake();
             return c;
         }
@@ -66,31 +64,20 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => transform.GetComponents<T>();
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>() => transform.GetComponentsInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive) => transform.GetComponentsInParent<T>(includeInactive);
         public bool CompareTag(string tag) => this.tag == tag;
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        // The engine's own messages to an object's scripts (the physics' collision, trigger and joint messages).
+        internal void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour && !c.destroyed && Messages.Has(c, methodName)) { received = true; Messages.Call(c, methodName, value); }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
 
         public static GameObject Find(string name)
@@ -99,9 +86,6 @@ namespace UnityEngine
                 if (!go.destroyed && go.activeInHierarchy && (go.name == name || go.transform.Path() == name.TrimStart('/'))) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) => Array.Find(FindGameObjectsWithTag(tag), g => true);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.gameObjects.FindAll(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
 
         public void SetActive(bool value) => SetActiveInternal(value, force: false);
 
@@ -169,9 +153,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 }

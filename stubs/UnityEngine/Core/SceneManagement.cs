@@ -11,8 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         internal SceneData data;
         public string name => data?.name;
-        public string path => data?.path;
-        public int buildIndex => data == null ? -1 : data.buildIndex;
         public bool isLoaded => data != null && data.loaded;
         public bool IsValid() => data != null;
         public int rootCount => GetRootGameObjects().Length;
@@ -30,7 +28,6 @@ namespace UnityEngine.SceneManagement
     internal class SceneData
     {
         public string name, path;
-        public int buildIndex;
         public bool loaded;
     }
 
@@ -43,7 +40,7 @@ namespace UnityEngine.SceneManagement
         static SceneData building;
         static SceneData active;
 
-        /// Registers what loading the scene at this path creates (the engine's part of a scene); its order gives its build index.
+        /// Registers what loading the scene at this path creates (the engine's part of a scene).
         public static void Register(string path, Action build)
         {
             if (!buildOrder.Contains(path)) buildOrder.Add(path);
@@ -51,22 +48,17 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => loaded.Count;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         internal static Scene SceneForNewObject()
         {
             if (building != null) return new Scene { data = building };
-            if (active == null) { active = new SceneData { name = "", path = "", buildIndex = -1, loaded = true }; loaded.Add(active); }
+            if (active == null) { active = new SceneData { name = "", path = "", loaded = true }; loaded.Add(active); }
             return new Scene { data = active };
         }
 
-        public static Scene GetActiveScene() => SceneForNewObject();
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; active = scene.data; return true; }
         public static Scene GetSceneAt(int index) => new Scene { data = loaded[index] };
         public static Scene GetSceneByName(string name) => new Scene { data = loaded.Find(s => s.name == name || s.path == name) };
         public static Scene GetSceneByPath(string path) => new Scene { data = loaded.Find(s => s.path == path) };
-        public static Scene GetSceneByBuildIndex(int index) => new Scene { data = loaded.Find(s => s.buildIndex == index) };
 
         static string Resolve(string nameOrPath)
         {
@@ -75,11 +67,9 @@ namespace UnityEngine.SceneManagement
             return path;
         }
 
-        public static void LoadScene(int buildIndex) => LoadScene(buildOrder[buildIndex]);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Load(Resolve(sceneName), mode);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             string path = Resolve(sceneName);
@@ -88,7 +78,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             SceneData d = scene.data;
@@ -108,7 +97,7 @@ namespace UnityEngine.SceneManagement
         {
             if (mode == LoadSceneMode.Single)
                 foreach (SceneData d in loaded.ToArray()) Unload(d);
-            SceneData scene = new SceneData { path = path, name = Path.GetFileNameWithoutExtension(path), buildIndex = buildOrder.IndexOf(path) };
+            SceneData scene = new SceneData { path = path, name = Path.GetFileNameWithoutExtension(path) };
             loaded.Add(scene);
             if (mode == LoadSceneMode.Single || active == null) active = scene;
             SceneData outer = building;
@@ -117,7 +106,6 @@ namespace UnityEngine.SceneManagement
             finally { building = outer; }
             scene.loaded = true;
             Time.timeSinceLevelLoad = 0f;
-            sceneLoaded?.Invoke(new Scene { data = scene }, mode);
         }
 
         static void Unload(SceneData scene)
@@ -128,7 +116,6 @@ namespace UnityEngine.SceneManagement
             loaded.Remove(scene);
             scene.loaded = false;
             if (active == scene) active = loaded.Count > 0 ? loaded[0] : null;
-            sceneUnloaded?.Invoke(new Scene { data = scene });
         }
 
         internal static void Reset()

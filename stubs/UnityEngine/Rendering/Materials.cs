@@ -12,12 +12,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Vector4> globalVectors = new Dictionary<string, Vector4>();
 
         public static void SetGlobalVector(string name, Vector4 value) { globalVectors[name] = value; }
-
-        public static Vector4 GetGlobalVector(string name)
-        {
-            Vector4 value;
-            return globalVectors.TryGetValue(name, out value) ? value : new Vector4(0f, 0f, 0f, 0f);
-        }
     }
 
     public class Material : Object
@@ -42,24 +36,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { colors[name] = value; }
         public void SetVector(string name, Vector4 value) { vectors[name] = value; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-
-        public Color GetColor(string name)
-        {
-            Color value;
-            return colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f);
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            Vector4 value;
-            return vectors.TryGetValue(name, out value) ? value : new Vector4(0f, 0f, 0f, 0f);
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
-        }
     }
 
     public enum TextureFormat { RGB24 = 3 }

@@ -91,7 +91,7 @@ public static class WorldScene
             BaseManager.instance.prefabs.genericHumanPrefab = BuildHumanPrefab();
         }
 
-        // The two geese; they wait switched off until a player honks them in.
+        // The two geese; their objects wait switched off until a player honks them in.
         Goose goose = BuildGoose();
         Goose gooseB = Object.Instantiate(goose);
         gooseB.name = "Goose B";
@@ -116,10 +116,12 @@ public static class WorldScene
         Create<ManagedReference>("camera fallback", null, r => { r.registeredName = cameraFallbackName; });
         Create<ManagedReference>("finale camera rest", null, r => { r.registeredName = "finaleCameraRest"; });
 
-        // The spawn of every area falls back to this one.
+        // The intro's spawn, where a new game starts (GameSettings.spawnArea); the spawn of every
+        // area without one falls back to this one. Goose B starts beside goose A.
         Create<GooseSpawn>("GooseSpawn", null, s => {
-            s.area = GoalListArea.Garden;
+            s.area = GoalListArea.Intro;
             s.transform.position = spawnPosition;
+            s.gooseBTransform = Child("goose B spawn", s.transform, new Vector3(0.6f, 0f, -0.4f)).transform;
         });
 
         personProp = BuildPerson();
@@ -131,6 +133,11 @@ public static class WorldScene
         BuildPicnicHunt();
         shooZone = BuildVegetablePatch();
         BuildZonesAndAmbience(gameManager);
+        BuildAreas();
+        BuildPose();
+        BuildBells();
+        BuildRadio();
+        BuildIntroTitleStart();
         goalManager.speedyGoalTimer = BuildSpeedyGoalTimer();
         BuildSigns(goalManager.speedyGoalTimer);
 
@@ -293,10 +300,8 @@ public static class WorldScene
         goose.coopBondStrain.emoter.system = Particles("strain particles", go.transform);
         goose.coopBondStrain.aligner = aligner;
         goose.dragger.dragEmoter.system = Particles("drag strain particles", head);
-        // The goose object is live in the scene with its Goose component off until a player honks
+        // The goose object stays switched off in the scene until a player honks
         // (GooseManager.Activate initializes it and switches it on).
-        goose.enabled = false;
-        go.SetActive(true);
         return goose;
     }
 
@@ -427,7 +432,8 @@ public static class WorldScene
 
     /// <summary>
     /// The camera's angle map: one triangle wide enough to hold the whole garden, its three
-    /// corners giving the same angle, and the fence (a box around the garden) the camera keeps to.
+    /// corners giving the same angle and a zoom limit that lets zooming out go further than the
+    /// standard distance, and the fence (a box around the garden) the camera keeps to.
     /// </summary>
     static void BuildCameraAngles()
     {
@@ -438,7 +444,7 @@ public static class WorldScene
         Transform corners = Child("garden angles", go.transform, Vector3.zero).transform;
         CameraAngleSample Corner(string name, Vector3 position) {
             CameraAngleSample sample = Child(name, corners, position).AddComponent<CameraAngleSample>();
-            sample.cameraAngleData = new CameraAngleData { angle = new Vector3(40f, 0f, 0f), zoomLimit = 1f, multiplayerSpread = 0.5f };
+            sample.cameraAngleData = new CameraAngleData { angle = new Vector3(40f, 0f, 0f), zoomLimit = 0.5f, multiplayerSpread = 0.5f };
             return sample;
         }
         CameraAngleMap map = go.AddComponent<CameraAngleMap>();
@@ -586,8 +592,9 @@ public static class WorldScene
 
     /// <summary>
     /// The backyards' music zone (a goose in it plays their music) and the ambience: the garden's
-    /// and the high street's volumes both reach the garden gate the camera starts at, each with a
-    /// sample; the camera rig carries the collider they detect.
+    /// and the high street's volumes both reach the garden gate the camera starts at, the back
+    /// gardens' lies beyond the backyards' zone, each with a sample; the camera rig carries the
+    /// collider they detect.
     /// </summary>
     static void BuildZonesAndAmbience(GameManager gameManager)
     {
@@ -619,6 +626,111 @@ public static class WorldScene
         }
         Area(GoalListArea.Garden, Vector3.zero, new Vector3(60f, 20f, 60f), new Vector3(0f, 0f, 5f));
         Area(GoalListArea.Shops, new Vector3(0f, 0f, 30f), new Vector3(60f, 20f, 70f), new Vector3(0f, 0f, 35f));
+        Area(GoalListArea.Backyards, new Vector3(-22f, 0f, 15f), new Vector3(16f, 20f, 20f), new Vector3(-22f, 0f, 15f));
+    }
+
+    /// <summary>
+    /// The areas a new game walks through: the goose starts in the intro (the spawn at
+    /// spawnPosition); a step ahead the garden begins, and far to the right lies the high street.
+    /// The garden has its own spawn, just inside its entry, for a game saved there.
+    /// </summary>
+    static void BuildAreas()
+    {
+        AreaZone(GoalListArea.Garden, "enterAreaGarden", new Vector3(2f, 1f, 7.6f), new Vector3(18f, 2f, 14f));
+        AreaZone(GoalListArea.Shops, "enterAreaHighstreet", new Vector3(40f, 1f, 7f), new Vector3(20f, 2f, 20f));
+        Create<GooseSpawn>("garden spawn", null, s => {
+            s.area = GoalListArea.Garden;
+            s.transform.position = new Vector3(0f, 0f, 1.2f);
+            s.gooseBTransform = Child("goose B spawn", s.transform, new Vector3(0.6f, 0f, -0.4f)).transform;
+        });
+    }
+
+    /// <summary>
+    /// An area's zone: a goose in it plays the area's music (and counts the moods of the area's
+    /// people), and the first goose in pecks the area's entry switch, which raises enterEvent
+    /// for the AreaTracker.
+    /// </summary>
+    static void AreaZone(GoalListArea area, string enterEvent, Vector3 center, Vector3 size)
+    {
+        PeckSwitch entry = BuildSwitch(area + " entry", center, new[] { SwitchStatus.acceptable }, go => {
+            go.AddComponent<EventSwitchEffect>().eventId = enterEvent;
+        }, peck => { peck.notForGoose = true; });
+        GameObject zone = new GameObject(area + " music");
+        zone.SetActive(false);
+        zone.transform.position = center;
+        BoxCollider box = zone.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = size;
+        GooseZone gooseZone = zone.AddComponent<GooseZone>();
+        gooseZone.onFirstGooseEnterSwitch.directReference = entry;
+        MusicZone musicZone = zone.AddComponent<MusicZone>();
+        musicZone.gooseZone = gooseZone;
+        musicZone.area = area;
+        zone.SetActive(true);
+    }
+
+    /// <summary>
+    /// A pose in the garden, a garden ornament's plinth: a goose standing still beside it sits
+    /// in it (the goose's poser waits for a still stick) and passes for the ornament.
+    /// </summary>
+    static void BuildPose()
+    {
+        Create<GoosePose>("ornament pose", null, p => {
+            p.transform.position = new Vector3(-4f, 0f, 8f);
+            p.clip = new AnimationClip { name = "poseOrnament", length = 1f };
+            p.impressionType = GoosePose.ImpressionType.Disguised;
+        });
+    }
+
+    /// <summary>
+    /// The garden bell by the gardener's table, rung when the gardener hears a honk and when the
+    /// picnic goal is awarded; and the golden bell at the garden's far end, which a goose pecks to
+    /// ring in the finale (pecked again, it comes back to rest).
+    /// </summary>
+    static void BuildBells()
+    {
+        PeckSwitch bell = BuildSwitch("garden bell", new Vector3(5f, 1f, 4f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            go.AddComponent<PlaySoundSwitchEffect>().eventName = "event:/World/Bell";
+        }, peck => { peck.notForGoose = true; });
+        Create<HearHonkSwitchTrigger>("bell on a heard honk", null, t => {
+            t.who.person = Folk.gardener;
+            t.switchReference.directReference = bell;
+        });
+        Create<EventSwitchTrigger>("bell on the picnic", null, t => {
+            t.switchEventName = "award-" + goalName;
+            t.switchReference.directReference = bell;
+        });
+
+        BuildSwitch("golden bell", new Vector3(-6f, 0.3f, 13f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            go.AddComponent<PlaySoundSwitchEffect>().eventName = "event:/World/GoldenBell";
+            EventSwitchEffect finale = go.AddComponent<EventSwitchEffect>();
+            finale.eventId = "beginFinaleCredits";
+            finale.specificState = 1;
+        });
+    }
+
+    /// <summary>
+    /// The radio on the ground by the garden path: pecking it turns it on, changes its station,
+    /// then turns it off; while it plays near the camera the music rests.
+    /// </summary>
+    static void BuildRadio()
+    {
+        BuildSwitch("radio", new Vector3(-2f, 0.2f, 5f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            Radio radio = go.AddComponent<Radio>();
+            radio.eventNames = new[] { "event:/Radio/Pop", "event:/Radio/News" };
+            radio.channelChangeEventName = "event:/Radio/Static";
+            radio.forceMusicSilence = true;
+            radio.musicSilenceDistance = 8f;
+        });
+    }
+
+    /// <summary>The intro's title card: a switch raising its event, pecked once, on the first frame a goose is in.</summary>
+    static void BuildIntroTitleStart()
+    {
+        PeckSwitch title = BuildSwitch("intro title", spawnPosition, new[] { SwitchStatus.acceptable }, go => {
+            go.AddComponent<EventSwitchEffect>().eventId = IntroTitleSequence.triggerParamName;
+        }, peck => { peck.notForGoose = true; });
+        Create<PlayerIsActiveSwitchTrigger>("intro title on start", null, t => t.switchReference.directReference = title);
     }
 
     /// <summary>

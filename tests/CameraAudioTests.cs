@@ -80,8 +80,6 @@ public class CameraAudioTests
         Assert.Equal(standard, cam.currentFrame.distanceBack, 1);
 
         // Zooming out goes as far as the area's zoom limit lets it.
-        foreach (CameraAngleSample sample in Object.FindObjectsOfType<CameraAngleSample>())
-            sample.cameraAngleData.zoomLimit = 0.5f;
         player.SetButton(RewiredConsts.Action.Camera, true);
         Scene.Frames(50);
         Assert.True(cam.cameraButtons.blocksPropXray);
@@ -114,12 +112,18 @@ public class CameraAudioTests
     [Fact]
     public void MusicFollowsTheMenuAndTheAreasAndAmbienceFollowsTheCamera()
     {
-        Scene.World(atMenu: () => Assert.True(Playing(menuMusic)));
+        Goose goose = Scene.World(atMenu: () => Assert.True(Playing(menuMusic)));
         Assert.False(Playing(menuMusic));
+        Assert.False(Playing(gardenMusic));
+
+        // The goose starts in the intro; a step ahead it walks into the garden, and its music plays.
+        Scene.Hold(RewiredConsts.Action.Move_Y, 1f, 20);
         Assert.True(Playing(gardenMusic));
 
         // An area's entry switch fires its event: the music changes and the area is saved.
-        SwitchEventManager.TriggerEvent("enterAreaHighstreet");
+        MusicZone[] zones = Object.FindObjectsOfType<MusicZone>();
+        goose.transform.position = zones.Single(z => z.area == GoalListArea.Shops).transform.position;
+        Scene.Frames(2);
         Assert.True(Playing(shopsMusic));
         Assert.False(Playing(gardenMusic));
         Assert.Equal((int)GoalListArea.Shops, SaveGameData.GetIntValue("lastArea"));
@@ -128,9 +132,7 @@ public class CameraAudioTests
         Assert.Equal(started, RuntimeManager.instances.Count);
 
         // A goose walking into a music zone plays that zone's area.
-        Goose goose = GameManager.instance.allGeese[0];
-        MusicZone yard = Object.FindObjectOfType<MusicZone>();
-        Assert.Equal(GoalListArea.Backyards, yard.area);
+        MusicZone yard = zones.Single(z => z.area == GoalListArea.Backyards);
         goose.transform.position = yard.transform.position;
         Scene.Frames(2);
         Assert.True(Playing(backyardsMusic));
@@ -140,7 +142,9 @@ public class CameraAudioTests
         Assert.False(MusicMachine.instance.musicDecider.isInArea);
 
         // Ambience: areas whose volume holds the camera sound, the nearer sample the louder (the
-        // garden's sample 10 m from the camera, the high street's 30 m).
+        // garden's sample 10 m from the camera, the high street's 30 m), once the camera has
+        // come back with the goose.
+        Scene.Frames(60);
         Vector3 at = GameManager.instance.cameraManager.transform.position;
         foreach (AmbienceSample sample in Object.FindObjectsOfType<AmbienceSample>())
             sample.transform.position = at + Vector3.right * (sample.area == GoalListArea.Garden ? 10f : -30f);
@@ -156,15 +160,8 @@ public class CameraAudioTests
     public void RadioChangesStationsTurnsOffAndSilencesTheMusicNearTheCamera()
     {
         Scene.World();
-        SwitchSystem radio = Scene.Add<SwitchSystem>("radio", s => {
-            s.states = new PeckSwitchState[3];
-            Radio r = s.gameObject.AddComponent<Radio>();
-            r.eventNames = new[] { "event:/Radio/Pop", "event:/Radio/News" };
-            r.channelChangeEventName = "event:/Radio/Static";
-            r.forceMusicSilence = true;
-            r.musicSilenceDistance = 100f;
-        });
-        Scene.Frame();
+        SwitchSystem radio = Object.FindObjectOfType<Radio>().GetComponent<SwitchSystem>();
+        Scene.Hold(RewiredConsts.Action.Move_Y, 1f, 20);
         Assert.False(Playing("event:/Radio/Pop"));
 
         radio.Peck(null);

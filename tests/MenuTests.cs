@@ -12,14 +12,6 @@ public class MenuTests
 {
     static MainMenuBase Menu => MainMenuBase.instance;
 
-    /// As NoExceptions, but for the world's unload: the world scene's second goose is awake yet never
-    /// started (its component stays off until its player joins), so its OnDestroy meets no music
-    /// contributor. Reported to the scene's owner; remove this once that goose starts inactive.
-    static void NoExceptionsButTheIdleGooseOnDestroy()
-    {
-        Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Exception: ") && !l.Contains("at Goose.OnDestroy()"));
-    }
-
     static void ToMainMenu()
     {
         Scene.Boot();
@@ -280,7 +272,7 @@ public class MenuTests
         Assert.False(Menu.splashScreenMenu.enabled);
         Assert.True(BaseManager.instance.isInMenu);
         Assert.Equal(1f, Time.timeScale);
-        NoExceptionsButTheIdleGooseOnDestroy();
+        Scene.NoExceptions();
     }
 
     [Fact]
@@ -298,7 +290,7 @@ public class MenuTests
         Assert.Equal(2, SceneManager.sceneCount);
         Assert.False(Menu.gameObject.activeSelf);
         Assert.Equal(1f, Time.timeScale);
-        NoExceptionsButTheIdleGooseOnDestroy();
+        Scene.NoExceptions();
     }
 
     [Fact]

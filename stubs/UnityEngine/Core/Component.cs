@@ -32,8 +32,10 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
+            // The search goes by the switches below this object, whether or not this object is on
+            // (GooseManager.Activate initializes a goose before switching it on).
             List<GameObject> objects = new List<GameObject>();
-            transform.Walk(go => includeInactive || go.activeInHierarchy, go => objects.Add(go));
+            transform.Walk(go => includeInactive || go == gameObject || go.activeSelf, go => objects.Add(go));
             return Collect<T>(objects, true).ToArray();
         }
         public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>()); }

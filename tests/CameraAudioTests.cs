@@ -27,6 +27,7 @@ public class CameraAudioTests
         // Either player's honk brings both geese in.
         Scene.Press(RewiredConsts.Action.Honk, player: 1);
         Assert.True(gooseA.isActiveAndEnabled && gooseB.isActiveAndEnabled);
+        Assert.True(Vector3.Distance(gooseA.transform.position, gooseB.transform.position) > 0.5f);
         Assert.False(InGameUI.instance.overlayAnimator.GetBool("ShowTitle"));
 
         // Player 2 walks away for 10 s: at walking speed that is 20 m, but the tether holds.

@@ -60,8 +60,9 @@ public class GameUITests
     [Fact]
     public void GoalsMenuOpensPagesToTheControlsPageAndCloses()
     {
-        Scene.World(atMenu: () => BaseManager.instance.gameSettings.spawnArea = GoalListArea.Intro);
-        SwitchEventManager.TriggerEvent("enterAreaGarden");
+        // a new game starts in the intro; a step ahead the goose walks into the garden
+        Scene.World();
+        Scene.Hold(RewiredConsts.Action.Move_Y, 1f, 20);
         GoalMenu menu = InGameUI.instance.goalMenu;
         ControllerDiagramManager controls = menu.GetComponentInChildren<ControllerDiagramManager>(true);
 
@@ -189,6 +190,23 @@ public class GameUITests
         Assert.True(InGameUI.instance.enabled);
         Assert.Equal(Folk.gardener, GameManager.instance.cameraManager.followWhenIdle);
         Assert.DoesNotContain(GameCollections.Instance.allBrains, b => b.avoidVisiting);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void TheGooseComingInRaisesTheIntroTitleAndPeckingTheGoldenBellTheFinale()
+    {
+        Goose goose = Scene.World();
+        Assert.True(Object.FindObjectOfType<IntroTitleSequence>().myAnimator.GetBool(IntroTitleSequence.triggerParamName));
+
+        FinaleCreditsSequence finale = InGameUI.instance.finaleCreditsSequence;
+        Transform bell = Object.FindObjectsOfType<EventSwitchEffect>().Single(e => e.eventId == finale.beginSequenceEventName).transform;
+        goose.transform.position = bell.position + new Vector3(0f, -bell.position.y, -0.4f);
+        Scene.Frames(2);
+        Assert.False(finale.sequenceIsPlaying);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.True(finale.sequenceIsPlaying);
+        Assert.False(InGameUI.instance.enabled);
         Scene.NoExceptions();
     }
 

@@ -102,6 +102,9 @@ public class PeopleTests
 
         Assert.True(Engine.FramesUntil(() => brain.currentState == brain.brainStates.chaseState, 60));
         Assert.Same(cup, brain.knows.closestKnowsGooseWithMyItem.hasThisItemOfMine.prop);
+        // in the garden's zone the chase sets the music's mood
+        MusicMachine.instance.PlayNextBite();
+        Assert.Equal(MusicMood.HighEnergy, MusicMachine.instance.musicDecider.currentMood);
         bool shooed = false;
         Assert.True(Engine.FramesUntil(() => (shooed |= goose.justShooed) && goose.holder.holding == null, 120));
         Assert.True(Engine.FramesUntil(() => brain.holder.holding == cup, 400));
@@ -142,7 +145,8 @@ public class PeopleTests
     {
         Brain brain = World();
         Goose goose = GameManager.instance.allGeese[0];
-        GoosePose pose = Pose(new Vector3(-8f, 0f, -7.5f), GoosePose.ImpressionType.Disguised);
+        GoosePose pose = Object.FindObjectOfType<GoosePose>();
+        goose.transform.position = pose.transform.position + new Vector3(0f, 0f, -0.5f);
         Assert.True(Engine.FramesUntil(() => goose.goosePoser.currentPose == pose, 100));
         Assert.Same(goose.poseState, goose.currentState);
         Assert.True(goose.rb.isKinematic);
@@ -150,7 +154,7 @@ public class PeopleTests
         Assert.True((goose.transform.position - pose.transform.position).magnitude < 0.05f);
 
         // the gardener walks past the pose on the way back to their job
-        brain.agent.Warp(new Vector3(-10f, 0f, -9.5f));
+        brain.agent.Warp(pose.transform.position + new Vector3(-2f, 0f, -2f));
         KnowsGoose knowsGoose = brain.knows.GetKnowsGoose(goose);
         Scene.Frames(2);
         Assert.True(knowsGoose.isSeenAsDisguise);
@@ -162,6 +166,22 @@ public class PeopleTests
         Assert.Same(goose.normalState, goose.currentState);
         Assert.True(Engine.FramesUntil(() => knowsGoose.isSeen, 5));
         Assert.Same(brain.brainStates.reactionDisguiseSurprise, brain.currentState);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void GardenerHearingAHonkRingsTheBellAsThePicnicGoalDoes()
+    {
+        Scene.World();
+        SwitchSystem bell = Object.FindObjectOfType<HearHonkSwitchTrigger>().switchReference.peckSwitch.switchSystem;
+        int rung = bell.currentState;
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.NotEqual(rung, bell.currentState);
+        Assert.NotEmpty(FMODUnity.RuntimeManager.Playing("event:/World/Bell"));
+
+        rung = bell.currentState;
+        SwitchEventManager.TriggerEvent("award-" + WorldScene.goalName);
+        Assert.NotEqual(rung, bell.currentState);
         Scene.NoExceptions();
     }
 

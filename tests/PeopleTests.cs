@@ -24,27 +24,6 @@ public class PeopleTests
         return c;
     }
 
-    /// A small prop of the owner's with its own home, as the scene would hold one.
-    static Prop OwnProp(string name, Folk owner, Vector3 home)
-    {
-        PropHome propHome = Create<PropHome>(name + " home", home);
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        go.layer = LayerMask.NameToLayer("Prop");
-        go.transform.position = home;
-        go.AddComponent<Rigidbody>().mass = 0.5f;
-        go.AddComponent<BoxCollider>().size = Vector3.one * 0.15f;
-        go.AddComponent<Ideal>().model = new GameObject(name + " ideal");
-        GameObject handle = new GameObject("handle");
-        handle.transform.SetParent(go.transform, false);
-        handle.AddComponent<BeakHandle>();
-        Prop prop = go.AddComponent<Prop>();
-        prop.owner = owner;
-        prop.startHome = propHome;
-        go.SetActive(true);
-        return prop;
-    }
-
     [Fact]
     public void PersonNoticesAMovedPropAndCarriesItBackHome()
     {
@@ -131,15 +110,6 @@ public class PeopleTests
         Scene.NoExceptions();
     }
 
-    /// A pose in the garden that makes a goose sitting in it look like a prop.
-    static GoosePose Pose(Vector3 at, GoosePose.ImpressionType impression)
-    {
-        return Create<GoosePose>("pose", at, p => {
-            p.clip = new AnimationClip { name = "pose" };
-            p.impressionType = impression;
-        });
-    }
-
     [Fact]
     public void GooseStandingStillInAPoseIsTakenForAPropUntilItMoves()
     {
@@ -204,27 +174,26 @@ public class PeopleTests
     public void OnlyAPropMovedPastItsHomesToleranceNeedsTidyingAndOneGoneFromViewIsMissing()
     {
         Brain brain = StillGardener();
-        Prop nudged = OwnProp("nudged", Folk.gardener, new Vector3(3f, 0f, 4.5f));
-        Prop turned = OwnProp("turned", Folk.gardener, new Vector3(3.5f, 0f, 4.5f));
-        Prop loose = OwnProp("loose", Folk.gardener, new Vector3(4.5f, 0f, 4.5f));
-        loose.startHome.distanceTolerance = 0.5f;
-        Prop gone = OwnProp("gone", Folk.gardener, new Vector3(5f, 0f, 4.5f));
-        Scene.Frames(3);
-
-        nudged.transform.position += new Vector3(0.1f, 0f, 0f);
-        turned.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
-        loose.transform.SetPositionAndRotation(loose.transform.position + new Vector3(0.4f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
-        gone.transform.position = new Vector3(20f, 0f, 20f);
-        Scene.Frames(3);
-
         KnowsProp Knows(Prop p) => brain.knows.GetKnowsProp(p);
-        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(nudged).positionState);
-        Assert.Equal(KnowsProp.PositionState.OutOfPlace, Knows(turned).positionState);
-        Assert.True(Knows(turned).needsTidying);
-        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(loose).positionState);
-        Assert.Equal(KnowsProp.PositionState.Missing, Knows(gone).positionState);
-        Assert.Same(Knows(gone), brain.knows.closestMissingKnowsItem);
-        Assert.Same(Knows(turned), brain.knows.closestKnowsItemThatNeedsTidying);
+        Prop cup = WorldScene.personSpareProp;
+        Prop trowel = WorldScene.personProp;
+
+        // a nudge stays at home, as does a prop within its home's distance tolerance, however turned
+        trowel.transform.position += new Vector3(0.1f, 0f, 0f);
+        cup.startHome.distanceTolerance = 0.5f;
+        cup.transform.SetPositionAndRotation(cup.transform.position + new Vector3(0.3f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
+        Scene.Frames(3);
+        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(trowel).positionState);
+        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(cup).positionState);
+
+        trowel.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
+        cup.transform.position = new Vector3(20f, 0f, 20f);
+        Scene.Frames(3);
+        Assert.Equal(KnowsProp.PositionState.OutOfPlace, Knows(trowel).positionState);
+        Assert.True(Knows(trowel).needsTidying);
+        Assert.Same(Knows(trowel), brain.knows.closestKnowsItemThatNeedsTidying);
+        Assert.Equal(KnowsProp.PositionState.Missing, Knows(cup).positionState);
+        Assert.Same(Knows(cup), brain.knows.closestMissingKnowsItem);
         Scene.NoExceptions();
     }
 
@@ -262,7 +231,11 @@ public class PeopleTests
         Brain brain = StillGardener();
         Goose goose = GameManager.instance.allGeese[0];
         KnowsGoose knowsGoose = brain.knows.GetKnowsGoose(goose);
-        GoosePose hidden = Pose(new Vector3(4f, 0f, 5f), GoosePose.ImpressionType.Hidden);
+        GoosePose disguise = Object.FindObjectOfType<GoosePose>();
+        GoosePose hidden = Create<GoosePose>("hidden pose", new Vector3(4f, 0f, 5f), p => {
+            p.clip = new AnimationClip { name = "poseHidden" };
+            p.impressionType = GoosePose.ImpressionType.Hidden;
+        });
         goose.goosePoser.Activate(hidden);
         Scene.Frames(5);
         Assert.False(knowsGoose.isSeen);
@@ -272,15 +245,14 @@ public class PeopleTests
         Assert.Null(goose.goosePoser.currentPose);
         Scene.Frames(40);
 
-        GoosePose disguise = Pose(new Vector3(-8f, 0f, -7f), GoosePose.ImpressionType.Disguised);
         disguise.honksCanBeSeen = true;
-        goose.transform.position = new Vector3(-8f, 0f, -7.2f);
+        goose.transform.position = disguise.transform.position + new Vector3(0f, 0f, -0.2f);
         Scene.Frames(3);
         Player p0 = ReInput.players.GetPlayer(0);
         p0.SetAxis(RewiredConsts.Action.Move_Y, 1f);
         goose.goosePoser.Activate(disguise);
-        brain.agent.Warp(new Vector3(-8f, 0f, -9f));
-        brain.SetTarget(new Vector3(-8f, 0f, -9f));
+        brain.agent.Warp(disguise.transform.position + new Vector3(0f, 0f, -2f));
+        brain.SetTarget(disguise.transform.position + new Vector3(0f, 0f, -2f));
         Scene.Frames(2);
         brain.transform.rotation = Quaternion.identity;
         Scene.Frames(3);

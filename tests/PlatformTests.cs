@@ -38,12 +38,7 @@ public class PlatformTests
     [Fact]
     public void UnlocksAreDroppedWithoutSteamAndSavedGoalsDoNotUnlockOnLoad()
     {
-        string dir = Scene.Boot();
-        Scene.Add<GameManager>("GameManager");
-        SaveManager.SetSlot(0);
-        SaveGameData.SetBoolValue("goalCabbage", true);
-
-        Scene.World(atMenu: () => Application.persistentDataPath = dir);
+        Scene.World(atMenu: () => Scene.WriteSlot(0, data => data.GetSaveEntry("goalCabbage").boolValue = true));
         Assert.True(GoalManager.GetGoalByName("goalCabbage").awarded);
         Assert.DoesNotContain("ACH_YUMMY", SteamAchievement.Triggered);
 
@@ -69,8 +64,16 @@ public class PlatformTests
         Assert.Equal((int)played, SaveGameData.GetIntValue(GameManager.savedTimeKey));
         Assert.True(played >= 4f);
 
-        GameManager next = Scene.Add<GameManager>("GameManager next session", g => g.allGeese = GameManager.instance.allGeese);
+        // the next session (the pause menu's reset) carries the saved time on
+        GameManager before = GameManager.instance;
+        Scene.Press(RewiredConsts.Action.pause);
+        Scene.Press(RewiredConsts.Action.DPadDown);
+        Scene.Press(RewiredConsts.Action.UIConfirm);
+        Scene.Press(RewiredConsts.Action.DPadLeft);
+        Scene.Press(RewiredConsts.Action.UIConfirm);
+        Assert.True(Scene.FramesUntil(() => GameManager.instance != before && GameManager.instance != null, 60));
         Scene.Frame();
+        GameManager next = GameManager.instance;
         Assert.Equal((int)played, next.timeFromPreviousSessions);
         Assert.True(next.totalPlayTime >= (int)played);
     }

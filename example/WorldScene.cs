@@ -81,7 +81,19 @@ public static class WorldScene
             gc.allTeleportPoints = new List<TeleportPoint>();
         });
         Create<SwitchEventManager>("SwitchEventManager");
-        Create<SharedAudioEvents>("SharedAudioEvents");
+        // the sounds all props share: the fallbacks for a prop with none of its own, water and drags
+        Create<SharedAudioEvents>("SharedAudioEvents", null, a => {
+            a.fallbackImpact = "event:/Props/Impact";
+            a.fallbackGrab = "event:/Props/Grab";
+            a.fallbackRelease = "event:/Props/Release";
+            a.eventWaterHead = "event:/Props/WaterHead";
+            a.eventWaterTail = "event:/Props/WaterTail";
+            a.waterMovementEvents.eventDefault = "event:/Props/WaterMovement";
+            a.submergeEvents.eventDefault = "event:/Props/Submerge";
+            a.emergeEvents.eventDefault = "event:/Props/Emerge";
+            a.dragEvents.eventDefault = "event:/Props/Drag";
+            a.dragDirtEvents.eventDefault = "event:/Props/DragDirt";
+        });
         Create<CameraAngleManager>("CameraAngleManager");
         BuildCameraAngles();
 
@@ -198,7 +210,9 @@ public static class WorldScene
         body.radius = 0.2f / gooseScale;
         body.height = 0.5f / gooseScale;
         Animator animator = go.AddComponent<Animator>();
-        animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "goose" };
+        // the controller's layers: the wings' flapping, drag flapping and furl (GooseWings) and the poser's
+        animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "goose", layers = new[] {
+            "Base Layer", GooseWings.flapLayerName, GooseWings.dragFlapLayerName, GooseWings.furlLayerName, "Posing" } };
         go.AddComponent<AimIK>();
         go.AddComponent<FABRIK>();
         Holder holder = go.AddComponent<Holder>();
@@ -218,6 +232,18 @@ public static class WorldScene
         GameObject highlight = Child("target highlight", assets, Vector3.zero);
         GameObject poseHighlight = Child("pose highlight", go.transform, Vector3.zero);
         ParticleAligner aligner = Child("coop strain", go.transform, Vector3.zero).AddComponent<ParticleAligner>();
+        // the feet: a small trigger each at the ground, which steps as it meets what it stands on
+        FootstepSoundEvents steps = ScriptableObject.CreateInstance<FootstepSoundEvents>();
+        steps.walk = SurfaceEvents("event:/Goose/Footstep");
+        foreach (string side in new[] { "L", "R" }) {
+            GooseFoot foot = Foot("foot " + side, go.transform);
+            foot.gameObject.layer = go.layer;
+            foot.transform.localPosition = L(side == "L" ? -0.05f : 0.05f, 0.03f, 0f);
+            SphereCollider sole = foot.gameObject.AddComponent<SphereCollider>();
+            sole.isTrigger = true;
+            sole.radius = 0.03f / gooseScale;
+            foot.footstepSoundEvents = steps;
+        }
 
         GooseTuningData tuning = ScriptableObject.CreateInstance<GooseTuningData>();
         tuning.name = "GooseTuningData";
@@ -322,6 +348,13 @@ public static class WorldScene
         brain.footstepperL = Foot("foot L", go.transform);
         brain.footstepperR = Foot("foot R", go.transform);
         brain.headParticles = Child("head particles", go.transform, Vector3.zero).transform;
+        // the punctuation over the head ("!", "?" ...): a particle system for each of PunctuationMap's numbers
+        List<PunctuationParticle> punctuation = new List<PunctuationParticle>();
+        foreach (FieldInfo f in typeof(PunctuationMap).GetFields()) {
+            punctuation.Add(new PunctuationParticle {
+                stringName = f.Name, intName = (int)f.GetValue(null), particleSystem = Particles(f.Name + " punctuation", brain.headParticles) });
+        }
+        brain.punctuates.punctationParticles = punctuation.ToArray();
         brain.fallbackThrowPosition = Child("throw position", go.transform, new Vector3(0f, 1f, 1f)).transform;
         GameObject walkTarget = new GameObject("walk target");
         walkTarget.SetActive(false);
@@ -349,6 +382,15 @@ public static class WorldScene
         brain.defaultTwoHandedReactionSet = ScriptableObject.CreateInstance<ReactionSet>();
         go.SetActive(true);
         return go;
+    }
+
+    /// <summary>One event for each of the surfaces a sound is chosen by: the name followed by the surface.</summary>
+    static MultiSurfaceAudioEvents SurfaceEvents(string name)
+    {
+        return new MultiSurfaceAudioEvents {
+            eventGrass = name + "Grass", eventConcrete = name + "Concrete", eventWood = name + "Wood",
+            eventTable = name + "Table", eventDirt = name + "Dirt",
+        };
     }
 
     /// <summary>A person's foot: the footstepper and the tracker of the ground it steps on.</summary>
@@ -419,7 +461,7 @@ public static class WorldScene
         // the gardener's work: digging a bed beside the table
         Create<Job>("gardener job", null, j => {
             j.transform.position = new Vector3(5f, 0f, 2f);
-            j.clip = new AnimationClip { name = "dig" };
+            j.clip = new AnimationClip { name = "dig", length = 4f };
             j.owner = Folk.gardener;
         });
         return ownProp;
@@ -435,6 +477,7 @@ public static class WorldScene
         go.SetActive(false);
         BoxCollider fenceBox = Child("camera fence", go.transform, Vector3.zero).AddComponent<BoxCollider>();
         fenceBox.size = new Vector3(60f, 20f, 60f);
+        fenceBox.isTrigger = true;
         Transform corners = Child("garden angles", go.transform, Vector3.zero).transform;
         CameraAngleSample Corner(string name, Vector3 position) {
             CameraAngleSample sample = Child(name, corners, position).AddComponent<CameraAngleSample>();
@@ -604,7 +647,9 @@ public static class WorldScene
         music.SetActive(true);
 
         GameObject rig = gameManager.cameraManager.gameObject;
-        rig.AddComponent<SphereCollider>().radius = 0.5f;
+        SphereCollider rigSphere = rig.AddComponent<SphereCollider>();
+        rigSphere.radius = 0.5f;
+        rigSphere.isTrigger = true;
         rig.AddComponent<Rigidbody>().isKinematic = true;
         gameManager.ambienceManager = Create<AmbienceManager>("AmbienceManager", null, a => a.eventName = "event:/Ambience");
         void Area(GoalListArea area, Vector3 volumeCenter, Vector3 volumeSize, Vector3 sample) {

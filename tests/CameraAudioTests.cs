@@ -118,6 +118,14 @@ public class CameraAudioTests
         Assert.False(Playing(menuMusic));
         Assert.True(Playing(gardenMusic));
 
+        // A bite plays for the length its bank gives it (8 s), then the next one starts.
+        FMOD.Studio.EventInstance first = RuntimeManager.Playing(gardenMusic).Single();
+        Assert.True(Scene.FramesUntil(() => !first.isPlaying, 500));
+        FMOD.Studio.EventInstance bite = RuntimeManager.Playing(gardenMusic).Single();
+        Scene.Frames((int)(7.5f / Engine.frameTime));
+        Assert.True(bite.isPlaying);
+        Assert.True(Scene.FramesUntil(() => !bite.isPlaying, (int)(1f / Engine.frameTime)));
+
         // An area's entry switch fires its event: the music changes and the area is saved.
         SwitchEventManager.TriggerEvent("enterAreaHighstreet");
         Assert.True(Playing(shopsMusic));

@@ -161,7 +161,7 @@ public class GameUITests
     [Fact]
     public void FinaleSequenceRunsOnItsEventAndEndsWithTheCreditsAndIntroTitleRunsOnItsEvent()
     {
-        Scene.World();
+        Goose goose = Scene.World();
         FinaleCreditsSequence finale = InGameUI.instance.finaleCreditsSequence;
         Animator introAnimator = Object.FindObjectOfType<IntroTitleSequence>().myAnimator;
 
@@ -176,19 +176,21 @@ public class GameUITests
         SwitchEventManager.TriggerEvent(finale.beginSequenceEventName);
         Assert.Contains("Warning: trying to start finale sequence again before the first has finished", Debug.lines);
 
-        // the animation's events
-        finale.SetCameraToRestingPosition();
-        finale.StartCreditsScroll();
-        Assert.True(finale.finaleCredits.gameObject.activeSelf);
-        Scene.Frames(5);
-        finale.finaleCredits.CreditsOver();
-
-        Assert.False(finale.sequenceIsPlaying);
+        // The finale's clip plays: the tour takes the goose away, awards the finale's goal and
+        // rolls the credits, whose end ends the finale.
+        Assert.True(Scene.FramesUntil(() => finale.finaleCredits.gameObject.activeSelf, 300));
+        Assert.False(goose.isActiveAndEnabled);
+        Assert.True(GoalManager.GetGoalByName("goalFinale").awarded);
+        Assert.True(Scene.FramesUntil(() => !finale.sequenceIsPlaying, 1200));
         Assert.False(finale.finaleCredits.gameObject.activeSelf);
-        Assert.True(finale.myAnimator.GetBool("jumpToCreditsOver"));
+        Assert.Equal("jumpToCreditsOver", finale.myAnimator.lastTrigger);
         Assert.True(InGameUI.instance.enabled);
         Assert.Equal(Folk.gardener, GameManager.instance.cameraManager.followWhenIdle);
         Assert.DoesNotContain(GameCollections.Instance.allBrains, b => b.avoidVisiting);
+
+        // A honk gives the goose back.
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.True(goose.isActiveAndEnabled);
         Scene.NoExceptions();
     }
 

@@ -4,12 +4,6 @@ using Xunit;
 
 public class GoalTests
 {
-    /// The pop-up's animator enters its waiting state (the state's GoalReadyBehaviour runs).
-    static void Ready(GoalPopUp popUp)
-    {
-        ScriptableObject.CreateInstance<GoalReadyBehaviour>().OnStateEnter(popUp.GetComponent<Animator>(), new AnimatorStateInfo(), 0);
-    }
-
     /// Brings the world's light prop into the goal home's zone, which awards the world's goal.
     static void BringPropHome()
     {
@@ -36,14 +30,14 @@ public class GoalTests
         Strikethrough strike = goal.strikethrough;
         Assert.False(strike.gameObject.activeSelf);
 
-        Ready(popUp);
         BringPropHome();
 
         Assert.True(goal.awarded);
         SaveManager.SetSlot(0);
         Assert.True(SaveGameData.GetBoolValue(WorldScene.goalName));
-        Assert.True(popUp.GetComponent<Animator>().GetBool("ShowGoalPopUp"));
-        Assert.Equal("have a picnic", popUp.textField.text);
+        // The pop-up shows once its animator is back in its ready state.
+        Assert.True(Scene.FramesUntil(() => popUp.textField.text == "have a picnic", 150));
+        Assert.Equal("ShowGoalPopUp", popUp.GetComponent<Animator>().lastTrigger);
         Assert.True(popUp.normalScrap.activeSelf);
         Assert.False(popUp.extraChallengeScrap.activeSelf);
         Assert.True(strike.gameObject.activeSelf);
@@ -73,10 +67,9 @@ public class GoalTests
         Assert.Equal(0, ActiveStamps(goal));
         Scene.Press(RewiredConsts.Action.goals);
 
-        Ready(popUp);
         BringPropHome();
         Assert.False(goal.canBeReawarded);
-        Assert.True(popUp.GetComponent<Animator>().GetBool("ShowGoalPopUpReaward"));
+        Assert.True(Scene.FramesUntil(() => popUp.GetComponent<Animator>().lastTrigger == "ShowGoalPopUpReaward", 150));
 
         Scene.Press(RewiredConsts.Action.goals);
         Assert.Equal(1, ActiveStamps(goal));

@@ -46,6 +46,9 @@ public class GooseTests
         Scene.Frames(20);
         Assert.True(goose.gooseWings.isFlapping);
         Assert.True(goose.gooseEngine.GetBool(GooseAnimationParameters.wingsBool));
+        int flapLayer = goose.gooseEngine.GetLayerIndex(GooseWings.flapLayerName);
+        Assert.True(flapLayer > 0);
+        Assert.True(goose.gooseEngine.GetLayerWeight(flapLayer) > 0.9f);
 
         P0.SetAxis(RewiredConsts.Action.FlapAxis, 0f);
         Scene.Frames(30);
@@ -53,14 +56,29 @@ public class GooseTests
         Scene.NoExceptions();
     }
 
-    /// The gardener, kept idle (no jobs), with the sounds so far forgotten.
+    [Fact]
+    public void GooseFootSteppingOnAPropSoundsAStep()
+    {
+        Goose goose = Scene.World();
+        Vector3 crate = WorldScene.heavyProp.transform.position;
+        goose.transform.position = crate + Vector3.up;
+        Scene.Frames(2);
+        RuntimeManager.instances.Clear();
+        goose.transform.position = crate;
+        Scene.Frames(2);
+        // each foot steps on it
+        Assert.Equal(2, RuntimeManager.instances.Count(i => i.path == "event:/Goose/FootstepGrass"));
+        Scene.NoExceptions();
+    }
+
+    /// The gardener, kept idle (no jobs once the dig under way ends), with the sounds so far forgotten.
     static Brain Gardener()
     {
         Brain gardener = GameCollections.Instance.allBrains.Single();
-        RuntimeManager.Reset();
+        RuntimeManager.instances.Clear();
         gardener.allowPropJobs = false;
         gardener.brainStates.propJobState.isDesired = false;
-        Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 100));
+        Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 300));
         return gardener;
     }
 
@@ -85,6 +103,9 @@ public class GooseTests
         Assert.True(goose.honkHearAtDistance.CanBeHeardBy(gardener));
         Assert.Same(gardener.brainStates.reactionHeardNoise, gardener.currentState);
         Assert.True(gardener.myAnimator.GetBool("isReacting"));
+        // a "?" over the person's head
+        Assert.Equal("questionMark punctuation", gardener.punctuates.currentlyPlayingSystem.name);
+        Assert.True(gardener.punctuates.currentlyPlayingSystem.isPlaying);
         Scene.NoExceptions();
     }
 

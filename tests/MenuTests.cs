@@ -89,6 +89,8 @@ public class MenuTests
         Assert.True(Scene.FramesUntil(() => Menu.saveMenu.enabled, 60));
         Assert.True(BaseMultiplayerManager.isMultiplayer);
         Assert.True(ReInput.players.GetPlayer(1).controllers.ContainsController(pad));
+        // every step made its sound
+        Assert.DoesNotContain(Debug.lines, l => l.Contains("no event was provided"));
         Scene.NoExceptions();
     }
 

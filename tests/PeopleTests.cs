@@ -46,6 +46,20 @@ public class PeopleTests
     }
 
     [Fact]
+    public void GardenerDigsForTheWholeClipBeforeStopping()
+    {
+        Brain brain = World();
+        Assert.True(Scene.FramesUntil(() => brain.myAnimator.GetBool("isDoingJob"), 300));
+        for (int i = 0; i < 150; i++)
+        {
+            Scene.Frame();
+            Assert.Same(brain.brainStates.propJobState, brain.currentState);
+        }
+        Assert.True(Scene.FramesUntil(() => !brain.myAnimator.GetBool("isDoingJob"), 100));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void PersonNoticesAMovedPropAndCarriesItBackHome()
     {
         Brain brain = World();

@@ -28,6 +28,8 @@ public class WaterTests
         Assert.True(goose.gooseEngine.GetBool(GooseAnimationParameters.inWater));
         Scene.Frames(20);
         Assert.True(goose.gooseEngine.GetFloat(GooseAnimationParameters.swimmingness) > 0.5f);
+        Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Props/WaterMovement");
+        Assert.DoesNotContain(Debug.lines, l => l.Contains("no eventName"));
         Scene.NoExceptions();
     }
 

@@ -6,7 +6,8 @@ namespace FMOD
     public enum RESULT
     {
         OK,
-        ERR_INVALID_HANDLE
+        ERR_INVALID_HANDLE,
+        ERR_EVENT_NOTFOUND
     }
 
     public struct ATTRIBUTES_3D

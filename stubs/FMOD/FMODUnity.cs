@@ -18,8 +18,8 @@ namespace FMODUnity
         public static readonly List<EventInstance> instances = new List<EventInstance>();
         public static readonly Dictionary<string, Bus> buses = new Dictionary<string, Bus>(StringComparer.OrdinalIgnoreCase);
 
-        // What banks would tell: an event's length in milliseconds and whether it is 3D.
-        public static int defaultEventLength = 60000;
+        // What the loaded banks tell of the events they hold: an event's length in milliseconds and
+        // whether it is 3D (the example declares its banks here).
         public static readonly Dictionary<string, int> eventLengths = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         public static readonly HashSet<string> events3D = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
@@ -65,7 +65,6 @@ namespace FMODUnity
             buses.Clear();
             eventLengths.Clear();
             events3D.Clear();
-            defaultEventLength = 60000;
         }
     }
 

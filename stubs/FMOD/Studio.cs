@@ -98,7 +98,8 @@ namespace FMOD.Studio
         }
     }
 
-    // Every non-empty path names an event: there are no banks. Length and 3D come from RuntimeManager.
+    // Every non-empty path names an event. Length and 3D come from the banks (RuntimeManager); an
+    // event no bank holds has no length.
     public struct EventDescription
     {
         public readonly string path;
@@ -124,7 +125,8 @@ namespace FMOD.Studio
             length = 0;
             if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
             int set;
-            length = RuntimeManager.eventLengths.TryGetValue(path, out set) ? set : RuntimeManager.defaultEventLength;
+            if (!RuntimeManager.eventLengths.TryGetValue(path, out set)) return RESULT.ERR_EVENT_NOTFOUND;
+            length = set;
             return RESULT.OK;
         }
     }

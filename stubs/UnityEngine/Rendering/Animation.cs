@@ -32,8 +32,10 @@ namespace UnityEngine
         public bool IsName(string name) { return Animator.Hash(name) == shortNameHash; }
     }
 
+    // The layers the controller declares, in order; the first is the base layer.
     public class RuntimeAnimatorController : Object
     {
+        public string[] layers = { "Base Layer" };
     }
 
     // Keeps the clip overrides by the original clip's name.
@@ -44,6 +46,7 @@ namespace UnityEngine
         public AnimatorOverrideController(RuntimeAnimatorController controller)
         {
             runtimeAnimatorController = controller;
+            if (controller != null) layers = controller.layers;
         }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -71,8 +74,9 @@ namespace UnityEngine
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    // Keeps its parameters, layer weights and the state last asked for on each layer. Nothing plays,
-    // so a state's normalized time stays where Play put it and no transition is ever running.
+    // Keeps its parameters, the layers its controller declares (the base layer alone without one),
+    // layer weights and the state last asked for on each layer. Nothing plays, so a state's
+    // normalized time stays where Play put it and no transition is ever running.
     public class Animator : Behaviour
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
@@ -80,7 +84,7 @@ namespace UnityEngine
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
-        readonly List<string> layerNames = new List<string> { "Base Layer" };
+        static readonly string[] baseLayerOnly = { "Base Layer" };
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool applyRootMotion { get; set; }
@@ -88,8 +92,10 @@ namespace UnityEngine
         // The trigger most recently set, for tests to see what the game asked for.
         public string lastTrigger { get; private set; }
 
-        public int layerCount { get { return layerNames.Count; } }
-        public int GetLayerIndex(string layerName) { return layerNames.IndexOf(layerName); }
+        string[] layerNames { get { return runtimeAnimatorController != null ? runtimeAnimatorController.layers : baseLayerOnly; } }
+
+        public int layerCount { get { return layerNames.Length; } }
+        public int GetLayerIndex(string layerName) { return Array.IndexOf(layerNames, layerName); }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
         public void SetBool(string name, bool value) { bools[name] = value; }

@@ -89,26 +89,6 @@ public class GooseTests
         return new Vector3(brain.transform.position.x, 0f, brain.transform.position.z) + back.normalized * distance;
     }
 
-    [Fact]
-    public void HonkIsHeardByThePersonInRangeWhoReacts()
-    {
-        Goose goose = Scene.World();
-        Brain gardener = Gardener();
-        goose.transform.position = Behind(gardener, 4f);
-        Scene.Frames(2);
-
-        Scene.Press(RewiredConsts.Action.Honk);
-
-        Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/Honk");
-        Assert.True(goose.honkHearAtDistance.CanBeHeardBy(gardener));
-        Assert.Same(gardener.brainStates.reactionHeardNoise, gardener.currentState);
-        Assert.True(gardener.myAnimator.GetBool("isReacting"));
-        // a "?" over the person's head
-        Assert.Equal("questionMark punctuation", gardener.punctuates.currentlyPlayingSystem.name);
-        Assert.True(gardener.punctuates.currentlyPlayingSystem.isPlaying);
-        Scene.NoExceptions();
-    }
-
     /// Puts the goose on the ground just short of the handle, facing +z, so its beak reaches it.
     static void InReachOf(Goose goose, Transform handle)
     {
@@ -281,7 +261,7 @@ public class GooseTests
     }
 
     [Fact]
-    public void HonkStartlesAPersonCloseByIsMuffledByAPropAndGoesUnheardFarAway()
+    public void HonkIsHeardInRangeStartlesCloseByIsMuffledByAPropAndGoesUnheardFarAway()
     {
         Goose goose = Scene.World();
         Brain gardener = Gardener();
@@ -289,12 +269,25 @@ public class GooseTests
         goose.transform.position = Behind(gardener, 8f);
         Scene.Frames(2);
         Scene.Press(RewiredConsts.Action.Honk);
+        Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/Honk");
         Assert.Same(gardener.brainStates.idleState, gardener.currentState);
 
+        goose.transform.position = Behind(gardener, 4f);
+        Scene.Frames(160);
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.True(goose.honkHearAtDistance.CanBeHeardBy(gardener));
+        Assert.Same(gardener.brainStates.reactionHeardNoise, gardener.currentState);
+        Assert.True(gardener.myAnimator.GetBool("isReacting"));
+        // a "?" over the person's head
+        Assert.Equal("questionMark punctuation", gardener.punctuates.currentlyPlayingSystem.name);
+        Assert.True(gardener.punctuates.currentlyPlayingSystem.isPlaying);
+
+        Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 600));
         goose.transform.position = Behind(gardener, 2f);
         Scene.Frames(160);
         Scene.Press(RewiredConsts.Action.Honk);
         Assert.Same(gardener.brainStates.reactionStartled, gardener.currentState);
+        Assert.Equal("altert punctuation", gardener.punctuates.currentlyPlayingSystem.name);
 
         InReachOf(goose, WorldScene.lightProp.beakHandles[0].transform);
         Scene.Press(RewiredConsts.Action.Beak);
@@ -303,7 +296,7 @@ public class GooseTests
         Scene.Press(RewiredConsts.Action.Honk);
         Assert.Same(goose, honkedWith);
         Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/HonkMuffled");
-        Assert.Equal(2, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
+        Assert.Equal(3, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
         Scene.NoExceptions();
     }
 

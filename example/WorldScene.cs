@@ -772,6 +772,8 @@ public static class WorldScene
         pause.resetSign = Child("reset sign", pause.transform, Vector3.zero).transform;
         pause.quitSign = Child("quit sign", pause.transform, Vector3.zero).transform;
         ui.pauseMenu = pause;
+        SetField(ui, "openMenuSound", "event:/UI/OpenMenu");
+        SetField(pause, "closeMenuSound", "event:/UI/CloseMenu");
         // the "are you sure" screens of the pause menu's reset and quit
         ui.resetWaitMenu = WaitScreen("reset wait menu", WaitMenu.WaitType.Reset, pauseParent.transform);
         ui.quitWaitMenu = WaitScreen("quit wait menu", WaitMenu.WaitType.Quit, pauseParent.transform);
@@ -814,6 +816,7 @@ public static class WorldScene
         GameObject go = Child(name, parent, Vector3.zero);
         WaitMenu menu = go.AddComponent<WaitMenu>();
         menu.waitType = type;
+        SetField(menu, "exitMenuSound", "event:/UI/Back");
         menu.elements = new[] { Child("yes", go.transform, Vector3.zero), Child("no", go.transform, Vector3.zero) };
         menu.enabled = false;
         return menu;
@@ -830,6 +833,9 @@ public static class WorldScene
         menu.extraOpeningBracketAndTag = " <size=80%>(";
         menu.extraClosingBracketAndTag = ")</size>";
         menu.transitionTime = 0.3f;
+        menu.openSound = "event:/UI/OpenMenu";
+        menu.closeSound = "event:/UI/CloseMenu";
+        menu.swapSound = "event:/UI/PageTurn";
         menu.finaleLocker = new GoalMenuFinaleLocker();
         GameObject pages = Child("pages", go.transform, Vector3.zero);
         menu.pageTurnTransform = pages.AddComponent<RectTransform>();

@@ -121,6 +121,14 @@ public class CameraAudioTests
         Scene.Hold(RewiredConsts.Action.Move_Y, 1f, 20);
         Assert.True(Playing(gardenMusic));
 
+        // A bite plays for the length its bank gives it (8 s), then the next one starts.
+        FMOD.Studio.EventInstance first = RuntimeManager.Playing(gardenMusic).Single();
+        Assert.True(Scene.FramesUntil(() => !first.isPlaying, 500));
+        FMOD.Studio.EventInstance bite = RuntimeManager.Playing(gardenMusic).Single();
+        Scene.Frames((int)(7.5f / Engine.frameTime));
+        Assert.True(bite.isPlaying);
+        Assert.True(Scene.FramesUntil(() => !bite.isPlaying, (int)(1f / Engine.frameTime)));
+
         // An area's entry switch fires its event: the music changes and the area is saved.
         MusicZone[] zones = Object.FindObjectsOfType<MusicZone>();
         goose.transform.position = zones.Single(z => z.area == GoalListArea.Shops).transform.position;

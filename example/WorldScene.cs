@@ -133,6 +133,7 @@ public static class WorldScene
         BuildZonesAndAmbience(gameManager);
         goalManager.speedyGoalTimer = BuildSpeedyGoalTimer();
         BuildSigns(goalManager.speedyGoalTimer);
+        BuildGround();
 
         // Where the cheat teleport sends a goose, in order: the garden, then the high street.
         Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = spawnPosition; });
@@ -410,7 +411,7 @@ public static class WorldScene
         });
         // a cup of the gardener's on the ground by the table, which no job uses
         PropHome cupHome = Create<PropHome>("cup home", null, h => {
-            h.transform.position = new Vector3(4f, 0f, 4.5f);
+            h.transform.position = new Vector3(4f, 0.075f, 4.5f);
         });
         personSpareProp = BuildProp("cup", cupHome.transform.position, false, p => {
             p.owner = Folk.gardener;
@@ -435,6 +436,8 @@ public static class WorldScene
         go.SetActive(false);
         BoxCollider fenceBox = Child("camera fence", go.transform, Vector3.zero).AddComponent<BoxCollider>();
         fenceBox.size = new Vector3(60f, 20f, 60f);
+        // a volume the camera keeps to, nothing a body stands on or bumps into
+        fenceBox.isTrigger = true;
         Transform corners = Child("garden angles", go.transform, Vector3.zero).transform;
         CameraAngleSample Corner(string name, Vector3 position) {
             CameraAngleSample sample = Child(name, corners, position).AddComponent<CameraAngleSample>();
@@ -539,7 +542,7 @@ public static class WorldScene
         // a slow current along the pond, towards +x
         GameObject current = Child("current", go.transform, Vector3.zero);
         current.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        current.AddComponent<FloatieCurrentPoint>().force = 0.1f;
+        current.AddComponent<FloatieCurrentPoint>().force = 0.01f;
         go.SetActive(true);
         return zone;
     }
@@ -619,6 +622,25 @@ public static class WorldScene
         }
         Area(GoalListArea.Garden, Vector3.zero, new Vector3(60f, 20f, 60f), new Vector3(0f, 0f, 5f));
         Area(GoalListArea.Shops, new Vector3(0f, 0f, 30f), new Vector3(60f, 20f, 70f), new Vector3(0f, 0f, 35f));
+    }
+
+    /// <summary>
+    /// What bodies stand on: the ground, its top at y 0 under the garden and the high street (the
+    /// lawn, and the pond's bed 0.3 below its water's surface), and the top of the gardener's table,
+    /// on which the trowel rests in its home. Static colliders on the static layer.
+    /// </summary>
+    static void BuildGround()
+    {
+        void Solid(string name, Vector3 center, Vector3 size) {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.layer = LayerMask.NameToLayer("Static");
+            go.transform.position = center;
+            go.AddComponent<BoxCollider>().size = size;
+            go.SetActive(true);
+        }
+        Solid("ground", new Vector3(10f, -0.5f, 17.5f), new Vector3(80f, 1f, 95f));
+        Solid("gardener's table top", new Vector3(4f, 0.7f, 4f), new Vector3(1.2f, 0.05f, 0.8f));
     }
 
     /// <summary>
@@ -870,6 +892,9 @@ public static class WorldScene
         go.layer = LayerMask.NameToLayer("Prop");
         go.transform.position = position;
         go.AddComponent<Rigidbody>().mass = heavy ? 20f : 0.5f;
+        // a prop let go slows to rest by its drag, as the engine's contacts here have no friction
+        go.GetComponent<Rigidbody>().drag = 2f;
+        go.GetComponent<Rigidbody>().angularDrag = 2f;
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.size = heavy ? new Vector3(0.6f, 0.4f, 0.6f) : new Vector3(0.15f, 0.15f, 0.15f);
         go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };

@@ -62,12 +62,14 @@ public class WaterTests
         Scene.Frames(3);
         Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Goose/FallInWater");
 
-        // a prop floating up out of the pond leaves the zone: floaties off, drag restored
+        // a prop taken out of the pond leaves the zone: floaties off, drag restored
+        float landDrag = crate.rb.drag;
         crate.transform.position = WorldScene.pondPosition + new Vector3(-1f, -0.3f, 0f);
         Assert.True(Engine.FramesUntil(() => crate.floaties.floating, 20));
+        crate.transform.position = new Vector3(3f, 0.2f, 0f);
         Assert.True(Engine.FramesUntil(() => !crate.floaties.enabled, 300));
         Assert.False(crate.floaties.floating);
-        Assert.Equal(0f, crate.rb.drag);
+        Assert.Equal(landDrag, crate.rb.drag);
         Scene.NoExceptions();
     }
 }

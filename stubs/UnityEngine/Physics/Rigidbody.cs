@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's rigid body (UnityEngine.Rigidbody, ForceMode, RigidbodyInterpolation): not the engine; it moves by its velocity in Physics.Simulate, nothing more.
+// Stand-in for the Unity engine's rigid body (UnityEngine.Rigidbody, ForceMode, RigidbodyInterpolation): not the engine; in Physics.Simulate it takes its forces, gravity and drag, then moves by its velocity.
 using System;
 using System.Collections.Generic;
 
@@ -25,6 +25,7 @@ namespace UnityEngine
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
         public RigidbodyInterpolation interpolation { get; set; }
         public Vector3 centerOfMass { get; set; }
 
@@ -149,25 +150,41 @@ namespace UnityEngine
             return Collider.ClampToBounds(position, all);
         }
 
-        // One fixed step: forces change the velocities, then the body moves by them.
-        internal void Step(float step)
+        // A fixed step's first part: forces and gravity change the velocities, and drag takes
+        // drag × step of them away.
+        internal void Accelerate(float step)
         {
             if (!isKinematic)
             {
                 velocity += pendingVelocityChange + pendingAcceleration * step;
-                angularVelocity += pendingAngularVelocityChange + pendingAngularAcceleration * step;
-                transform.position += velocity * step;
-                float radians = angularVelocity.magnitude * step;
-                if (radians > 0f)
+                if (useGravity)
                 {
-                    Quaternion turn = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, angularVelocity.normalized);
-                    transform.rotation = turn * transform.rotation;
+                    velocity += Physics.gravity * step;
                 }
+                velocity *= Mathf.Clamp01(1f - drag * step);
+                angularVelocity += pendingAngularVelocityChange + pendingAngularAcceleration * step;
+                angularVelocity *= Mathf.Clamp01(1f - angularDrag * step);
             }
             pendingAcceleration = Vector3.zero;
             pendingVelocityChange = Vector3.zero;
             pendingAngularAcceleration = Vector3.zero;
             pendingAngularVelocityChange = Vector3.zero;
+        }
+
+        // Its second part, after contacts took what they stop: the body moves by its velocities.
+        internal void Move(float step)
+        {
+            if (isKinematic)
+            {
+                return;
+            }
+            transform.position += velocity * step;
+            float radians = angularVelocity.magnitude * step;
+            if (radians > 0f)
+            {
+                Quaternion turn = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, angularVelocity.normalized);
+                transform.rotation = turn * transform.rotation;
+            }
         }
     }
 }

@@ -124,6 +124,7 @@ namespace UnityEngine
             fixedAccumulator = 0f;
             Time.Reset();
             SceneManager.Reset();
+            PlayerPrefs.Forget();
         }
     }
 

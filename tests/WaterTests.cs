@@ -32,6 +32,30 @@ public class WaterTests
     }
 
     [Fact]
+    public void APropDroppedInThePondFloatsAtTheSurface()
+    {
+        Goose goose = Scene.World();
+        Prop apple = WorldScene.lightProp;
+        float surface = WorldScene.pondPosition.y + WorldScene.pond.waterLevel;
+        Scene.Hold(RewiredConsts.Action.Move_Y, 1f, 40);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Same(apple, goose.holder.holding);
+        Scene.Hold(RewiredConsts.Action.Move_Y, -1f, 120);
+        Assert.True(goose.isSwimming);
+
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Null(goose.holder.holding);
+        // ten seconds in the water at its surface: neither sunk to the bed nor risen out of it
+        for (int i = 0; i < 500; i++)
+        {
+            Scene.Frame();
+            Assert.True(Mathf.Abs(apple.transform.position.y - surface) < 0.15f, "frame " + i + ": " + apple.transform.position);
+        }
+        Assert.True(apple.floaties.floating);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void SwimmingStartsOnlyBelowTheSurfaceEndsOnLeavingAndAFallInSplashes()
     {
         Goose goose = Scene.World();

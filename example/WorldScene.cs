@@ -892,7 +892,7 @@ public static class WorldScene
         go.layer = LayerMask.NameToLayer("Prop");
         go.transform.position = position;
         go.AddComponent<Rigidbody>().mass = heavy ? 20f : 0.5f;
-        // a prop let go slows to rest by its drag, as the engine's contacts here have no friction
+        // a prop let go slows to rest by its drag, as the stand-in's contacts have no friction
         go.GetComponent<Rigidbody>().drag = 2f;
         go.GetComponent<Rigidbody>().angularDrag = 2f;
         BoxCollider box = go.AddComponent<BoxCollider>();

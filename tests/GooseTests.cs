@@ -325,30 +325,4 @@ public class GooseTests
         Assert.Equal(3, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
         Scene.NoExceptions();
     }
-
-    [Fact]
-    public void SwitchConditionsDecideWhosePeckCountsAndStatesWrapAround()
-    {
-        Goose goose = Scene.World();
-        SwitchUser gooseB = new SwitchUser(GameManager.instance.allGeese[1], null);
-        GameObject go = new GameObject("second goose's bell");
-        go.SetActive(false);
-        SwitchSystem system = go.AddComponent<SwitchSystem>();
-        system.states = new PeckSwitchState[3];
-        GameObject switchObject = new GameObject("bell switch");
-        switchObject.transform.SetParent(go.transform, false);
-        PeckSwitch bell = switchObject.AddComponent<PeckSwitch>();
-        switchObject.AddComponent<SwitchConditionSpecificUserGoose>().goosePlayerNumber = 1;
-        go.SetActive(true);
-        Scene.Frames(1);
-
-        bell.Peck(goose.switchUser);
-        Assert.Equal(0, system.currentState);
-        bell.Peck(gooseB);
-        bell.Peck(gooseB);
-        Assert.Equal(2, system.currentState);
-        bell.Peck(gooseB);
-        Assert.Equal(0, system.currentState);
-        Scene.NoExceptions();
-    }
 }

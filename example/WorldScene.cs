@@ -81,7 +81,19 @@ public static class WorldScene
             gc.allTeleportPoints = new List<TeleportPoint>();
         });
         Create<SwitchEventManager>("SwitchEventManager");
-        Create<SharedAudioEvents>("SharedAudioEvents");
+        // the sounds all props share: the fallbacks for a prop with none of its own, water and drags
+        Create<SharedAudioEvents>("SharedAudioEvents", null, a => {
+            a.fallbackImpact = "event:/Props/Impact";
+            a.fallbackGrab = "event:/Props/Grab";
+            a.fallbackRelease = "event:/Props/Release";
+            a.eventWaterHead = "event:/Props/WaterHead";
+            a.eventWaterTail = "event:/Props/WaterTail";
+            a.waterMovementEvents.eventDefault = "event:/Props/WaterMovement";
+            a.submergeEvents.eventDefault = "event:/Props/Submerge";
+            a.emergeEvents.eventDefault = "event:/Props/Emerge";
+            a.dragEvents.eventDefault = "event:/Props/Drag";
+            a.dragDirtEvents.eventDefault = "event:/Props/DragDirt";
+        });
         Create<CameraAngleManager>("CameraAngleManager");
         BuildCameraAngles();
 
@@ -91,7 +103,7 @@ public static class WorldScene
             BaseManager.instance.prefabs.genericHumanPrefab = BuildHumanPrefab();
         }
 
-        // The two geese; they wait switched off until a player honks them in.
+        // The two geese; their objects wait switched off until a player honks them in.
         Goose goose = BuildGoose();
         Goose gooseB = Object.Instantiate(goose);
         gooseB.name = "Goose B";
@@ -116,10 +128,12 @@ public static class WorldScene
         Create<ManagedReference>("camera fallback", null, r => { r.registeredName = cameraFallbackName; });
         Create<ManagedReference>("finale camera rest", null, r => { r.registeredName = "finaleCameraRest"; });
 
-        // The spawn of every area falls back to this one.
+        // The intro's spawn, where a new game starts (GameSettings.spawnArea); the spawn of every
+        // area without one falls back to this one. Goose B starts beside goose A.
         Create<GooseSpawn>("GooseSpawn", null, s => {
-            s.area = GoalListArea.Garden;
+            s.area = GoalListArea.Intro;
             s.transform.position = spawnPosition;
+            s.gooseBTransform = Child("goose B spawn", s.transform, new Vector3(0.6f, 0f, -0.4f)).transform;
         });
 
         personProp = BuildPerson();
@@ -131,10 +145,16 @@ public static class WorldScene
         BuildPicnicHunt();
         shooZone = BuildVegetablePatch();
         BuildZonesAndAmbience(gameManager);
+        BuildAreas();
+        BuildPose();
+        BuildBells();
+        BuildRadio();
+        BuildIntroTitleStart();
         goalManager.speedyGoalTimer = BuildSpeedyGoalTimer();
         BuildSigns(goalManager.speedyGoalTimer);
         BuildOwl();
         BuildHonkHint();
+        BuildGround();
 
         // Where the cheat teleport sends a goose, in order: the garden, then the high street.
         Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = spawnPosition; });
@@ -200,7 +220,9 @@ public static class WorldScene
         body.radius = 0.2f / gooseScale;
         body.height = 0.5f / gooseScale;
         Animator animator = go.AddComponent<Animator>();
-        animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "goose" };
+        // the controller's layers: the wings' flapping, drag flapping and furl (GooseWings) and the poser's
+        animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "goose", layers = new[] {
+            "Base Layer", GooseWings.flapLayerName, GooseWings.dragFlapLayerName, GooseWings.furlLayerName, "Posing" } };
         go.AddComponent<AimIK>();
         go.AddComponent<FABRIK>();
         Holder holder = go.AddComponent<Holder>();
@@ -220,6 +242,18 @@ public static class WorldScene
         GameObject highlight = Child("target highlight", assets, Vector3.zero);
         GameObject poseHighlight = Child("pose highlight", go.transform, Vector3.zero);
         ParticleAligner aligner = Child("coop strain", go.transform, Vector3.zero).AddComponent<ParticleAligner>();
+        // the feet: a small trigger each at the ground, which steps as it meets what it stands on
+        FootstepSoundEvents steps = ScriptableObject.CreateInstance<FootstepSoundEvents>();
+        steps.walk = SurfaceEvents("event:/Goose/Footstep");
+        foreach (string side in new[] { "L", "R" }) {
+            GooseFoot foot = Foot("foot " + side, go.transform);
+            foot.gameObject.layer = go.layer;
+            foot.transform.localPosition = L(side == "L" ? -0.05f : 0.05f, 0.03f, 0f);
+            SphereCollider sole = foot.gameObject.AddComponent<SphereCollider>();
+            sole.isTrigger = true;
+            sole.radius = 0.03f / gooseScale;
+            foot.footstepSoundEvents = steps;
+        }
 
         GooseTuningData tuning = ScriptableObject.CreateInstance<GooseTuningData>();
         tuning.name = "GooseTuningData";
@@ -299,10 +333,8 @@ public static class WorldScene
         goose.coopBondStrain.emoter.system = Particles("strain particles", go.transform);
         goose.coopBondStrain.aligner = aligner;
         goose.dragger.dragEmoter.system = Particles("drag strain particles", head);
-        // The goose object is live in the scene with its Goose component off until a player honks
+        // The goose object stays switched off in the scene until a player honks
         // (GooseManager.Activate initializes it and switches it on).
-        goose.enabled = false;
-        go.SetActive(true);
         return goose;
     }
 
@@ -328,6 +360,13 @@ public static class WorldScene
         brain.footstepperL = Foot("foot L", go.transform);
         brain.footstepperR = Foot("foot R", go.transform);
         brain.headParticles = Child("head particles", go.transform, Vector3.zero).transform;
+        // the punctuation over the head ("!", "?" ...): a particle system for each of PunctuationMap's numbers
+        List<PunctuationParticle> punctuation = new List<PunctuationParticle>();
+        foreach (FieldInfo f in typeof(PunctuationMap).GetFields()) {
+            punctuation.Add(new PunctuationParticle {
+                stringName = f.Name, intName = (int)f.GetValue(null), particleSystem = Particles(f.Name + " punctuation", brain.headParticles) });
+        }
+        brain.punctuates.punctationParticles = punctuation.ToArray();
         brain.fallbackThrowPosition = Child("throw position", go.transform, new Vector3(0f, 1f, 1f)).transform;
         GameObject walkTarget = new GameObject("walk target");
         walkTarget.SetActive(false);
@@ -355,6 +394,15 @@ public static class WorldScene
         brain.defaultTwoHandedReactionSet = ScriptableObject.CreateInstance<ReactionSet>();
         go.SetActive(true);
         return go;
+    }
+
+    /// <summary>One event for each of the surfaces a sound is chosen by: the name followed by the surface.</summary>
+    static MultiSurfaceAudioEvents SurfaceEvents(string name)
+    {
+        return new MultiSurfaceAudioEvents {
+            eventGrass = name + "Grass", eventConcrete = name + "Concrete", eventWood = name + "Wood",
+            eventTable = name + "Table", eventDirt = name + "Dirt",
+        };
     }
 
     /// <summary>A person's foot: the footstepper and the tracker of the ground it steps on.</summary>
@@ -416,7 +464,7 @@ public static class WorldScene
         });
         // a cup of the gardener's on the ground by the table, which no job uses
         PropHome cupHome = Create<PropHome>("cup home", null, h => {
-            h.transform.position = new Vector3(4f, 0f, 4.5f);
+            h.transform.position = new Vector3(4f, 0.075f, 4.5f);
         });
         personSpareProp = BuildProp("cup", cupHome.transform.position, false, p => {
             p.owner = Folk.gardener;
@@ -425,7 +473,7 @@ public static class WorldScene
         // the gardener's work: digging a bed beside the table
         Create<Job>("gardener job", null, j => {
             j.transform.position = new Vector3(5f, 0f, 2f);
-            j.clip = new AnimationClip { name = "dig" };
+            j.clip = new AnimationClip { name = "dig", length = 4f };
             j.owner = Folk.gardener;
         });
         return ownProp;
@@ -433,7 +481,8 @@ public static class WorldScene
 
     /// <summary>
     /// The camera's angle map: one triangle wide enough to hold the whole garden, its three
-    /// corners giving the same angle, and the fence (a box around the garden) the camera keeps to.
+    /// corners giving the same angle and a zoom limit that lets zooming out go further than the
+    /// standard distance, and the fence (a box around the garden) the camera keeps to.
     /// </summary>
     static void BuildCameraAngles()
     {
@@ -441,10 +490,12 @@ public static class WorldScene
         go.SetActive(false);
         BoxCollider fenceBox = Child("camera fence", go.transform, Vector3.zero).AddComponent<BoxCollider>();
         fenceBox.size = new Vector3(60f, 20f, 60f);
+        // a volume the camera keeps to, nothing a body stands on or bumps into
+        fenceBox.isTrigger = true;
         Transform corners = Child("garden angles", go.transform, Vector3.zero).transform;
         CameraAngleSample Corner(string name, Vector3 position) {
             CameraAngleSample sample = Child(name, corners, position).AddComponent<CameraAngleSample>();
-            sample.cameraAngleData = new CameraAngleData { angle = new Vector3(40f, 0f, 0f), zoomLimit = 1f, multiplayerSpread = 0.5f };
+            sample.cameraAngleData = new CameraAngleData { angle = new Vector3(40f, 0f, 0f), zoomLimit = 0.5f, multiplayerSpread = 0.5f };
             return sample;
         }
         CameraAngleMap map = go.AddComponent<CameraAngleMap>();
@@ -545,7 +596,7 @@ public static class WorldScene
         // a slow current along the pond, towards +x
         GameObject current = Child("current", go.transform, Vector3.zero);
         current.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        current.AddComponent<FloatieCurrentPoint>().force = 0.1f;
+        current.AddComponent<FloatieCurrentPoint>().force = 0.01f;
         go.SetActive(true);
         return zone;
     }
@@ -592,8 +643,9 @@ public static class WorldScene
 
     /// <summary>
     /// The backyards' music zone (a goose in it plays their music) and the ambience: the garden's
-    /// and the high street's volumes both reach the garden gate the camera starts at, each with a
-    /// sample; the camera rig carries the collider they detect.
+    /// and the high street's volumes both reach the garden gate the camera starts at, the back
+    /// gardens' lies beyond the backyards' zone, each with a sample; the camera rig carries the
+    /// collider they detect.
     /// </summary>
     static void BuildZonesAndAmbience(GameManager gameManager)
     {
@@ -610,7 +662,9 @@ public static class WorldScene
         music.SetActive(true);
 
         GameObject rig = gameManager.cameraManager.gameObject;
-        rig.AddComponent<SphereCollider>().radius = 0.5f;
+        SphereCollider rigSphere = rig.AddComponent<SphereCollider>();
+        rigSphere.radius = 0.5f;
+        rigSphere.isTrigger = true;
         rig.AddComponent<Rigidbody>().isKinematic = true;
         gameManager.ambienceManager = Create<AmbienceManager>("AmbienceManager", null, a => a.eventName = "event:/Ambience");
         void Area(GoalListArea area, Vector3 volumeCenter, Vector3 volumeSize, Vector3 sample) {
@@ -625,6 +679,130 @@ public static class WorldScene
         }
         Area(GoalListArea.Garden, Vector3.zero, new Vector3(60f, 20f, 60f), new Vector3(0f, 0f, 5f));
         Area(GoalListArea.Shops, new Vector3(0f, 0f, 30f), new Vector3(60f, 20f, 70f), new Vector3(0f, 0f, 35f));
+        Area(GoalListArea.Backyards, new Vector3(-22f, 0f, 15f), new Vector3(16f, 20f, 20f), new Vector3(-22f, 0f, 15f));
+    }
+
+    /// <summary>
+    /// The areas a new game walks through: the goose starts in the intro (the spawn at
+    /// spawnPosition); a step ahead the garden begins, and far to the right lies the high street.
+    /// The garden has its own spawn, just inside its entry, for a game saved there.
+    /// </summary>
+    static void BuildAreas()
+    {
+        AreaZone(GoalListArea.Garden, "enterAreaGarden", new Vector3(2f, 1f, 7.6f), new Vector3(18f, 2f, 14f));
+        AreaZone(GoalListArea.Shops, "enterAreaHighstreet", new Vector3(40f, 1f, 7f), new Vector3(20f, 2f, 20f));
+        Create<GooseSpawn>("garden spawn", null, s => {
+            s.area = GoalListArea.Garden;
+            s.transform.position = new Vector3(0f, 0f, 1.2f);
+            s.gooseBTransform = Child("goose B spawn", s.transform, new Vector3(0.6f, 0f, -0.4f)).transform;
+        });
+    }
+
+    /// <summary>
+    /// An area's zone: a goose in it plays the area's music (and counts the moods of the area's
+    /// people), and the first goose in pecks the area's entry switch, which raises enterEvent
+    /// for the AreaTracker.
+    /// </summary>
+    static void AreaZone(GoalListArea area, string enterEvent, Vector3 center, Vector3 size)
+    {
+        PeckSwitch entry = BuildSwitch(area + " entry", center, new[] { SwitchStatus.acceptable }, go => {
+            go.AddComponent<EventSwitchEffect>().eventId = enterEvent;
+        }, peck => { peck.notForGoose = true; });
+        GameObject zone = new GameObject(area + " music");
+        zone.SetActive(false);
+        zone.transform.position = center;
+        BoxCollider box = zone.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = size;
+        GooseZone gooseZone = zone.AddComponent<GooseZone>();
+        gooseZone.onFirstGooseEnterSwitch.directReference = entry;
+        MusicZone musicZone = zone.AddComponent<MusicZone>();
+        musicZone.gooseZone = gooseZone;
+        musicZone.area = area;
+        zone.SetActive(true);
+    }
+
+    /// <summary>
+    /// A pose in the garden, a garden ornament's plinth: a goose standing still beside it sits
+    /// in it (the goose's poser waits for a still stick) and passes for the ornament.
+    /// </summary>
+    static void BuildPose()
+    {
+        Create<GoosePose>("ornament pose", null, p => {
+            p.transform.position = new Vector3(-4f, 0f, 8f);
+            p.clip = new AnimationClip { name = "poseOrnament", length = 1f };
+            p.impressionType = GoosePose.ImpressionType.Disguised;
+        });
+    }
+
+    /// <summary>
+    /// The garden bell by the gardener's table, rung when the gardener hears a honk and when the
+    /// picnic goal is awarded; and the golden bell at the garden's far end, which a goose pecks to
+    /// ring in the finale (pecked again, it comes back to rest).
+    /// </summary>
+    static void BuildBells()
+    {
+        PeckSwitch bell = BuildSwitch("garden bell", new Vector3(5f, 1f, 4f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            go.AddComponent<PlaySoundSwitchEffect>().eventName = "event:/World/Bell";
+        }, peck => { peck.notForGoose = true; });
+        Create<HearHonkSwitchTrigger>("bell on a heard honk", null, t => {
+            t.who.person = Folk.gardener;
+            t.switchReference.directReference = bell;
+        });
+        Create<EventSwitchTrigger>("bell on the picnic", null, t => {
+            t.switchEventName = "award-" + goalName;
+            t.switchReference.directReference = bell;
+        });
+
+        BuildSwitch("golden bell", new Vector3(-6f, 0.3f, 13f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            go.AddComponent<PlaySoundSwitchEffect>().eventName = "event:/World/GoldenBell";
+            EventSwitchEffect finale = go.AddComponent<EventSwitchEffect>();
+            finale.eventId = "beginFinaleCredits";
+            finale.specificState = 1;
+        });
+    }
+
+    /// <summary>
+    /// The radio on the ground by the garden path: pecking it turns it on, changes its station,
+    /// then turns it off; while it plays near the camera the music rests.
+    /// </summary>
+    static void BuildRadio()
+    {
+        BuildSwitch("radio", new Vector3(-2f, 0.2f, 5f), new[] { SwitchStatus.acceptable, SwitchStatus.acceptable, SwitchStatus.acceptable }, go => {
+            Radio radio = go.AddComponent<Radio>();
+            radio.eventNames = new[] { "event:/Radio/Pop", "event:/Radio/News" };
+            radio.channelChangeEventName = "event:/Radio/Static";
+            radio.forceMusicSilence = true;
+            radio.musicSilenceDistance = 8f;
+        });
+    }
+
+    /// <summary>The intro's title card: a switch raising its event, pecked once, on the first frame a goose is in.</summary>
+    static void BuildIntroTitleStart()
+    {
+        PeckSwitch title = BuildSwitch("intro title", spawnPosition, new[] { SwitchStatus.acceptable }, go => {
+            go.AddComponent<EventSwitchEffect>().eventId = IntroTitleSequence.triggerParamName;
+        }, peck => { peck.notForGoose = true; });
+        Create<PlayerIsActiveSwitchTrigger>("intro title on start", null, t => t.switchReference.directReference = title);
+    }
+
+    /// <summary>
+    /// What bodies stand on: the ground, its top at y 0 under the garden and the high street (the
+    /// lawn, and the pond's bed 0.3 below its water's surface), and the top of the gardener's table,
+    /// on which the trowel rests in its home. Static colliders on the static layer.
+    /// </summary>
+    static void BuildGround()
+    {
+        void Solid(string name, Vector3 center, Vector3 size) {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.layer = LayerMask.NameToLayer("Static");
+            go.transform.position = center;
+            go.AddComponent<BoxCollider>().size = size;
+            go.SetActive(true);
+        }
+        Solid("ground", new Vector3(10f, -0.5f, 17.5f), new Vector3(80f, 1f, 95f));
+        Solid("gardener's table top", new Vector3(4f, 0.7f, 4f), new Vector3(1.2f, 0.05f, 0.8f));
     }
 
     /// <summary>
@@ -794,6 +972,8 @@ public static class WorldScene
         pause.resetSign = Child("reset sign", pause.transform, Vector3.zero).transform;
         pause.quitSign = Child("quit sign", pause.transform, Vector3.zero).transform;
         ui.pauseMenu = pause;
+        SetField(ui, "openMenuSound", "event:/UI/OpenMenu");
+        SetField(pause, "closeMenuSound", "event:/UI/CloseMenu");
         // the "are you sure" screens of the pause menu's reset and quit
         ui.resetWaitMenu = WaitScreen("reset wait menu", WaitMenu.WaitType.Reset, pauseParent.transform);
         ui.quitWaitMenu = WaitScreen("quit wait menu", WaitMenu.WaitType.Quit, pauseParent.transform);
@@ -836,6 +1016,7 @@ public static class WorldScene
         GameObject go = Child(name, parent, Vector3.zero);
         WaitMenu menu = go.AddComponent<WaitMenu>();
         menu.waitType = type;
+        SetField(menu, "exitMenuSound", "event:/UI/Back");
         menu.elements = new[] { Child("yes", go.transform, Vector3.zero), Child("no", go.transform, Vector3.zero) };
         menu.enabled = false;
         return menu;
@@ -852,6 +1033,9 @@ public static class WorldScene
         menu.extraOpeningBracketAndTag = " <size=80%>(";
         menu.extraClosingBracketAndTag = ")</size>";
         menu.transitionTime = 0.3f;
+        menu.openSound = "event:/UI/OpenMenu";
+        menu.closeSound = "event:/UI/CloseMenu";
+        menu.swapSound = "event:/UI/PageTurn";
         menu.finaleLocker = new GoalMenuFinaleLocker();
         GameObject pages = Child("pages", go.transform, Vector3.zero);
         menu.pageTurnTransform = pages.AddComponent<RectTransform>();
@@ -978,6 +1162,9 @@ public static class WorldScene
         go.layer = LayerMask.NameToLayer("Prop");
         go.transform.position = position;
         go.AddComponent<Rigidbody>().mass = heavy ? 20f : 0.5f;
+        // a prop let go slows to rest by its drag, as the stand-in's contacts have no friction
+        go.GetComponent<Rigidbody>().drag = 2f;
+        go.GetComponent<Rigidbody>().angularDrag = 2f;
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.size = heavy ? new Vector3(0.6f, 0.4f, 0.6f) : new Vector3(0.15f, 0.15f, 0.15f);
         go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };

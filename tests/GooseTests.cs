@@ -64,6 +64,9 @@ public class GooseTests
         Scene.Frames(20);
         Assert.True(goose.gooseWings.isFlapping);
         Assert.True(goose.gooseEngine.GetBool(GooseAnimationParameters.wingsBool));
+        int flapLayer = goose.gooseEngine.GetLayerIndex(GooseWings.flapLayerName);
+        Assert.True(flapLayer > 0);
+        Assert.True(goose.gooseEngine.GetLayerWeight(flapLayer) > 0.9f);
 
         P0.SetAxis(RewiredConsts.Action.FlapAxis, 0f);
         Scene.Frames(30);
@@ -71,14 +74,29 @@ public class GooseTests
         Scene.NoExceptions();
     }
 
-    /// The gardener, kept idle (no jobs), with the sounds so far forgotten.
+    [Fact]
+    public void GooseFootSteppingOnAPropSoundsAStep()
+    {
+        Goose goose = Scene.World();
+        Vector3 crate = WorldScene.heavyProp.transform.position;
+        goose.transform.position = crate + Vector3.up;
+        Scene.Frames(2);
+        RuntimeManager.instances.Clear();
+        goose.transform.position = crate;
+        Scene.Frames(2);
+        // each foot steps on it
+        Assert.Equal(2, RuntimeManager.instances.Count(i => i.path == "event:/Goose/FootstepGrass"));
+        Scene.NoExceptions();
+    }
+
+    /// The gardener, kept idle (no jobs once the dig under way ends), with the sounds so far forgotten.
     static Brain Gardener()
     {
         Brain gardener = GameCollections.Instance.allBrains.Single();
-        RuntimeManager.Reset();
+        RuntimeManager.instances.Clear();
         gardener.allowPropJobs = false;
         gardener.brainStates.propJobState.isDesired = false;
-        Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 100));
+        Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 300));
         return gardener;
     }
 
@@ -120,6 +138,11 @@ public class GooseTests
         Assert.Null(apple.heldBy);
         Assert.False(apple.transform.IsChildOf(goose.transform));
         Assert.False(apple.rb.isKinematic);
+        // it falls to the lawn and stays there
+        Assert.True(Scene.FramesUntil(() => apple.rb.IsSleeping(), 50));
+        Scene.Frames(50);
+        Assert.True(apple.rb.IsSleeping());
+        Assert.Equal(0f, apple.GetComponent<Collider>().bounds.min.y, 2);
         Scene.NoExceptions();
     }
 
@@ -168,13 +191,16 @@ public class GooseTests
         Assert.False(crate.propPhysics.isBeingDragged);
         Assert.Null(goose.GetComponent<ConfigurableJoint>());
 
-        // released, the crate stays behind when the goose walks off sideways
+        // released, the crate stays behind and comes to rest while the goose walks off sideways on
+        // the ground
         Vector3 released = crate.transform.position;
         P0.SetAxis(RewiredConsts.Action.Move_X, 1f);
         Scene.Frames(30);
         P0.SetAxis(RewiredConsts.Action.Move_X, 0f);
         Assert.True(goose.transform.position.x > released.x + 0.5f);
+        Assert.Equal(0f, goose.transform.position.y, 3);
         Assert.True(crate.transform.position.x < released.x + 0.01f);
+        Assert.True(Scene.FramesUntil(() => crate.rb.velocity.magnitude < 0.01f, 150));
         Scene.NoExceptions();
     }
 
@@ -278,12 +304,16 @@ public class GooseTests
         Assert.True(goose.honkHearAtDistance.CanBeHeardBy(gardener));
         Assert.Same(gardener.brainStates.reactionHeardNoise, gardener.currentState);
         Assert.True(gardener.myAnimator.GetBool("isReacting"));
+        // a "?" over the person's head
+        Assert.Equal("questionMark punctuation", gardener.punctuates.currentlyPlayingSystem.name);
+        Assert.True(gardener.punctuates.currentlyPlayingSystem.isPlaying);
 
         Assert.True(Scene.FramesUntil(() => gardener.currentState == gardener.brainStates.idleState, 600));
         goose.transform.position = Behind(gardener, 2f);
         Scene.Frames(160);
         Scene.Press(RewiredConsts.Action.Honk);
         Assert.Same(gardener.brainStates.reactionStartled, gardener.currentState);
+        Assert.Equal("altert punctuation", gardener.punctuates.currentlyPlayingSystem.name);
 
         InReachOf(goose, WorldScene.lightProp.beakHandles[0].transform);
         Scene.Press(RewiredConsts.Action.Beak);
@@ -293,32 +323,6 @@ public class GooseTests
         Assert.Same(goose, honkedWith);
         Assert.Single(RuntimeManager.instances, i => i.path == "event:/Goose/HonkMuffled");
         Assert.Equal(3, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
-        Scene.NoExceptions();
-    }
-
-    [Fact]
-    public void SwitchConditionsDecideWhosePeckCountsAndStatesWrapAround()
-    {
-        Goose goose = Scene.World();
-        SwitchUser gooseB = new SwitchUser(GameManager.instance.allGeese[1], null);
-        GameObject go = new GameObject("second goose's bell");
-        go.SetActive(false);
-        SwitchSystem system = go.AddComponent<SwitchSystem>();
-        system.states = new PeckSwitchState[3];
-        GameObject switchObject = new GameObject("bell switch");
-        switchObject.transform.SetParent(go.transform, false);
-        PeckSwitch bell = switchObject.AddComponent<PeckSwitch>();
-        switchObject.AddComponent<SwitchConditionSpecificUserGoose>().goosePlayerNumber = 1;
-        go.SetActive(true);
-        Scene.Frames(1);
-
-        bell.Peck(goose.switchUser);
-        Assert.Equal(0, system.currentState);
-        bell.Peck(gooseB);
-        bell.Peck(gooseB);
-        Assert.Equal(2, system.currentState);
-        bell.Peck(gooseB);
-        Assert.Equal(0, system.currentState);
         Scene.NoExceptions();
     }
 }

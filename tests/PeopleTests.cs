@@ -24,25 +24,18 @@ public class PeopleTests
         return c;
     }
 
-    /// A small prop of the owner's with its own home, as the scene would hold one.
-    static Prop OwnProp(string name, Folk owner, Vector3 home)
+    [Fact]
+    public void GardenerDigsForTheWholeClipBeforeStopping()
     {
-        PropHome propHome = Create<PropHome>(name + " home", home);
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        go.layer = LayerMask.NameToLayer("Prop");
-        go.transform.position = home;
-        go.AddComponent<Rigidbody>().mass = 0.5f;
-        go.AddComponent<BoxCollider>().size = Vector3.one * 0.15f;
-        go.AddComponent<Ideal>().model = new GameObject(name + " ideal");
-        GameObject handle = new GameObject("handle");
-        handle.transform.SetParent(go.transform, false);
-        handle.AddComponent<BeakHandle>();
-        Prop prop = go.AddComponent<Prop>();
-        prop.owner = owner;
-        prop.startHome = propHome;
-        go.SetActive(true);
-        return prop;
+        Brain brain = World();
+        Assert.True(Scene.FramesUntil(() => brain.myAnimator.GetBool("isDoingJob"), 300));
+        for (int i = 0; i < 150; i++)
+        {
+            Scene.Frame();
+            Assert.Same(brain.brainStates.propJobState, brain.currentState);
+        }
+        Assert.True(Scene.FramesUntil(() => !brain.myAnimator.GetBool("isDoingJob"), 100));
+        Scene.NoExceptions();
     }
 
     [Fact]
@@ -102,6 +95,9 @@ public class PeopleTests
 
         Assert.True(Engine.FramesUntil(() => brain.currentState == brain.brainStates.chaseState, 60));
         Assert.Same(cup, brain.knows.closestKnowsGooseWithMyItem.hasThisItemOfMine.prop);
+        // in the garden's zone the chase sets the music's mood
+        MusicMachine.instance.PlayNextBite();
+        Assert.Equal(MusicMood.HighEnergy, MusicMachine.instance.musicDecider.currentMood);
         bool shooed = false;
         Assert.True(Engine.FramesUntil(() => (shooed |= goose.justShooed) && goose.holder.holding == null, 120));
         Assert.True(Engine.FramesUntil(() => brain.holder.holding == cup, 400));
@@ -128,21 +124,13 @@ public class PeopleTests
         Scene.NoExceptions();
     }
 
-    /// A pose in the garden that makes a goose sitting in it look like a prop.
-    static GoosePose Pose(Vector3 at, GoosePose.ImpressionType impression)
-    {
-        return Create<GoosePose>("pose", at, p => {
-            p.clip = new AnimationClip { name = "pose" };
-            p.impressionType = impression;
-        });
-    }
-
     [Fact]
     public void GooseStandingStillInAPoseIsTakenForAPropUntilItMoves()
     {
         Brain brain = World();
         Goose goose = GameManager.instance.allGeese[0];
-        GoosePose pose = Pose(new Vector3(-8f, 0f, -7.5f), GoosePose.ImpressionType.Disguised);
+        GoosePose pose = Object.FindObjectOfType<GoosePose>();
+        goose.transform.position = pose.transform.position + new Vector3(0f, 0f, -0.5f);
         Assert.True(Engine.FramesUntil(() => goose.goosePoser.currentPose == pose, 100));
         Assert.Same(goose.poseState, goose.currentState);
         Assert.True(goose.rb.isKinematic);
@@ -150,7 +138,7 @@ public class PeopleTests
         Assert.True((goose.transform.position - pose.transform.position).magnitude < 0.05f);
 
         // the gardener walks past the pose on the way back to their job
-        brain.agent.Warp(new Vector3(-10f, 0f, -9.5f));
+        brain.agent.Warp(pose.transform.position + new Vector3(-2f, 0f, -2f));
         KnowsGoose knowsGoose = brain.knows.GetKnowsGoose(goose);
         Scene.Frames(2);
         Assert.True(knowsGoose.isSeenAsDisguise);
@@ -162,6 +150,22 @@ public class PeopleTests
         Assert.Same(goose.normalState, goose.currentState);
         Assert.True(Engine.FramesUntil(() => knowsGoose.isSeen, 5));
         Assert.Same(brain.brainStates.reactionDisguiseSurprise, brain.currentState);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void GardenerHearingAHonkRingsTheBellAsThePicnicGoalDoes()
+    {
+        Scene.World();
+        SwitchSystem bell = Object.FindObjectOfType<HearHonkSwitchTrigger>().switchReference.peckSwitch.switchSystem;
+        int rung = bell.currentState;
+        Scene.Press(RewiredConsts.Action.Honk);
+        Assert.NotEqual(rung, bell.currentState);
+        Assert.NotEmpty(FMODUnity.RuntimeManager.Playing("event:/World/Bell"));
+
+        rung = bell.currentState;
+        SwitchEventManager.TriggerEvent("award-" + WorldScene.goalName);
+        Assert.NotEqual(rung, bell.currentState);
         Scene.NoExceptions();
     }
 
@@ -184,27 +188,26 @@ public class PeopleTests
     public void OnlyAPropMovedPastItsHomesToleranceNeedsTidyingAndOneGoneFromViewIsMissing()
     {
         Brain brain = StillGardener();
-        Prop nudged = OwnProp("nudged", Folk.gardener, new Vector3(3f, 0f, 4.5f));
-        Prop turned = OwnProp("turned", Folk.gardener, new Vector3(3.5f, 0f, 4.5f));
-        Prop loose = OwnProp("loose", Folk.gardener, new Vector3(4.5f, 0f, 4.5f));
-        loose.startHome.distanceTolerance = 0.5f;
-        Prop gone = OwnProp("gone", Folk.gardener, new Vector3(5f, 0f, 4.5f));
-        Scene.Frames(3);
-
-        nudged.transform.position += new Vector3(0.1f, 0f, 0f);
-        turned.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
-        loose.transform.SetPositionAndRotation(loose.transform.position + new Vector3(0.4f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
-        gone.transform.position = new Vector3(20f, 0f, 20f);
-        Scene.Frames(3);
-
         KnowsProp Knows(Prop p) => brain.knows.GetKnowsProp(p);
-        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(nudged).positionState);
-        Assert.Equal(KnowsProp.PositionState.OutOfPlace, Knows(turned).positionState);
-        Assert.True(Knows(turned).needsTidying);
-        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(loose).positionState);
-        Assert.Equal(KnowsProp.PositionState.Missing, Knows(gone).positionState);
-        Assert.Same(Knows(gone), brain.knows.closestMissingKnowsItem);
-        Assert.Same(Knows(turned), brain.knows.closestKnowsItemThatNeedsTidying);
+        Prop cup = WorldScene.personSpareProp;
+        Prop trowel = WorldScene.personProp;
+
+        // a nudge stays at home, as does a prop within its home's distance tolerance, however turned
+        trowel.transform.position += new Vector3(0.1f, 0f, 0f);
+        cup.startHome.distanceTolerance = 0.5f;
+        cup.transform.SetPositionAndRotation(cup.transform.position + new Vector3(0.3f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
+        Scene.Frames(3);
+        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(trowel).positionState);
+        Assert.Equal(KnowsProp.PositionState.AtHome, Knows(cup).positionState);
+
+        trowel.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
+        cup.transform.position = new Vector3(20f, 0f, 20f);
+        Scene.Frames(3);
+        Assert.Equal(KnowsProp.PositionState.OutOfPlace, Knows(trowel).positionState);
+        Assert.True(Knows(trowel).needsTidying);
+        Assert.Same(Knows(trowel), brain.knows.closestKnowsItemThatNeedsTidying);
+        Assert.Equal(KnowsProp.PositionState.Missing, Knows(cup).positionState);
+        Assert.Same(Knows(cup), brain.knows.closestMissingKnowsItem);
         Scene.NoExceptions();
     }
 
@@ -242,7 +245,11 @@ public class PeopleTests
         Brain brain = StillGardener();
         Goose goose = GameManager.instance.allGeese[0];
         KnowsGoose knowsGoose = brain.knows.GetKnowsGoose(goose);
-        GoosePose hidden = Pose(new Vector3(4f, 0f, 5f), GoosePose.ImpressionType.Hidden);
+        GoosePose disguise = Object.FindObjectOfType<GoosePose>();
+        GoosePose hidden = Create<GoosePose>("hidden pose", new Vector3(4f, 0f, 5f), p => {
+            p.clip = new AnimationClip { name = "poseHidden" };
+            p.impressionType = GoosePose.ImpressionType.Hidden;
+        });
         goose.goosePoser.Activate(hidden);
         Scene.Frames(5);
         Assert.False(knowsGoose.isSeen);
@@ -252,15 +259,14 @@ public class PeopleTests
         Assert.Null(goose.goosePoser.currentPose);
         Scene.Frames(40);
 
-        GoosePose disguise = Pose(new Vector3(-8f, 0f, -7f), GoosePose.ImpressionType.Disguised);
         disguise.honksCanBeSeen = true;
-        goose.transform.position = new Vector3(-8f, 0f, -7.2f);
+        goose.transform.position = disguise.transform.position + new Vector3(0f, 0f, -0.2f);
         Scene.Frames(3);
         Player p0 = ReInput.players.GetPlayer(0);
         p0.SetAxis(RewiredConsts.Action.Move_Y, 1f);
         goose.goosePoser.Activate(disguise);
-        brain.agent.Warp(new Vector3(-8f, 0f, -9f));
-        brain.SetTarget(new Vector3(-8f, 0f, -9f));
+        brain.agent.Warp(disguise.transform.position + new Vector3(0f, 0f, -2f));
+        brain.SetTarget(disguise.transform.position + new Vector3(0f, 0f, -2f));
         Scene.Frames(2);
         brain.transform.rotation = Quaternion.identity;
         Scene.Frames(3);

@@ -22,12 +22,40 @@ public class WaterTests
         Scene.Frames(10);
         Assert.True(apple.transform.position.y > sunk.y + 0.3f);
         Assert.True(apple.transform.position.x > sunk.x);
+        // the current is slow; a prop pushed through the water plays the water movement sound
+        apple.rb.velocity = new Vector3(1f, 0f, 0f);
 
         Assert.True(Engine.FramesUntil(() => goose.isSwimming, 150));
         Assert.Contains(WorldScene.pond, goose.gooseSwimmer.floatieZones);
         Assert.True(goose.gooseEngine.GetBool(GooseAnimationParameters.inWater));
         Scene.Frames(20);
         Assert.True(goose.gooseEngine.GetFloat(GooseAnimationParameters.swimmingness) > 0.5f);
+        Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Props/WaterMovement");
+        Assert.DoesNotContain(Debug.lines, l => l.Contains("no eventName"));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
+    public void APropDroppedInThePondFloatsAtTheSurface()
+    {
+        Goose goose = Scene.World();
+        Prop apple = WorldScene.lightProp;
+        float surface = WorldScene.pondPosition.y + WorldScene.pond.waterLevel;
+        Scene.Hold(RewiredConsts.Action.Move_Y, 1f, 40);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Same(apple, goose.holder.holding);
+        Scene.Hold(RewiredConsts.Action.Move_Y, -1f, 120);
+        Assert.True(goose.isSwimming);
+
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Null(goose.holder.holding);
+        // ten seconds in the water at its surface: neither sunk to the bed nor risen out of it
+        for (int i = 0; i < 500; i++)
+        {
+            Scene.Frame();
+            Assert.True(Mathf.Abs(apple.transform.position.y - surface) < 0.15f, "frame " + i + ": " + apple.transform.position);
+        }
+        Assert.True(apple.floaties.floating);
         Scene.NoExceptions();
     }
 
@@ -62,12 +90,14 @@ public class WaterTests
         Scene.Frames(3);
         Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Goose/FallInWater");
 
-        // a prop floating up out of the pond leaves the zone: floaties off, drag restored
+        // a prop taken out of the pond leaves the zone: floaties off, drag restored
+        float landDrag = crate.rb.drag;
         crate.transform.position = WorldScene.pondPosition + new Vector3(-1f, -0.3f, 0f);
         Assert.True(Engine.FramesUntil(() => crate.floaties.floating, 20));
+        crate.transform.position = new Vector3(3f, 0.2f, 0f);
         Assert.True(Engine.FramesUntil(() => !crate.floaties.enabled, 300));
         Assert.False(crate.floaties.floating);
-        Assert.Equal(0f, crate.rb.drag);
+        Assert.Equal(landDrag, crate.rb.drag);
         Scene.NoExceptions();
     }
 }

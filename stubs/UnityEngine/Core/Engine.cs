@@ -120,6 +120,7 @@ namespace UnityEngine
             fixedAccumulator = 0f;
             Time.Reset();
             SceneManager.Reset();
+            PlayerPrefs.Forget();
         }
     }
 

@@ -106,34 +106,23 @@ namespace UnityEngine
     }
 
     // Kept in a file in the persistent data folder, as the engine keeps them on disk: read on first
-    // use (a new process, after Engine.Reset, reads it again), written on every change and on Save.
+    // use (a new process, after Engine.Reset, reads it again), written on every change.
     public static class PlayerPrefs
     {
         class Stored
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
-        static Dictionary<string, object> loaded;
+        static Dictionary<string, int> loaded;
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 
-        static Dictionary<string, object> values
+        static Dictionary<string, int> values
         {
             get
             {
                 if (loaded == null)
-                {
-                    loaded = new Dictionary<string, object>();
-                    if (File.Exists(FilePath))
-                    {
-                        Stored stored = JsonSerializer.Deserialize<Stored>(File.ReadAllText(FilePath));
-                        foreach (var kv in stored.ints) loaded[kv.Key] = kv.Value;
-                        foreach (var kv in stored.floats) loaded[kv.Key] = kv.Value;
-                        foreach (var kv in stored.strings) loaded[kv.Key] = kv.Value;
-                    }
-                }
+                    loaded = File.Exists(FilePath) ? JsonSerializer.Deserialize<Stored>(File.ReadAllText(FilePath)).ints : new Dictionary<string, int>();
                 return loaded;
             }
         }
@@ -141,28 +130,15 @@ namespace UnityEngine
         /// Forgets what was read, as a new process has not read the file yet.
         internal static void Forget() => loaded = null;
 
-        static void Set(string key, object value) { values[key] = value; Save(); }
         public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void SetString(string key, string value) => Set(key, value);
+        public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out int v) ? v : defaultValue;
+        public static void SetInt(string key, int value) { values[key] = value; Save(); }
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
-        public static void DeleteAll() { loaded = new Dictionary<string, object>(); if (File.Exists(FilePath)) File.Delete(FilePath); }
-        public static void Save()
+        public static void DeleteAll() { loaded = new Dictionary<string, int>(); if (File.Exists(FilePath)) File.Delete(FilePath); }
+        static void Save()
         {
-            Stored stored = new Stored();
-            foreach (var kv in values)
-            {
-                if (kv.Value is int i) stored.ints[kv.Key] = i;
-                else if (kv.Value is float f) stored.floats[kv.Key] = f;
-                else stored.strings[kv.Key] = (string)kv.Value;
-            }
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(stored));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(new Stored { ints = values }));
         }
     }
 

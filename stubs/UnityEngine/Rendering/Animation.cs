@@ -121,12 +121,6 @@ namespace UnityEngine
             return bools.TryGetValue(name, out value) && value;
         }
 
-        public int GetInteger(string name)
-        {
-            int value;
-            return ints.TryGetValue(name, out value) ? value : 0;
-        }
-
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
 
         public float GetLayerWeight(int layerIndex)

@@ -977,6 +977,15 @@ public static class WorldScene
         // the "are you sure" screens of the pause menu's reset and quit
         ui.resetWaitMenu = WaitScreen("reset wait menu", WaitMenu.WaitType.Reset, pauseParent.transform);
         ui.quitWaitMenu = WaitScreen("quit wait menu", WaitMenu.WaitType.Quit, pauseParent.transform);
+        // their yes and no, where the mouse points: one pair of entries that both screens share
+        for (int i = 0; i < 2; i++) {
+            GameObject entry = Child(ui.resetWaitMenu.elements[i].name + " entry", pauseParent.transform, new Vector3(0f, 0.5f - i, -1f));
+            entry.AddComponent<BoxCollider>().size = new Vector3(2.5f, 0.8f, 0.1f);
+            MouseableMenuCollider mouseable = entry.AddComponent<MouseableMenuCollider>();
+            mouseable.menu = ui.resetWaitMenu;
+            mouseable.menus.Add(ui.quitWaitMenu);
+            mouseable.selection = i;
+        }
 
         ui.goalMenu = BuildGoalMenu(root);
         ui.goalMenuAnimator = ui.goalMenu.gameObject.AddComponent<Animator>();

@@ -961,13 +961,8 @@ public static class WorldScene
             Child("settings", pause.transform, Vector3.zero), Child("quit", pause.transform, Vector3.zero) };
         // the entries the mouse points at, where the interface camera shows them
         GameObject[] entries = new GameObject[pause.pauseElements.Length];
-        for (int i = 0; i < entries.Length; i++) {
-            entries[i] = Child(pause.pauseElements[i].name + " entry", pause.transform, new Vector3(-5f, 1.5f - i, 0f));
-            entries[i].AddComponent<BoxCollider>().size = new Vector3(2.5f, 0.8f, 0.1f);
-            MouseableMenuCollider mouseable = entries[i].AddComponent<MouseableMenuCollider>();
-            mouseable.menu = pause;
-            mouseable.selection = i;
-        }
+        for (int i = 0; i < entries.Length; i++)
+            entries[i] = BaseScene.Entry(Child(pause.pauseElements[i].name + " entry", pause.transform, Vector3.zero), pause, i, new Vector3(-5f, 1.5f - i, 0f));
         pause.hideInExhibtionMode = new[] { pause.pauseElements[2], pause.pauseElements[3], entries[2], entries[3] };
         pause.resetSign = Child("reset sign", pause.transform, Vector3.zero).transform;
         pause.quitSign = Child("quit sign", pause.transform, Vector3.zero).transform;
@@ -978,14 +973,9 @@ public static class WorldScene
         ui.resetWaitMenu = WaitScreen("reset wait menu", WaitMenu.WaitType.Reset, pauseParent.transform);
         ui.quitWaitMenu = WaitScreen("quit wait menu", WaitMenu.WaitType.Quit, pauseParent.transform);
         // their yes and no, where the mouse points: one pair of entries that both screens share
-        for (int i = 0; i < 2; i++) {
-            GameObject entry = Child(ui.resetWaitMenu.elements[i].name + " entry", pauseParent.transform, new Vector3(0f, 0.5f - i, -1f));
-            entry.AddComponent<BoxCollider>().size = new Vector3(2.5f, 0.8f, 0.1f);
-            MouseableMenuCollider mouseable = entry.AddComponent<MouseableMenuCollider>();
-            mouseable.menu = ui.resetWaitMenu;
-            mouseable.menus.Add(ui.quitWaitMenu);
-            mouseable.selection = i;
-        }
+        for (int i = 0; i < 2; i++)
+            BaseScene.Entry(Child(ui.resetWaitMenu.elements[i].name + " entry", pauseParent.transform, Vector3.zero), ui.resetWaitMenu, i, new Vector3(0f, 0.5f - i, -1f))
+                .GetComponent<MouseableMenuCollider>().menus.Add(ui.quitWaitMenu);
 
         ui.goalMenu = BuildGoalMenu(root);
         ui.goalMenuAnimator = ui.goalMenu.gameObject.AddComponent<Animator>();

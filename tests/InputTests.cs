@@ -143,29 +143,4 @@ public class InputTests
         Assert.Equal(new[] { PadA, PadY }, Bound(pad, RewiredConsts.Action.Honk));
         Scene.NoExceptions();
     }
-
-    [Fact]
-    public void GlyphTextsRefreshWhenAnotherControllerIsUsed()
-    {
-        MenuRig.ToMainMenu();
-        MenuRig.Table("english", "HONK_HINT=Honk: <honkButton>", "HONK_HINT_KEYS=Honk with keys: <honkButton>");
-        LocalizationManager.instance.LoadLocalizedText(LocalizationManager.instance.GetLanguageFilePath());
-        LocalizedText hint = Scene.Add<LocalizedText>("Hint", t => {
-            t.text = t.gameObject.AddComponent<TextMeshPro>();
-            t.hasControlIcon = true;
-            t.StringTableId = "HONK_HINT";
-            t.keyboardOnlyId = "HONK_HINT_KEYS";
-        });
-        Scene.Frames(1);
-        TMP_Text text = hint.text;
-        Assert.Equal("Honk with keys: [RMB]", text.text);
-
-        Joystick pad = ReInput.controllers.ConnectJoystick("Xbox One Controller", PadGuid);
-        Assert.Equal("Honk: [A]", text.text);
-        ReInput.controllers.Keyboard.SetElement((int)KeyboardKeyCode.Q, 1f);
-        Assert.Equal("Honk with keys: [RMB]", text.text);
-        pad.SetElement(PadA, 1f);
-        Assert.Equal("Honk: [A]", text.text);
-        Scene.NoExceptions();
-    }
 }

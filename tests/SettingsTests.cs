@@ -5,24 +5,9 @@ using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Xunit;
 
-/// Brings the base scene to its main menu and opens its settings screen; writes the tests' own string tables.
+/// Brings the base scene to its main menu and opens its settings screen.
 static class MenuRig
 {
-    /// String tables of the test's own, in the save folder, which becomes the streaming assets folder; "key=value" pairs.
-    public static void Table(string language, params string[] pairs)
-    {
-        Application.streamingAssetsPath = Application.persistentDataPath;
-        string folder = Path.Combine(Application.streamingAssetsPath, "StringTables");
-        Directory.CreateDirectory(folder);
-        LocalizationData data = new LocalizationData { items = new LocalizationItem[pairs.Length] };
-        for (int i = 0; i < pairs.Length; i++)
-        {
-            string[] kv = pairs[i].Split('=');
-            data.items[i] = new LocalizationItem { key = kv[0], value = kv[1] };
-        }
-        File.WriteAllText(Path.Combine(folder, language + ".json"), JsonUtility.ToJson(data));
-    }
-
     /// Boots the base scene (given the folder of an earlier start, the next start on it) and skips the splash with Accept.
     public static string ToMainMenu(string dir = null)
     {

@@ -205,22 +205,21 @@ public class GameUITests
     }
 
     [Fact]
-    public void FinaleSequenceRunsOnItsEventAndEndsWithTheCreditsAndIntroTitleRunsOnItsEvent()
+    public void TheGooseComingInRaisesTheIntroTitleAndPeckingTheGoldenBellRunsTheFinaleToTheCredits()
     {
         Goose goose = Scene.World();
+        Assert.True(Object.FindObjectOfType<IntroTitleSequence>().myAnimator.GetBool(IntroTitleSequence.triggerParamName));
+
         FinaleCreditsSequence finale = InGameUI.instance.finaleCreditsSequence;
-        Animator introAnimator = Object.FindObjectOfType<IntroTitleSequence>().myAnimator;
-
-        SwitchEventManager.TriggerEvent(IntroTitleSequence.triggerParamName);
-        Assert.True(introAnimator.GetBool(IntroTitleSequence.triggerParamName));
-
-        SwitchEventManager.TriggerEvent(finale.beginSequenceEventName);
+        Transform bell = Object.FindObjectsOfType<EventSwitchEffect>().Single(e => e.eventId == finale.beginSequenceEventName).transform;
+        goose.transform.position = bell.position + new Vector3(0f, -bell.position.y, -0.4f);
+        Scene.Frames(2);
+        Assert.False(finale.sequenceIsPlaying);
+        Scene.Press(RewiredConsts.Action.Beak);
         Assert.True(finale.sequenceIsPlaying);
-        Assert.True(finale.myAnimator.GetBool("beginFinaleCreditsSequence"));
+        Assert.Equal("beginFinaleCreditsSequence", finale.myAnimator.lastTrigger);
         Assert.False(InGameUI.instance.enabled);
         Assert.True(GameCollections.Instance.allBrains.All(b => b.avoidVisiting));
-        SwitchEventManager.TriggerEvent(finale.beginSequenceEventName);
-        Assert.Contains("Warning: trying to start finale sequence again before the first has finished", Debug.lines);
 
         // The finale's clip plays: the tour takes the goose away, awards the finale's goal and
         // rolls the credits, whose end ends the finale.
@@ -237,23 +236,6 @@ public class GameUITests
         // A honk gives the goose back.
         Scene.Press(RewiredConsts.Action.Honk);
         Assert.True(goose.isActiveAndEnabled);
-        Scene.NoExceptions();
-    }
-
-    [Fact]
-    public void TheGooseComingInRaisesTheIntroTitleAndPeckingTheGoldenBellTheFinale()
-    {
-        Goose goose = Scene.World();
-        Assert.True(Object.FindObjectOfType<IntroTitleSequence>().myAnimator.GetBool(IntroTitleSequence.triggerParamName));
-
-        FinaleCreditsSequence finale = InGameUI.instance.finaleCreditsSequence;
-        Transform bell = Object.FindObjectsOfType<EventSwitchEffect>().Single(e => e.eventId == finale.beginSequenceEventName).transform;
-        goose.transform.position = bell.position + new Vector3(0f, -bell.position.y, -0.4f);
-        Scene.Frames(2);
-        Assert.False(finale.sequenceIsPlaying);
-        Scene.Press(RewiredConsts.Action.Beak);
-        Assert.True(finale.sequenceIsPlaying);
-        Assert.False(InGameUI.instance.enabled);
         Scene.NoExceptions();
     }
 

@@ -20,7 +20,6 @@ namespace FMOD.Studio
             public string path;
             public bool playing;
             public bool released;
-            public int startCount;
             public int timelinePosition;
             public ATTRIBUTES_3D attributes;
             public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
@@ -36,9 +35,6 @@ namespace FMOD.Studio
 
         public string path => state == null ? null : state.path;
         public bool isPlaying => state != null && state.playing;
-        public bool isReleased => state != null && state.released;
-        public int startCount => state == null ? 0 : state.startCount;
-        public int timelinePosition => state == null ? 0 : state.timelinePosition;
         public Vector3 position => state == null ? Vector3.zero : state.attributes.position;
         public IReadOnlyDictionary<string, float> parameters => state == null ? new Dictionary<string, float>() : state.parameters;
 
@@ -52,7 +48,6 @@ namespace FMOD.Studio
         {
             if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
             state.playing = true;
-            state.startCount++;
             return RESULT.OK;
         }
 

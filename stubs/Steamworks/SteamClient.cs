@@ -6,11 +6,9 @@ namespace Steamworks
     public static class SteamClient
     {
         public static bool IsValid { get; private set; }
-        public static uint AppId { get; private set; }
 
         public static void Init(uint appid, bool asyncCallbacks = true)
         {
-            AppId = appid;
             IsValid = true;
         }
 

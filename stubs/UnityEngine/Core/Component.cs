@@ -139,11 +139,10 @@ namespace UnityEngine
             c.Advance();
             return c;
         }
-        public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); coroutines.Clear(); }
+        internal void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); coroutines.Clear(); }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-            => invocations.Add(new Engine.Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
+        public void Invoke(string methodName, float time)
+            => invocations.Add(new Engine.Invocation { method = methodName, at = Time.time + time });
 
         public static void print(object message) => Debug.Log(message);
     }

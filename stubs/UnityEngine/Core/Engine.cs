@@ -16,7 +16,7 @@ namespace UnityEngine
         /// Unscaled seconds that one frame lasts.
         public static float frameTime = 0.02f;
 
-        internal class Invocation { public string method; public float at; public float repeat; }
+        internal class Invocation { public string method; public float at; }
 
         internal static void Schedule(float at, Action action) => scheduled.Add((at, action));
 
@@ -45,7 +45,6 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;
-                Time.fixedTime += Time.fixedDeltaTime;
                 ForEach(c => c.EngineFixedUpdate());
                 ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "FixedUpdate"); });
                 Physics.Simulate(Time.fixedDeltaTime);
@@ -61,7 +60,7 @@ namespace UnityEngine
                 foreach (Invocation inv in mb.invocations.ToArray())
                 {
                     if (inv.at > Time.time || !mb.invocations.Contains(inv)) continue;
-                    if (inv.repeat > 0f) inv.at += inv.repeat; else mb.invocations.Remove(inv);
+                    mb.invocations.Remove(inv);
                     Messages.Call(mb, inv.method);
                 }
             }, includeDisabled: true);
@@ -133,7 +132,6 @@ namespace UnityEngine
         public static float deltaTime { get => inFixedStep ? fixedDeltaTime : deltaTimeValue; internal set => deltaTimeValue = value; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
@@ -142,7 +140,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTimeValue = unscaledTime = unscaledDeltaTime = fixedTime = timeSinceLevelLoad = 0f;
+            time = deltaTimeValue = unscaledTime = unscaledDeltaTime = timeSinceLevelLoad = 0f;
             fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; inFixedStep = false;
         }
     }
@@ -181,10 +179,9 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public event Action<AsyncOperation> completed;
         internal Action work;
-        internal void Complete() { work?.Invoke(); progress = 1f; isDone = true; completed?.Invoke(this); }
+        internal void Complete() { work?.Invoke(); progress = 1f; completed?.Invoke(this); }
     }
 }

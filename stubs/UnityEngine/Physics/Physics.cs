@@ -40,7 +40,7 @@ namespace UnityEngine
     public static class Physics
     {
         public static bool reuseCollisionCallbacks { get; set; }
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         // Pairs of colliders (lower instance id first) whose bounds overlapped at the last step,
         // at least one of them a trigger.

@@ -25,7 +25,6 @@ namespace UnityEngine
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
         public RigidbodyInterpolation interpolation { get; set; }
         public Vector3 centerOfMass { get; set; }
 
@@ -157,10 +156,7 @@ namespace UnityEngine
             if (!isKinematic)
             {
                 velocity += pendingVelocityChange + pendingAcceleration * step;
-                if (useGravity)
-                {
-                    velocity += Physics.gravity * step;
-                }
+                velocity += Physics.gravity * step;
                 velocity *= Mathf.Clamp01(1f - drag * step);
                 angularVelocity += pendingAngularVelocityChange + pendingAngularAcceleration * step;
                 angularVelocity *= Mathf.Clamp01(1f - angularDrag * step);

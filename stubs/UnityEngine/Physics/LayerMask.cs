@@ -6,9 +6,8 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        // The engine's built-in layers. The game's own layers lived in its project settings, which
-        // are not here: each new name gets the next free user layer (8 to 31) when first asked for,
-        // so names and numbers stay consistent for the whole run.
+        // The engine's built-in layers; the user layers (8 to 31) are named by the project's
+        // settings, which the example declares (SetLayerName).
         static readonly string[] names = new string[32]
         {
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
@@ -37,6 +36,11 @@ namespace UnityEngine
             return result;
         }
 
+        public static void SetLayerName(int layer, string layerName)
+        {
+            names[layer] = layerName;
+        }
+
         public static string LayerToName(int layer)
         {
             if (layer < 0 || layer >= 32)
@@ -52,25 +56,7 @@ namespace UnityEngine
             {
                 return -1;
             }
-            lock (names)
-            {
-                for (int i = 0; i < 32; i++)
-                {
-                    if (names[i] == layerName)
-                    {
-                        return i;
-                    }
-                }
-                for (int i = 8; i < 32; i++)
-                {
-                    if (names[i] == "")
-                    {
-                        names[i] = layerName;
-                        return i;
-                    }
-                }
-            }
-            return -1;
+            return Array.IndexOf(names, layerName);
         }
 
         public static int GetMask(params string[] layerNames)

@@ -241,6 +241,19 @@ public class GooseTests
     }
 
     [Fact]
+    public void ADroppedPropSoundsItsGrabReleaseAndLanding()
+    {
+        Goose goose = Scene.World();
+        InReachOf(goose, WorldScene.lightProp.beakHandles[0].transform);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.Equal(new[] { "event:/Props/Grab", "event:/Props/Release" }, RuntimeManager.instances.Select(i => i.path).Where(p => p.StartsWith("event:/Props/")));
+        // it lands on the ground, a static layer: the first landing since its start in the world sounds
+        Assert.True(Scene.FramesUntil(() => RuntimeManager.instances.Any(i => i.path == "event:/Props/Impact"), 50));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void RunAndSneakToggleSettingsLatchOnOnePress()
     {
         Goose goose = Scene.World();

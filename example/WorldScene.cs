@@ -643,7 +643,8 @@ public static class WorldScene
 
     /// <summary>
     /// The backyards' music zone (a goose in it plays their music) and the ambience: the garden's
-    /// and the high street's volumes both reach the garden gate the camera starts at, the back
+    /// and the high street's volumes both reach the garden gate the camera starts at, the high
+    /// street's also covers the high street's zone, the back
     /// gardens' lies beyond the backyards' zone, each with a sample; the camera rig carries the
     /// collider they detect.
     /// </summary>
@@ -678,7 +679,7 @@ public static class WorldScene
             Create<AmbienceSample>(area + " ambience sample", null, a => { a.area = area; a.transform.position = sample; });
         }
         Area(GoalListArea.Garden, Vector3.zero, new Vector3(60f, 20f, 60f), new Vector3(0f, 0f, 5f));
-        Area(GoalListArea.Shops, new Vector3(0f, 0f, 30f), new Vector3(60f, 20f, 70f), new Vector3(0f, 0f, 35f));
+        Area(GoalListArea.Shops, new Vector3(10f, 0f, 30f), new Vector3(80f, 20f, 70f), new Vector3(0f, 0f, 35f));
         Area(GoalListArea.Backyards, new Vector3(-22f, 0f, 15f), new Vector3(16f, 20f, 20f), new Vector3(-22f, 0f, 15f));
     }
 

@@ -130,6 +130,22 @@ public class InputTests
     }
 
     [Fact]
+    public void PadUnpluggedWhileTheRebindWaitsCancelsItAndKeepsTheOldBinding()
+    {
+        Joystick pad;
+        RebindMenu menu = ToHonkRow(out pad);
+        ControllerMap map = Player0.controllers.maps.GetMap(pad, "Default", "Default");
+        Scene.Press(Accept);
+        Assert.True(menu.rebinder.IsBinding);
+        ReInput.controllers.DisconnectJoystick(pad);
+        Assert.False(menu.rebinder.IsBinding);
+        Assert.Contains("Rebind Cancelled", Debug.lines);
+        Assert.Equal(new[] { PadA }, map.GetElementMapsWithAction(RewiredConsts.Action.Honk).Select(m => m.elementIdentifierId));
+        Scene.Frames(10);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void RebindRefusesProtectedElements()
     {
         Joystick pad;

@@ -31,7 +31,7 @@ namespace Rewired
         public int id { get; private set; }
         public ControllerType type { get; private set; }
         public string hardwareName { get; private set; }
-        public bool isConnected { get; private set; }
+        public bool isConnected { get; internal set; }
 
         internal Controller(int id, ControllerType type, string hardwareName, IControllerTemplate template, object extension)
         {

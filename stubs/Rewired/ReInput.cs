@@ -237,6 +237,17 @@ namespace Rewired
                 RaiseConnected(joystick);
                 return joystick;
             }
+
+            // Stand-in only: unplugs a gamepad: raises ControllerPreDisconnectEvent, takes it from every
+            // player (their ControllerRemovedEvent), and marks it disconnected.
+            public void DisconnectJoystick(Joystick joystick)
+            {
+                if (ControllerPreDisconnectEvent != null) ControllerPreDisconnectEvent(new ControllerStatusChangedEventArgs(joystick));
+                foreach (Player player in players.GetPlayers(true)) player.controllers.RemoveController(joystick);
+                all.Remove(joystick);
+                joystick.isConnected = false;
+                if (lastActive == joystick) lastActive = null;
+            }
         }
 
         public sealed class MappingHelper

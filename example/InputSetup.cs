@@ -74,7 +74,7 @@ public static class InputSetup
                 Key(turbo, KeyboardKeyCode.F1), Key(slowmo, KeyboardKeyCode.F2), Key(Plus, KeyboardKeyCode.F3),
                 Key(Minus, KeyboardKeyCode.F4), Key(rapture, KeyboardKeyCode.F5)),
             Map(mouse, Category.Default, Bind(MouseMove, 3), Bind(Honk, 4)),
-            Map(mouse, Category.ui, Bind(UIScroll, 2)),
+            Map(mouse, Category.ui, Bind(UIScroll, 2), Bind(MouseMove, 3)),
             Map(pad, Category.Default, Bind(Beak, 12), Bind(Honk, 4), Bind(Run, 5), Bind(Crouch, 7),
                 Bind(FlapAxis, 11), Bind(ZoomIn, 10), Bind(Camera, 8)),
             Map(pad, Category.ui, Bind(pause, 15), Bind(goals, 14), Bind(UITertiary, 7),

@@ -359,6 +359,12 @@ public class MenuTests
         Assert.NotEqual(2, Menu.mainMenu.littleMenu.currentSelection);
         PointAt(Entry(Menu.mainMenu, 0));
         Assert.Equal(0, Menu.mainMenu.littleMenu.currentSelection);
+
+        // A click after the pointer rested 2.5 s on Options counts.
+        PointAt(Entry(Menu.mainMenu, 1));
+        Scene.Frames(125);
+        Scene.Tap(mouse, 3);
+        Assert.True(Menu.optionsMenu.enabled);
         Scene.NoExceptions();
     }
 }

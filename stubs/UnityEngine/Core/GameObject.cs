@@ -95,16 +95,13 @@ namespace UnityEngine
             bool wasActive = !force && activeInHierarchy;
             activeSelfValue = value;
             bool nowActive = activeInHierarchy;
-            if (nowActive != wasActive)
-            {
-                activeSelfValue = true;
-                ActivationChanged(nowActive);
-                activeSelfValue = value;
-            }
+            // The walk starts here whatever this object's own flag: its components see it
+            // inactive in OnDisable, as in the engine.
+            if (nowActive != wasActive) ActivationChanged(nowActive);
         }
 
         internal void ActivationChanged(bool nowActive) =>
-            transformValue.Walk(go => go.activeSelfValue, go => { foreach (Component c in go.components.ToArray()) if (nowActive) c.Wake(); else c.Sleep(); });
+            transformValue.Walk(go => go == this || go.activeSelfValue, go => { foreach (Component c in go.components.ToArray()) if (nowActive) c.Wake(); else c.Sleep(); });
 
         internal override void DestroyNow()
         {

@@ -6,8 +6,9 @@ using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-/// Does the engine's part: loads the base scene and runs frames, feeding the input script to the
-/// Rewired stand-in's players. The game's log goes to the console.
+/// Does the engine's part: loads the first scene (whose Loading loads the base scene) and runs
+/// frames, feeding the input script to the Rewired stand-in's players. The game's log goes to the
+/// console.
 ///
 /// Script (a file named on the command line, or standard input), one step a line:
 ///   press ACTION [player]          button down for one frame, then up (runs 2 frames)
@@ -44,7 +45,8 @@ public static class Program
         Directory.CreateDirectory(saveFolder);
         Application.persistentDataPath = saveFolder;
         BaseScene.Register();
-        SceneManager.LoadScene(SceneList.baseScene);
+        SceneManager.LoadScene(BaseScene.firstScene);
+        Console.WriteLine("loaded the first scene, " + BaseScene.firstScene + "; open now: " + SceneManager.GetSceneAt(0).name + " (of " + SceneManager.sceneCount + ")");
 
         foreach (Action step in steps) step();
 

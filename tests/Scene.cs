@@ -51,7 +51,7 @@ static class Scene
         return component;
     }
 
-    /// Boots the game as the player does: loads the base scene (example/BaseScene.cs) and runs
+    /// Boots the game as the player does: loads the first scene, whose Loading loads the base scene (example/BaseScene.cs), and runs
     /// frames until the splash screens play. Returns the save folder.
     public static string Boot()
     {
@@ -71,7 +71,7 @@ static class Scene
     static void LoadBaseScene()
     {
         BaseScene.Register();
-        SceneManager.LoadScene(SceneList.baseScene);
+        SceneManager.LoadScene(BaseScene.firstScene);
         Assert.True(FramesUntil(() => MainMenuBase.instance != null && MainMenuBase.instance.splashScreenMenu.enabled, 10));
     }
 

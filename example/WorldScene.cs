@@ -452,6 +452,12 @@ public static class WorldScene
         SpecificPerson person = go.AddComponent<SpecificPerson>();
         person.who = Folk.gardener;
         person.area = GoalListArea.Garden;
+        // the body: what water and zones meet, moved by the brain's agent
+        CapsuleCollider bodyCollider = go.AddComponent<CapsuleCollider>();
+        bodyCollider.center = new Vector3(0f, 0.9f, 0f);
+        bodyCollider.height = 1.8f;
+        bodyCollider.radius = 0.3f;
+        go.AddComponent<Rigidbody>().isKinematic = true;
         go.SetActive(true);
 
         // the table with the gardener's own prop in its home
@@ -542,6 +548,11 @@ public static class WorldScene
         return BuildSwitch("garden tap", switchPosition, new[] { SwitchStatus.acceptable, SwitchStatus.bad }, go => {
             GameObject spray = Child("sprinkler spray", go.transform, new Vector3(0f, 0.5f, 0f));
             spray.SetActive(false);
+            // the water it throws around the tap: it distresses a person in it
+            BoxCollider sprayVolume = spray.AddComponent<BoxCollider>();
+            sprayVolume.isTrigger = true;
+            sprayVolume.size = new Vector3(3f, 2f, 3f);
+            spray.AddComponent<MakeWet>().distressHumans = true;
             ToggleSwitchEffect toggle = go.AddComponent<ToggleSwitchEffect>();
             toggle.entireObject = spray;
             toggle.particleSys = Particles("sprinkler particles", go.transform);
@@ -593,6 +604,10 @@ public static class WorldScene
         FloatieZone zone = go.AddComponent<FloatieZone>();
         zone.waterLevel = 0.3f;
         zone.relativeToMe = true;
+        // its water wets what is in it: a prop in it splashes, and drips once taken out
+        MakeWet wet = go.AddComponent<MakeWet>();
+        wet.causeDrips = true;
+        wet.causeSplashes = true;
         // a slow current along the pond, towards +x
         GameObject current = Child("current", go.transform, Vector3.zero);
         current.transform.rotation = Quaternion.Euler(0f, 90f, 0f);

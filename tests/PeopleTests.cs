@@ -83,6 +83,25 @@ public class PeopleTests
     }
 
     [Fact]
+    public void GardenerComingToTurnTheSprinklerOffGetsSprayedReactsAndDriesOnceItIsOff()
+    {
+        Brain brain = World();
+        PeckSwitch tap = WorldScene.peckSwitch;
+        brain.agent.Warp(tap.transform.position + new Vector3(0f, -0.4f, 4f));
+        Scene.Frames(3);
+
+        tap.doesntRequirePerception = true;
+        tap.Peck(GameManager.instance.allGeese[0].switchUser);
+        Assert.False(brain.wet);
+        Assert.True(Scene.FramesUntil(() => brain.currentState == brain.brainStates.reactionWet, 400));
+        Assert.True(brain.wet);
+        Assert.True(Scene.FramesUntil(() => tap.switchSystem.currentState == 0, 400));
+        Scene.Frames(2);
+        Assert.False(brain.wet);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void PersonChasesTheGooseWithTheirItemShoosItAndTakesTheItemHome()
     {
         Brain brain = World();

@@ -333,6 +333,8 @@ public static class WorldScene
         goose.coopBondStrain.emoter.system = Particles("strain particles", go.transform);
         goose.coopBondStrain.aligner = aligner;
         goose.dragger.dragEmoter.system = Particles("drag strain particles", head);
+        // after animation, turns the head of a goose dragging a prop toward the handle
+        go.AddComponent<HeadFixer>();
         // The goose object stays switched off in the scene until a player honks
         // (GooseManager.Activate initializes it and switches it on).
         return goose;

@@ -949,6 +949,8 @@ public static class WorldScene
         manager.offsetZoomedIn = new Vector3(0f, 0.3f, 0f);
         manager.cameraTargets.maxCoopDistance = 12f;
         manager.cameraTargets.coopHintDistance = 10f;
+        // the view is kept inside the angle map's fence
+        manager.cameraShepherd.shepherdActive = true;
         rig.SetActive(true);
     }
 

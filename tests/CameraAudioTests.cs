@@ -90,6 +90,26 @@ public class CameraAudioTests
     }
 
     [Fact]
+    public void CameraKeepsTheViewInsideItsFenceWhenTheGooseWalksToTheEdge()
+    {
+        Goose goose = Scene.World();
+        CameraManager cam = GameManager.instance.cameraManager;
+        // the fence's right side stands at x 30; the goose walks up to it
+        goose.transform.position = new Vector3(25f, 0f, 0f);
+        Scene.Hold(RewiredConsts.Action.Move_X, 1f, 150);
+        Scene.Frames(100);
+        Assert.True(goose.transform.position.x > 29f, "goose at " + goose.transform.position);
+
+        // the middle of the view's right edge, on the ground, stops at the fence
+        Ray ray = cam.myCamera.ScreenPointToRay(new Vector3(cam.myCamera.pixelWidth, cam.myCamera.pixelHeight / 2, 0f));
+        float distance;
+        new Plane(Vector3.up, Vector3.zero).Raycast(ray, out distance);
+        Assert.InRange(ray.GetPoint(distance).x, 29.9f, 30.01f);
+        Assert.True(cam.transform.position.x < goose.transform.position.x - 5f, "camera at " + cam.transform.position);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void ZoomTogglesStepBetweenZoomsAndAnOpposingHoldCancels()
     {
         Scene.World();

@@ -97,12 +97,6 @@ public static class WorldScene
         Create<CameraAngleManager>("CameraAngleManager");
         BuildCameraAngles();
 
-        // The generic human every SpecificPerson spawns its brain from (an asset the base scene's
-        // BaseManager refers to); made here when the base did not supply one.
-        if (BaseManager.instance.prefabs.genericHumanPrefab == null) {
-            BaseManager.instance.prefabs.genericHumanPrefab = BuildHumanPrefab();
-        }
-
         // The two geese; their objects wait switched off until a player honks them in.
         Goose goose = BuildGoose();
         Goose gooseB = Object.Instantiate(goose);
@@ -156,8 +150,8 @@ public static class WorldScene
         BuildHonkHint();
         BuildGround();
 
-        // Where the cheat teleport sends a goose, in order: the garden, then the high street.
-        Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = spawnPosition; });
+        // Where the cheat teleport sends a goose, in order: the garden, then the high street (each at its area's zone).
+        Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = new Vector3(2f, 0f, 7.6f); });
         Create<TeleportPoint>("teleport high street", null, t => { t.order = 1; t.transform.position = new Vector3(40f, 0f, 7f); });
     }
 
@@ -340,9 +334,10 @@ public static class WorldScene
 
     /// <summary>
     /// The generic human prefab: the brain a SpecificPerson spawns, with its hands, agent, holder
-    /// and walk target. Kept inactive, as an asset is.
+    /// and walk target. Kept inactive, as an asset is, under the base scene's inactive holder of
+    /// BaseManager's prefabs.
     /// </summary>
-    public static GameObject BuildHumanPrefab()
+    public static GameObject BuildHumanPrefab(Transform assets)
     {
         GameObject go = new GameObject("generic human");
         go.SetActive(false);
@@ -1071,9 +1066,9 @@ public static class WorldScene
             stamper.stampPrefab = stampPrefab;
             stamper.textField = list.GetComponent<TMPro.TextMeshPro>();
             checklist.goalStamper = stamper;
-            GameObject timer = Child("timer", list.transform, Vector3.zero);
-            timer.AddComponent<TMPro.TextMeshPro>();
-            checklist.timerTextField = timer.AddComponent<LocalizedText>();
+            // the time left for a timed goal (a speed challenge), blank on a list with none
+            checklist.timerTextField = Text("timer", list.transform);
+            checklist.timerTextField.StringTableId = "GOAL_TIMER";
             return checklist;
         }
         menu.gardenList = Page("garden");

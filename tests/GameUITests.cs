@@ -178,7 +178,7 @@ public class GameUITests
         {
             // The example's settings are a development build's, with cheats allowed.
             Goose goose = Scene.World(atMenu: () => { if (!allowed) BaseManager.instance.gameSettings.allowCheats = false; });
-            // the next point after the first, where the goose starts
+            // the next point after the first (the garden): the high street
             TeleportPoint point = GameCollections.Instance.allTeleportPoints[1];
             Brain brain = GameCollections.Instance.allBrains[0];
             Keyboard keys = ReInput.controllers.Keyboard;

@@ -110,6 +110,8 @@ public static class WorldScene
         gameManager.tugOfWarGenericJob = new JobReference { directReference = tugOfWar };
 
         BuildCamera(gameManager);
+        // Switches off the brains and agents of people far from the camera's frame and off screen.
+        Create<CullingManager>("Culling Manager");
         BuildInGameUI();
         GoalManager goalManager = Create<GoalManager>("GoalManager", null, g => {
             g.goals = new List<Goal>();
@@ -905,6 +907,7 @@ public static class WorldScene
         rig.SetActive(false);
         Transform pivot = Child("rotation pivot", rig.transform, Vector3.zero).transform;
         GameObject cameraObject = Child("Main Camera", pivot, new Vector3(0f, 0f, -22.5f));
+        cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.AddComponent<Camera>();
         camera.fieldOfView = 30f;
         BlurOptimized blur = cameraObject.AddComponent<BlurOptimized>();

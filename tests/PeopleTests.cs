@@ -39,6 +39,27 @@ public class PeopleTests
     }
 
     [Fact]
+    public void GardenerAtHisJobIsCulledWhileTheGooseIsInTheHighStreetAndWokenWhenItEntersTheGarden()
+    {
+        Scene.World();
+        Brain brain = GameCollections.GetFolk(Folk.gardener);
+        Assert.True(Scene.FramesUntil(() => brain.myAnimator.GetBool("isDoingJob"), 300));
+        // the cheat teleport's next point: the high street, far from the gardener and off screen
+        Scene.Press(RewiredConsts.Action.teleportUp);
+        Assert.True(Scene.FramesUntil(() => !brain.enabled && !brain.agent.enabled, 300));
+        // longer than his dig: culled, he stays at it
+        Scene.Frames(300);
+        Assert.False(brain.enabled);
+        Assert.True(brain.myAnimator.GetBool("isDoingJob"));
+
+        // back into the garden: entering it wakes him at once, before the camera comes near
+        Scene.Press(RewiredConsts.Action.teleportUp);
+        Assert.True(brain.enabled && brain.agent.enabled);
+        Assert.True(Scene.FramesUntil(() => !brain.myAnimator.GetBool("isDoingJob"), 300));
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void PersonNoticesAMovedPropAndCarriesItBackHome()
     {
         Brain brain = World();

@@ -27,7 +27,7 @@ namespace UnityEngine
             return condition();
         }
 
-        /// Runs one frame: Start, fixed steps (FixedUpdate, physics), Update, Invoke, coroutines, LateUpdate, destruction.
+        /// Runs one frame: Start, fixed steps (FixedUpdate, physics), Update, Invoke, coroutines, LateUpdate, culling groups' events, destruction.
         public static void Frame()
         {
             Time.frameCount++;
@@ -68,6 +68,7 @@ namespace UnityEngine
             ForEachMono(mb => { foreach (Coroutine c in mb.coroutines.ToArray()) if (c.Ready()) c.Advance(); }, includeDisabled: true);
             RunPendingStarts();
             ForEach(c => { if (c is MonoBehaviour && c.started) Messages.Call(c, "LateUpdate"); });
+            CullingGroup.SendStateChanges();
 
             foreach (Object o in pendingDestroy.ToArray()) o.DestroyNow();
             pendingDestroy.Clear();

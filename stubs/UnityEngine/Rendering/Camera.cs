@@ -133,10 +133,18 @@ namespace UnityEngine
         public int currentDistance { get; internal set; }
     }
 
-    // Keeps its spheres and distance bands; answers queries from their current positions. It sends no events.
+    // Keeps its spheres and distance bands; answers queries from their current positions, and once a
+    // frame (after LateUpdate, when the cameras would render) tells onStateChanged of each sphere
+    // whose visibility or distance band changed since the last frame. A sphere starts hidden in band 0.
     public class CullingGroup : IDisposable
     {
         public delegate void StateChanged(CullingGroupEvent sphere);
+
+        static readonly List<CullingGroup> live = new List<CullingGroup>();
+        bool[] wasVisible = new bool[0];
+        int[] wasDistance = new int[0];
+
+        public CullingGroup() { live.Add(this); }
 
         public Camera targetCamera { get; set; }
         public StateChanged onStateChanged { get; set; }
@@ -159,20 +167,44 @@ namespace UnityEngine
             return distances.Length;
         }
 
+        bool Visible(BoundingSphere sphere) => targetCamera != null && targetCamera.Sees(sphere.position, sphere.radius);
+
         public int QueryIndices(bool visible, int distanceIndex, int[] result, int firstIndex)
         {
             int found = 0;
             for (int i = firstIndex; i < sphereCount && i < spheres.Length && found < result.Length; i++)
             {
                 BoundingSphere sphere = spheres[i];
-                bool isVisible = targetCamera != null && targetCamera.Sees(sphere.position, sphere.radius);
-                if (isVisible == visible && DistanceBand(sphere) == distanceIndex) result[found++] = i;
+                if (Visible(sphere) == visible && DistanceBand(sphere) == distanceIndex) result[found++] = i;
             }
             return found;
         }
 
+        internal static void SendStateChanges()
+        {
+            foreach (CullingGroup group in live.ToArray()) group.SendChanges();
+        }
+
+        void SendChanges()
+        {
+            int count = Math.Min(sphereCount, spheres.Length);
+            Array.Resize(ref wasVisible, count);
+            Array.Resize(ref wasDistance, count);
+            for (int i = 0; i < count; i++)
+            {
+                bool visible = Visible(spheres[i]);
+                int distance = DistanceBand(spheres[i]);
+                if (visible == wasVisible[i] && distance == wasDistance[i]) continue;
+                CullingGroupEvent evt = new CullingGroupEvent { index = i, isVisible = visible, hasBecomeVisible = visible && !wasVisible[i], currentDistance = distance };
+                wasVisible[i] = visible;
+                wasDistance[i] = distance;
+                onStateChanged?.Invoke(evt);
+            }
+        }
+
         public void Dispose()
         {
+            live.Remove(this);
             spheres = new BoundingSphere[0];
             sphereCount = 0;
             targetCamera = null;

@@ -87,7 +87,7 @@ public class SaveGameData
 
     public static void SetIntValue(string key, int value, bool autoSave = true)
     {
-        if (GetIntValue(key) != value)
+        if (!HasEntry(key) || GetIntValue(key) != value)
         {
             instance.GetSaveEntry(key).intValue = value;
 

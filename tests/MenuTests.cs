@@ -126,6 +126,23 @@ public class MenuTests
         Scene.NoExceptions();
     }
 
+    [Fact]
+    public void AGameContinuedAfterTheGooseWalkedIntoTheGardenStartsItInTheGarden()
+    {
+        Scene.World();
+        Scene.Hold(Action.Move_Y, 1f, 40);
+        Assert.Equal(GoalListArea.Garden, AreaTracker.mostRecentArea);
+
+        Scene.Restart(Application.persistentDataPath);
+        Scene.IntoWorld();
+        Assert.True(Scene.FramesUntil(() => GameManager.instance.readyForGeese, 300));
+        Scene.Press(Action.Honk);
+        Assert.Equal(GoalListArea.Garden, AreaTracker.mostRecentArea);
+        GooseSpawn spawn = Array.Find(UnityEngine.Object.FindObjectsOfType<GooseSpawn>(), s => s.area == GoalListArea.Garden);
+        Assert.True(Vector3.Distance(spawn.transform.position, GameManager.instance.allGeese[0].transform.position) < 0.01f);
+        Scene.NoExceptions();
+    }
+
     // Job 4
     [Fact]
     public void ErasingASlotDeletesItsFileAndEmptySlotsCannotBePicked()

@@ -97,12 +97,6 @@ public static class WorldScene
         Create<CameraAngleManager>("CameraAngleManager");
         BuildCameraAngles();
 
-        // The generic human every SpecificPerson spawns its brain from (an asset the base scene's
-        // BaseManager refers to); made here when the base did not supply one.
-        if (BaseManager.instance.prefabs.genericHumanPrefab == null) {
-            BaseManager.instance.prefabs.genericHumanPrefab = BuildHumanPrefab();
-        }
-
         // The two geese; their objects wait switched off until a player honks them in.
         Goose goose = BuildGoose();
         Goose gooseB = Object.Instantiate(goose);
@@ -116,6 +110,8 @@ public static class WorldScene
         gameManager.tugOfWarGenericJob = new JobReference { directReference = tugOfWar };
 
         BuildCamera(gameManager);
+        // Switches off the brains and agents of people far from the camera's frame and off screen.
+        Create<CullingManager>("Culling Manager");
         BuildInGameUI();
         GoalManager goalManager = Create<GoalManager>("GoalManager", null, g => {
             g.goals = new List<Goal>();
@@ -156,8 +152,8 @@ public static class WorldScene
         BuildHonkHint();
         BuildGround();
 
-        // Where the cheat teleport sends a goose, in order: the garden, then the high street.
-        Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = spawnPosition; });
+        // Where the cheat teleport sends a goose, in order: the garden, then the high street (each at its area's zone).
+        Create<TeleportPoint>("teleport garden", null, t => { t.order = 0; t.transform.position = new Vector3(2f, 0f, 7.6f); });
         Create<TeleportPoint>("teleport high street", null, t => { t.order = 1; t.transform.position = new Vector3(40f, 0f, 7f); });
     }
 
@@ -342,9 +338,10 @@ public static class WorldScene
 
     /// <summary>
     /// The generic human prefab: the brain a SpecificPerson spawns, with its hands, agent, holder
-    /// and walk target. Kept inactive, as an asset is.
+    /// and walk target. Kept inactive, as an asset is, under the base scene's inactive holder of
+    /// BaseManager's prefabs.
     /// </summary>
-    public static GameObject BuildHumanPrefab()
+    public static GameObject BuildHumanPrefab(Transform assets)
     {
         GameObject go = new GameObject("generic human");
         go.SetActive(false);
@@ -928,6 +925,7 @@ public static class WorldScene
         rig.SetActive(false);
         Transform pivot = Child("rotation pivot", rig.transform, Vector3.zero).transform;
         GameObject cameraObject = Child("Main Camera", pivot, new Vector3(0f, 0f, -22.5f));
+        cameraObject.tag = "MainCamera";
         Camera camera = cameraObject.AddComponent<Camera>();
         camera.fieldOfView = 30f;
         BlurOptimized blur = cameraObject.AddComponent<BlurOptimized>();
@@ -1091,9 +1089,9 @@ public static class WorldScene
             stamper.stampPrefab = stampPrefab;
             stamper.textField = list.GetComponent<TMPro.TextMeshPro>();
             checklist.goalStamper = stamper;
-            GameObject timer = Child("timer", list.transform, Vector3.zero);
-            timer.AddComponent<TMPro.TextMeshPro>();
-            checklist.timerTextField = timer.AddComponent<LocalizedText>();
+            // the time left for a timed goal (a speed challenge), blank on a list with none
+            checklist.timerTextField = Text("timer", list.transform);
+            checklist.timerTextField.StringTableId = "GOAL_TIMER";
             return checklist;
         }
         menu.gardenList = Page("garden");

@@ -341,11 +341,11 @@ public static class WorldScene
     /// and walk target. Kept inactive, as an asset is, under the base scene's inactive holder of
     /// BaseManager's prefabs.
     /// </summary>
-    public static GameObject BuildHumanPrefab(Transform assets)
+    public static GameObject BuildHumanPrefab(Transform prefabHolder)
     {
         GameObject go = new GameObject("generic human");
         go.SetActive(false);
-        go.transform.SetParent(assets, false);
+        go.transform.SetParent(prefabHolder, false);
         go.AddComponent<NavMeshAgent>();
         go.AddComponent<Holder>();
         Imagines imagines = go.AddComponent<Imagines>();
@@ -372,7 +372,7 @@ public static class WorldScene
         walkTarget.AddComponent<NavMeshObstacle>();
         walkTarget.SetActive(true);
         walkTarget.transform.SetParent(go.transform, false);
-        walkTarget.transform.SetParent(assets, false);
+        walkTarget.transform.SetParent(prefabHolder, false);
         brain.walkTargetPrefab = walkTarget;
         // the animator slots jobs and reactions play through, each a blank placeholder clip
         brain.jobPerformerGroup.boolParameterName = "isDoingJob";

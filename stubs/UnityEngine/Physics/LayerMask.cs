@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's layer mask (UnityEngine.LayerMask): not the engine; a bit mask plus a table of layer names.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -180,9 +180,13 @@ public static class WorldScene
         return go;
     }
 
+    // a system the game plays itself (honk, shoo)
     static ParticleSystem Particles(string name, Transform parent)
     {
-        return Child(name, parent, Vector3.zero).AddComponent<ParticleSystem>();
+        ParticleSystem system = Child(name, parent, Vector3.zero).AddComponent<ParticleSystem>();
+        ParticleSystem.MainModule main = system.main;
+        main.playOnAwake = false;
+        return system;
     }
 
     /// <summary>Sets a private serialized field, as the scene's serializer does.</summary>

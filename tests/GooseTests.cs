@@ -156,6 +156,9 @@ public class GooseTests
         Assert.True(goose.GooseHasItem(crate));
         Assert.True(crate.propPhysics.isBeingDragged);
         Assert.Same(handle.rb, goose.GetComponent<ConfigurableJoint>().connectedBody);
+        // grabbed a little past the joint's limit, the crate is drawn in, not launched at the goose
+        Scene.Frames(10);
+        Assert.True(crate.rb.velocity.magnitude < 0.5f, crate.rb.velocity.ToString());
 
         // pulling back: the goose keeps facing the handle and backs away at the drag speed; the joint
         // holds the handle within its limit of the goose's anchor, so the crate comes along, dragged

@@ -60,7 +60,7 @@ public class WaterTests
     }
 
     [Fact]
-    public void SwimmingStartsOnlyBelowTheSurfaceEndsOnLeavingAndAFallInSplashes()
+    public void SwimmingStartsOnlyBelowTheSurfaceEndsOnLeavingAFallInSplashesAndAPropTakenOutDripsAWhile()
     {
         Goose goose = Scene.World();
         Prop crate = WorldScene.heavyProp;
@@ -95,6 +95,10 @@ public class WaterTests
         crate.transform.position = WorldScene.pondPosition + new Vector3(-1f, -0.3f, 0f);
         Assert.True(Engine.FramesUntil(() => crate.floaties.floating, 20));
         crate.transform.position = new Vector3(3f, 0.2f, 0f);
+        // it drips a few seconds, then the dripper removes itself
+        Assert.True(Engine.FramesUntil(() => crate.GetComponentInChildren<ParticleSystem>() != null, 20));
+        Assert.True(crate.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Assert.True(Engine.FramesUntil(() => crate.GetComponentInChildren<ParticleSystem>() == null, 300));
         Assert.True(Engine.FramesUntil(() => !crate.floaties.enabled, 300));
         Assert.False(crate.floaties.floating);
         Assert.Equal(landDrag, crate.rb.drag);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's joints (UnityEngine.Joint, ConfigurableJoint, SoftJointLimit, SoftJointLimitSpring, JointDrive, ConfigurableJointMotion): not the engine; after bodies move on a physics step, a ConfigurableJoint pulls its anchors back within its linear limit (Locked axes to zero, Limited axes within linearLimit.limit, Free axes untouched) by moving one body, and reports the force that took; angular motions, springs, drives and collision settings are kept as plain state.
+// Stand-in for the Unity engine's joints (UnityEngine.Joint, ConfigurableJoint, SoftJointLimit, SoftJointLimitSpring, JointDrive, ConfigurableJointMotion): not the engine; after bodies move on a physics step, a ConfigurableJoint pulls its anchors back within its linear limit (Locked axes to zero, Limited axes within linearLimit.limit, Free axes untouched) by moving one body and taking off its speed away from the limit, and reports the force that took; angular motions, springs, drives and collision settings are kept as plain state.
 using System;
 
 namespace UnityEngine
@@ -147,7 +147,15 @@ namespace UnityEngine
             }
 
             moved.transform.position += shift;
-            moved.velocity += shift / step;
+            // Its speed away from the limit, against the other body, is taken off: it is kept within
+            // reach and comes along with the other body, without being launched.
+            Rigidbody other = moved == own ? connectedBodyValue : own;
+            Vector3 back = shift.normalized;
+            float away = Vector3.Dot(moved.velocity - (other != null ? other.velocity : Vector3.zero), back);
+            if (away < 0f)
+            {
+                moved.velocity -= back * away;
+            }
         }
     }
 

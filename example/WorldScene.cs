@@ -49,6 +49,11 @@ public static class WorldScene
     public static readonly Vector3 switchPosition = new Vector3(-1.5f, 0.4f, 0f);
     /// <summary>The middle of the pond, behind the geese as they spawn (walk Move_Y -1 to swim).</summary>
     public static readonly Vector3 pondPosition = new Vector3(0f, 0f, -3f);
+    /// <summary>
+    /// The ground's footprint (its top at y 0): the whole world the goose can walk on, walled at its
+    /// edge, and the camera's fence.
+    /// </summary>
+    public static readonly Bounds groundBounds = new Bounds(new Vector3(10f, 0f, 17.5f), new Vector3(80f, 0f, 95f));
     /// <summary>The goal the light prop awards when it is brought into the goal home's zone.</summary>
     public const string goalName = "goalPicnic";
 
@@ -230,8 +235,12 @@ public static class WorldScene
 
         // neck and head: the beak (holdParent) sits under the head, the head collider beside it
         Transform neck = Child("neck", go.transform, L(0f, 0.25f, 0.1f)).transform;
+        // the head at rest has the game's head bone's axes, which Dragger.FixHead turns toward a
+        // dragged handle: the beak along its local -x; the beak keeps its place and its facing
         Transform head = Child("head", neck, L(0f, 0.2f, 0.1f)).transform;
-        Transform beak = Child("beak", head, L(0f, 0f, 0.15f)).transform;
+        head.localRotation = Quaternion.Euler(90f, 90f, 0f);
+        Transform beak = Child("beak", head, L(-0.15f, 0f, 0f)).transform;
+        beak.localRotation = Quaternion.Inverse(head.localRotation);
         beak.gameObject.AddComponent<Grasper>();
         GameObject headCollider = Child("head collider", head, Vector3.zero);
         headCollider.AddComponent<SphereCollider>().radius = 0.08f / gooseScale;
@@ -491,14 +500,14 @@ public static class WorldScene
     /// <summary>
     /// The camera's angle map: one triangle wide enough to hold the whole garden, its three
     /// corners giving the same angle and a zoom limit that lets zooming out go further than the
-    /// standard distance, and the fence (a box around the garden) the camera keeps to.
+    /// standard distance, and the fence (a box over the ground, the world's edge) the camera keeps to.
     /// </summary>
     static void BuildCameraAngles()
     {
         GameObject go = new GameObject("CameraAngleMap");
         go.SetActive(false);
-        BoxCollider fenceBox = Child("camera fence", go.transform, Vector3.zero).AddComponent<BoxCollider>();
-        fenceBox.size = new Vector3(60f, 20f, 60f);
+        BoxCollider fenceBox = Child("camera fence", go.transform, groundBounds.center).AddComponent<BoxCollider>();
+        fenceBox.size = new Vector3(groundBounds.size.x, 20f, groundBounds.size.z);
         // a volume the camera keeps to, nothing a body stands on or bumps into
         fenceBox.isTrigger = true;
         Transform corners = Child("garden angles", go.transform, Vector3.zero).transform;
@@ -808,7 +817,8 @@ public static class WorldScene
     /// <summary>
     /// What bodies stand on: the ground, its top at y 0 under the garden and the high street (the
     /// lawn, and the pond's bed 0.3 below its water's surface), and the top of the gardener's table,
-    /// on which the trowel rests in its home. Static colliders on the static layer.
+    /// on which the trowel rests in its home; walls along the ground's edge, their outer faces at it,
+    /// so that nothing walks or slides off the world. Static colliders on the static layer.
     /// </summary>
     static void BuildGround()
     {
@@ -820,7 +830,13 @@ public static class WorldScene
             go.AddComponent<BoxCollider>().size = size;
             go.SetActive(true);
         }
-        Solid("ground", new Vector3(10f, -0.5f, 17.5f), new Vector3(80f, 1f, 95f));
+        Solid("ground", groundBounds.center + Vector3.down * 0.5f, new Vector3(groundBounds.size.x, 1f, groundBounds.size.z));
+        const float wall = 1f;
+        Vector3 inset = groundBounds.extents - Vector3.one * (wall / 2f);
+        Solid("west wall", groundBounds.center + new Vector3(-inset.x, 0.5f, 0f), new Vector3(wall, 2f, groundBounds.size.z));
+        Solid("east wall", groundBounds.center + new Vector3(inset.x, 0.5f, 0f), new Vector3(wall, 2f, groundBounds.size.z));
+        Solid("south wall", groundBounds.center + new Vector3(0f, 0.5f, -inset.z), new Vector3(groundBounds.size.x, 2f, wall));
+        Solid("north wall", groundBounds.center + new Vector3(0f, 0.5f, inset.z), new Vector3(groundBounds.size.x, 2f, wall));
         Solid("gardener's table top", new Vector3(4f, 0.7f, 4f), new Vector3(1.2f, 0.05f, 0.8f));
     }
 

@@ -94,17 +94,18 @@ public class CameraAudioTests
     {
         Goose goose = Scene.World();
         CameraManager cam = GameManager.instance.cameraManager;
-        // the fence's right side stands at x 30; the goose walks up to it
-        goose.transform.position = new Vector3(25f, 0f, 0f);
+        // the fence covers the ground; the goose walks up to the wall at the world's east edge
+        float edge = WorldScene.groundBounds.max.x;
+        goose.transform.position = new Vector3(edge - 5f, 0f, 0f);
         Scene.Hold(RewiredConsts.Action.Move_X, 1f, 150);
         Scene.Frames(100);
-        Assert.True(goose.transform.position.x > 29f, "goose at " + goose.transform.position);
+        Assert.InRange(goose.transform.position.x, edge - 1.5f, edge - 1f);
 
         // the middle of the view's right edge, on the ground, stops at the fence
         Ray ray = cam.myCamera.ScreenPointToRay(new Vector3(cam.myCamera.pixelWidth, cam.myCamera.pixelHeight / 2, 0f));
         float distance;
         new Plane(Vector3.up, Vector3.zero).Raycast(ray, out distance);
-        Assert.InRange(ray.GetPoint(distance).x, 29.9f, 30.01f);
+        Assert.InRange(ray.GetPoint(distance).x, edge - 0.1f, edge + 0.01f);
         Assert.True(cam.transform.position.x < goose.transform.position.x - 5f, "camera at " + cam.transform.position);
         Scene.NoExceptions();
     }

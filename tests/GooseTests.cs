@@ -179,6 +179,8 @@ public class GooseTests
         Vector3 toHandle = handle.transform.position - goose.transform.position;
         toHandle.y = 0f;
         Assert.True(Vector3.Angle(goose.transform.forward, toHandle) < 5f);
+        // the head is turned toward the handle: the beak points at it
+        Assert.True(Vector3.Dot((goose.holdParent.position - goose.head.position).normalized, toHandle.normalized) > 0.9f);
         Vector3 away = goose.transform.position - start;
         away.y = 0f;
         Assert.True(Vector3.Dot(crate.transform.position - crateStart, away.normalized) > 0.15f);

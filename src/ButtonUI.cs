@@ -24,9 +24,10 @@ public class ButtonUI : MonoBehaviour
         SetLabel(labelValue, prefixValue);
         SetHighlight(false, true);
 
-        // Takes the first Scrollable including inactive parents; indexing [0] throws if the button
+        // Takes the first Scrollable including inactive parents; stays null if the button
         // has no Scrollable ancestor.
-        scrollParent = GetComponentsInParent<Scrollable>(true)[0];
+        Scrollable[] scrollParents = GetComponentsInParent<Scrollable>(true);
+        scrollParent = scrollParents.Length > 0 ? scrollParents[0] : null;
         rt = GetComponent<RectTransform>();
         // Registers only if enabled now; otherwise OnEnable does it later, so it is never added
         // twice.

@@ -440,7 +440,7 @@ public class CameraManager : MonoBehaviour
 
         // Bounds are applied after position and rotation, and the fence correction after bounds,
         // so the fence has the last say.
-        if (useBounds)
+        if (useBounds && cameraBounds != null)
         {
             transform.position = cameraBounds.PutFullViewInBounds(this);
         }
@@ -558,9 +558,9 @@ public class CameraManager : MonoBehaviour
                 distanceBack = Mathf.Lerp(a.distanceBack, b.distanceBack, t),
                 angle = new Vector3
                 {
-                    x = Mathf.Lerp(a.angle.x, b.angle.x, t),
-                    y = Mathf.Lerp(a.angle.y, b.angle.y, t),
-                    z = Mathf.Lerp(a.angle.z, b.angle.z, t)
+                    x = Mathf.LerpAngle(a.angle.x, b.angle.x, t),
+                    y = Mathf.LerpAngle(a.angle.y, b.angle.y, t),
+                    z = Mathf.LerpAngle(a.angle.z, b.angle.z, t)
                 }
             };
 

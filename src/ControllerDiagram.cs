@@ -73,6 +73,14 @@ public class ControllerDiagram : MonoBehaviour
         var helper = p.controllers.maps;
 
         var controller = best.activeController;
+        if (controller == null)
+        {
+            if (defaultDiagram != null)
+                defaultDiagram.SetActive(false);
+            DisableDynamicActionDiagrams();
+            dynamicDiagram.SetActive(true);
+            return;
+        }
 
         // Only the default branch exists, so every controller type takes the same path.
         switch (controller.type)

@@ -100,7 +100,7 @@ public class DefendState : IHumanState {
       Vector3 velocLateral = Lateral.LateralVector(brain.knows.closestKnowsGoose.goose.rb.velocity);
       if (velocLateral.sqrMagnitude < 0.25f && brain.knows.closestKnowsGoose.assumedDistance < 0.5f) {
         Vector3 gooseDirection = brain.knows.closestKnowsGoose.goose.transform.position - brain.transform.position;
-        brain.SetTarget(brain.transform.position + gooseDirection.normalized);
+        brain.SetTarget(brain.transform.position - gooseDirection.normalized);
       }
     }
   }

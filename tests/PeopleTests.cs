@@ -147,6 +147,28 @@ public class PeopleTests
     }
 
     [Fact]
+    public void PersonShoosAGooseInTheirWayAndStepsBackFromItBetweenShoos()
+    {
+        Brain brain = World();
+        Goose goose = GameManager.instance.allGeese[0];
+        Vector3 spot = brain.transform.position + brain.transform.forward * 0.4f;
+        bool shooed = false, steppedBack = false;
+        for (int i = 0; i < 60 && !steppedBack; i++)
+        {
+            // the goose stands still right in front of the person
+            goose.transform.position = spot;
+            goose.rb.velocity = Vector3.zero;
+            Scene.Frame();
+            shooed |= goose.justShooed;
+            Vector3 step = brain.target.transform.position - brain.transform.position;
+            steppedBack = shooed && brain.currentState == brain.brainStates.defendState
+                && step.magnitude > 0.5f && Vector3.Dot(step, goose.transform.position - brain.transform.position) < 0f;
+        }
+        Assert.True(steppedBack);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void PersonHerdsAGooseOutOfTheirPatchTowardsItsGate()
     {
         Brain brain = World();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -20,6 +21,10 @@ public class DoorState : IHumanState {
   KnowsProp missingKey;
   PeckSwitch missingKeyDoor;
   int missingKeyNavArea;
+
+  readonly List<KnowsProp> pendingKeys = new List<KnowsProp>();
+  readonly List<PeckSwitch> pendingDoors = new List<PeckSwitch>();
+  readonly List<int> pendingNavAreas = new List<int>();
 
   bool clearUnreachablesOnNextOpen;
 
@@ -65,8 +70,9 @@ public class DoorState : IHumanState {
       if (knowsKey == null) {
         SetUseLinks(false, currentDoorNavArea);
         Debug.LogWarning(brain + " I'm trying to use a key I don't own: " + activeDoor.key.prop, activeDoor.key.prop);
+      } else {
+        knowsKey.isInUse = true;
       }
-      knowsKey.isInUse = true;
     }
   }
 
@@ -114,6 +120,21 @@ public class DoorState : IHumanState {
       }
     }
 
+    for (int i = pendingKeys.Count - 1; i >= 0; i--) {
+      if (!pendingKeys[i].unavailable) {
+        SetUseLinks(true, pendingNavAreas[i]);
+
+        if (brain.onLockoutOver != null) {
+          brain.onLockoutOver(pendingDoors[i]);
+        }
+
+        clearUnreachablesOnNextOpen = true;
+        pendingKeys.RemoveAt(i);
+        pendingDoors.RemoveAt(i);
+        pendingNavAreas.RemoveAt(i);
+      }
+    }
+
   }
 
   public void Update() {
@@ -146,6 +167,11 @@ public class DoorState : IHumanState {
         }
 
         brain.brainStates.reactionLockedOut.imagineThis = knowsKey.prop.ideal;
+        if (missingKey != null && missingKeyDoor != activeDoor) {
+          pendingKeys.Add(missingKey);
+          pendingDoors.Add(missingKeyDoor);
+          pendingNavAreas.Add(missingKeyNavArea);
+        }
         missingKey = knowsKey;
 
         missingKeyDoor = activeDoor;

@@ -73,10 +73,10 @@ public class FlapSwitchTrigger : MonoBehaviour
         }
 
         // if the duration was enough, trigger the switch
-        if (currentFlapDuration > minDuration)
+        if (cleared && currentFlapDuration > minDuration)
         {
             switchToTrigger.peckSwitch.Peck(anyFlappings.switchUser);
-            cleared = true;
+            cleared = false;
         }
     }
 }

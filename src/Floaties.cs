@@ -196,17 +196,22 @@ public class Floaties : MonoBehaviour
         // Reading mesh instantiates a per-object mesh copy.
         Bounds idealBounds = meshFilter.mesh.bounds;
 
-        Quaternion deltaRotation = (Quaternion.Inverse(transform.rotation) * meshFilter.transform.rotation);
-
         // The filter on this object already shares the local frame, so no rotation is applied.
         if (meshFilter.gameObject == gameObject)
         {
             return idealBounds;
         }
 
-        // Rotates the centre and size only; a rotated size can have negative axes and is not a
-        // true bounding box of the rotated mesh.
-        Bounds rotatedBounds = new Bounds(deltaRotation * idealBounds.center, deltaRotation * idealBounds.size);
+        // Carries the eight mesh corners into this object's local space and encloses them, so the
+        // child's position, rotation and scale are all taken into account.
+        Vector3 min = idealBounds.min;
+        Vector3 max = idealBounds.max;
+        Bounds rotatedBounds = new Bounds(transform.InverseTransformPoint(meshFilter.transform.TransformPoint(idealBounds.center)), Vector3.zero);
+        for (int i = 0; i < 8; i++)
+        {
+            Vector3 corner = new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z);
+            rotatedBounds.Encapsulate(transform.InverseTransformPoint(meshFilter.transform.TransformPoint(corner)));
+        }
 
         return rotatedBounds;
     }

@@ -20,6 +20,9 @@ public class FolkMap : ScriptableObject {
     public static Folk GetRandomPersonFor(GoalListArea area, out Transform nonHumanTarget) {
         nonHumanTarget = null;
         FolkArea folkArea = GetArea(area);
+        if (folkArea.people == null) {
+            return Folk.none;
+        }
         // An empty roster falls back to a registered Transform by managedReference and returns
         // Folk.none.
         if (folkArea.people.Length == 0) {

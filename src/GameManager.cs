@@ -10,8 +10,8 @@ using Rewired;
 public class GameManager : MonoBehaviour {
     public static bool IsReady { get; private set; } = false;
     /// <summary>
-    /// Sets IsReady only when the instance is found by scene search; Awake assigns the field
-    /// directly, so IsReady stays false if nothing has read this property through the fallback.
+    /// Sets IsReady when the instance is found by scene search; Awake also sets it when it
+    /// assigns the field directly.
     /// </summary>
     public static GameManager instance {
         get {
@@ -46,6 +46,8 @@ public class GameManager : MonoBehaviour {
 
     public bool readyForGeese;
 
+    bool hasLateStarted;
+
     public class GeneratedGroups {
         public Transform people;
         public Transform looseProps;
@@ -72,6 +74,7 @@ public class GameManager : MonoBehaviour {
 
     public void Awake() {
         _instance = this;
+        IsReady = true;
         generatedGroups = new GeneratedGroups();
         generatedGroups.Initialize();
 
@@ -157,8 +160,11 @@ public class GameManager : MonoBehaviour {
 
     void Update() {
       
-        // Runs onLateStart once, on the very first frame, after every Start has run.
-        if (Time.frameCount == 1 && onLateStart != null) onLateStart();
+        // Runs onLateStart once, on the first Update, after every Start has run.
+        if (!hasLateStarted) {
+            hasLateStarted = true;
+            if (onLateStart != null) onLateStart();
+        }
         foreach (GooseManager gm in gooseManagers) {
             gm.Update();
         }
@@ -227,6 +233,7 @@ public class GameManager : MonoBehaviour {
     public void OnDestroy() {
         if (BaseManager.gameWorldActive) Debug.Log("I'm surprised gameworld is still active.");
         BaseManager.gameWorldActive = false;
+        IsReady = false;
     }
 
     public void ActivateAllGeese() {

@@ -106,6 +106,17 @@ public class SettingsTests
     }
 
     [Fact]
+    public void LegibleTextSettingInTheWorldRefreshesTheGoalTexts()
+    {
+        Scene.World();
+        OpenPauseSettings(13);
+        Scene.Press(Right);
+        Assert.Equal(1, SettingsWardrobe.Instance.LegibleTodoFont.Value);
+        Assert.Contains("setting legible fonts to: 1", Debug.lines);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void SwitchingLanguageChangesTheTexts_AndALanguageWithNoTableLogsTheMissingFile()
     {
         MenuRig.ToMainMenu();

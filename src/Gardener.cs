@@ -60,7 +60,7 @@ public class Gardener : MonoBehaviour {
         }
         // One-shot swap: once the first hat is unavailable, homes switch, hatsSwapped blocks a
         // repeat, and the hat job is disabled.
-        if (firstHatKnowsItem.unavailable && !hatsSwapped) {
+        if (firstHatKnowsItem != null && secondHatKnowsItem != null && firstHatKnowsItem.unavailable && !hatsSwapped) {
             firstHatKnowsItem.ChangeHome(firstHatPin);
             secondHatKnowsItem.ChangeHome(secondHatOnHead);
             hatsSwapped = true;

@@ -34,6 +34,7 @@ public class GlassesSwitchTriggers : MonoBehaviour
                 // The prop passed is the one just added, recorded so that switch can be tidied
                 // with it.
                 humanOwnedSwitch.peckSwitch.tidyThisPropToDealWithSwitch = prop;
+                hasGlassesSwitch.peckSwitch.Peck(null);
             }
             else
             {

@@ -151,7 +151,7 @@ public class GoalChecklist : MonoBehaviour
                 subGoalStartPoints[i] -= i * 2;   
             }
             // Integer division drops an unpaired last marker from the array size. The loop below
-            // would still read past the end of the list for it.
+            // skips it as well.
             int numOfSubGoals = subGoalStartPoints.Count / 2;
 
             // The array is sized from the first localized text only. A later language with more
@@ -161,7 +161,7 @@ public class GoalChecklist : MonoBehaviour
                 subGoalStrikethroughs = new Strikethrough[numOfSubGoals];
             }
 
-            for(int i = 0; i < subGoalStartPoints.Count; i += 2)
+            for(int i = 0; i + 1 < subGoalStartPoints.Count; i += 2)
             {
                 int subGoalStart      = subGoalStartPoints[i];
                 int subGoalLength     = subGoalStartPoints[i+1] - subGoalStart;

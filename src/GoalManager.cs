@@ -77,7 +77,8 @@ public class GoalManager : MonoBehaviour
     }
 
     /// <summary>
-    /// For a save that has finished the finale, the extra pages are unlocked again and announced.
+    /// For a save that has finished the finale, the extra pages are unlocked again, and announced
+    /// the first time only.
     /// </summary>
     public static void OnGooseStart()
     {
@@ -85,7 +86,11 @@ public class GoalManager : MonoBehaviour
         if(SaveGameData.GetBoolValue("goalFinale"))
         {
             UnlockExtraGoals();
-            instance.AnnounceExtraPagesUnlocked();
+            if(SaveGameData.GetIntValue(extraChallengesHasBeenAnnouncedSaveKey) == 0)
+            {
+                instance.AnnounceExtraPagesUnlocked();
+                SaveGameData.SetIntValue(extraChallengesHasBeenAnnouncedSaveKey, 1, autoSave:true);
+            }
         }
     }
 

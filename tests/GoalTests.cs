@@ -77,6 +77,23 @@ public class GoalTests
     }
 
     [Fact]
+    public void AfterTheFinaleTheExtraPagesAreAnnouncedOnTheFirstStartOnly()
+    {
+        Scene.World(atMenu: () => Scene.WriteSlot(0, data => data.GetSaveEntry("goalFinale").boolValue = true));
+        LocalizedText notice = WorldScene.goalPopUp.newChecklistItemTextField;
+        Assert.True(Scene.FramesUntil(() => notice.StringTableId == "NEWTODO_EXTRAPAGES", 150));
+
+        Scene.Restart(Application.persistentDataPath);
+        Scene.IntoWorld();
+        Assert.True(Scene.FramesUntil(() => GameManager.instance.readyForGeese, 300));
+        Scene.Press(RewiredConsts.Action.Honk);
+        notice = WorldScene.goalPopUp.newChecklistItemTextField;
+        Scene.Frames(150);
+        Assert.Equal("NEWTODO", notice.StringTableId);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void ReawardsAreSilentDuringTheFinaleAndCreditsMakeDoneGoalsReplayable()
     {
         Scene.World();

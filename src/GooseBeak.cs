@@ -141,9 +141,9 @@ public class GooseBeak
     public bool IsInVerticalLimit(Vector3 fromTo)
     {
         if (!hasVerticalLimit) { return true; }
-        // This uses a strict greater-than against the y offset, so maxVerticalLimit acts as a
-        // floor on how far below the beak a target may be, not a ceiling.
-        return fromTo.y > maxVerticalLimit;
+        // This uses a strict less-than against the y offset, so maxVerticalLimit acts as a
+        // ceiling on how far above the beak a target may be.
+        return fromTo.y < maxVerticalLimit;
     }
 
     public bool AmIFacing(Vector3 position, float tolerance)

@@ -16,6 +16,7 @@ public class GooseMovingSwitchTrigger : MonoBehaviour
     public bool logVerbose;
 
     bool isMoving;
+    bool hadGoose;
     Vector3 previousPosition;    
 
     void Start()
@@ -30,13 +31,17 @@ public class GooseMovingSwitchTrigger : MonoBehaviour
         {
             Goose goose = gooseZone.geese[0];
 
-            // The squared distance moved this frame is divided by the frame time and compared with
+            if (!hadGoose)
+                previousPosition = goose.transform.position;
+            hadGoose = true;
+
+            // The squared distance moved this frame is divided by the frame time squared and compared with
             // minSpeed squared, which avoids a square root each frame.
-            float speed = (goose.transform.position - previousPosition).sqrMagnitude / Time.deltaTime;
+            float speed = (goose.transform.position - previousPosition).sqrMagnitude / (Time.deltaTime * Time.deltaTime);
             bool fasterThanMinSpeed = speed > minSpeed*minSpeed;
 
-            // This is updated only while the zone holds a goose, so the first frame after a goose
-            // enters measures from wherever the last tracked goose was.
+            // This is updated only while the zone holds a goose, and is reset to the goose's own
+            // position on the first frame after a goose enters.
             previousPosition = goose.transform.position;
 
             if (logVerbose)
@@ -48,6 +53,7 @@ public class GooseMovingSwitchTrigger : MonoBehaviour
         }
         else
         {
+            hadGoose = false;
             // When the goose leaves the zone, that counts as stopping, so a stop switch always
             // follows a start.
             if (isMoving)

@@ -153,9 +153,9 @@ public class GoosePose : MonoBehaviour, ISwitchEffect
         }
         if (currentOccupant)
         {
-            // The shoo targets the goose the human knows best, aimed from the occupant toward
+            // The shoo targets the occupant, aimed from the occupant toward
             // shooAim.
-            brain.knows.closestKnowsGoose.goose.Shoo(shooAim.position - currentOccupant.transform.position);
+            currentOccupant.Shoo(shooAim.position - currentOccupant.transform.position);
         }
     }
 

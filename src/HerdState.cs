@@ -217,6 +217,7 @@ public class HerdState : IHumanState {
     }
 
     mostRecentShooZone = knowsGoose.shooZone;
+    shooTowards = mostRecentShooZone.shooTowards;
 
     Prop brandishProp = knowsGoose.shooZone.brandishProp.prop;
 

@@ -194,7 +194,7 @@ public class Holder : MonoBehaviour
 			// PutDown runs before heldHandle is cleared, while holding still names the prop.
 			holding.PutDown(this);
 			heldHandle = null;
-			if(heldItemShouldCollide)
+			if(heldItemShouldCollide && colliderClone != null)
 			{
 				// Unparented before Destroy because Destroy only takes effect at the end of the
 				// frame.

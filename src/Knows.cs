@@ -275,12 +275,13 @@ public class Knows {
             if (knowsSwitch.isInBadState && knowsSwitch.isInUse == false && knowsSwitch.unavailable == false) {
                 
                 //check if this switch is a higher priority than existing bad switches
-                if (highestPriorityBad == null || knowsSwitch.priority >= highestPriorityBad.priority || knowsSwitch.peckSwitch.subPriority >= highestPriorityBad.peckSwitch.subPriority) {
+                if (highestPriorityBad == null || knowsSwitch.priority > highestPriorityBad.priority || (knowsSwitch.priority == highestPriorityBad.priority && knowsSwitch.peckSwitch.subPriority >= highestPriorityBad.peckSwitch.subPriority)) {
                     Vector3 to = knowsSwitch.peckSwitch.transform.position - cachedPosition;
 
                     float sqrMagnitude = to.sqrMagnitude;
+                    bool outranks = highestPriorityBad == null || knowsSwitch.priority > highestPriorityBad.priority || knowsSwitch.peckSwitch.subPriority > highestPriorityBad.peckSwitch.subPriority;
 
-                    if (sqrMagnitude < shortestSquared) {
+                    if (outranks || sqrMagnitude < shortestSquared) {
                         highestPriorityBad = knowsSwitch;
                         shortestSquared = sqrMagnitude;
                     }

@@ -158,8 +158,8 @@ public class LocalizationManager : MonoBehaviour
                 {
                     break;
                 }
-                // Dictionary.Add throws on a duplicate key, stopping the rest of the load.
-                localizedText.Add(loadedData.items[i].key, loadedData.items[i].value);
+                // A duplicate key takes the later value.
+                localizedText[loadedData.items[i].key] = loadedData.items[i].value;
             }
         }
         else

@@ -55,7 +55,7 @@ public class Looker {
         if (brain.knows.closestKnowsGoose.locationUnknown) {
             gooseLocDelta = Vector3.zero;
         } else {
-            gooseLocDelta = brain.transform.TransformDirection(brain.knows.closestKnowsGoose.assumedPosition - brain.cachedPosition);
+            gooseLocDelta = brain.transform.InverseTransformDirection(brain.knows.closestKnowsGoose.assumedPosition - brain.cachedPosition);
         }
         // SmoothDamp is skipped at zero deltaTime, so a paused game holds the last value.
         if (Time.deltaTime > 0) {

@@ -19,11 +19,11 @@ public class PlatformToggler : MonoBehaviour
         bool isConsole = true;
 
         bool matchback = true;
-        if (toggleSetting == ToggleSetting.ConsoleOnly && isConsole == true)
+        if (toggleSetting == ToggleSetting.ConsoleOnly && isConsole == false)
         {
             matchback = false;
         }
-        else if (toggleSetting == ToggleSetting.ComputersOnly && isConsole == false)
+        else if (toggleSetting == ToggleSetting.ComputersOnly && isConsole == true)
         {
             matchback = false;
         }

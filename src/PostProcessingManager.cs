@@ -52,8 +52,9 @@ public class PostProcessingManager : MonoBehaviour {
         } else {
             SetToTAA();
             instance.postProcessVolume.enabled = true;
-            instance.isUsingCustomAOScalar = false;
+            instance.isUsingCustomAOScalar = true;
             instance.SetCustomAOScalar(1f);
+            instance.isUsingCustomAOScalar = false;
         }
     }
 

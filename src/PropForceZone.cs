@@ -42,10 +42,10 @@ public class PropForceZone : MonoBehaviour
                 if (noForceOnYAxis) {
                     force.y = 0;
                 }
-                // Vector3.Min works per axis. For example, a force of (4,0,-4) with strength 2
-                // gives about (1.41,0,-4), not a vector that is simply clamped in length.
+                // The force is clamped in length. For example, a force of (4,0,-4) with strength 2
+                // gives about (1.41,0,-1.41), keeping its direction.
                 Vector3 maxDistForce = force.normalized * aimForceStrength;
-                force = Vector3.Min(force, maxDistForce);
+                force = force.magnitude > aimForceStrength ? maxDistForce : force;
             }
 
             // Scaled by deltaTime so the push per second does not depend on frame rate.

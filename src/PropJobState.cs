@@ -186,7 +186,7 @@ public class PropJobState : IHumanState
         }
         //do we have the required prop?
 
-        bool animationHandling = currentJob.handleItemWithAnimationEvents && currentJob.propReference.prop.isPinnedTo == brain.knows.GetKnowsProp(currentJob.propReference.prop).currentHome;
+        bool animationHandling = currentJob.handleItemWithAnimationEvents && currentJob.propReference.prop != null && currentJob.propReference.prop.isPinnedTo == brain.knows.GetKnowsProp(currentJob.propReference.prop).currentHome;
         if (currentJob.propReference.prop == null || brain.holder.holding == currentJob.propReference.prop || animationHandling)
         {
             //great, we have what we need, now just go do it

@@ -128,9 +128,8 @@ public class ScavengerHunt : MonoBehaviour {
                     } else {
                         // the changed prop is present, so we want to check the others
                         foreach (PropReference innerPr in propReferences) {
-                            // Uses the zone's prop list, which includes held props, unlike the
-                            // unheld list.
-                            if (innerPr != pr && !propZone.props.Contains(innerPr.prop)) {
+                            // Uses the hunt's unheld list, so held props in the zone do not count.
+                            if (innerPr != pr && !propZone.GetComponent<ScavengerHunt>().presentAndUnheld.Contains(innerPr.prop)) {
                                 // at least one of them is absent, so we can't give the subHunt as complete.
                                 // we need to return here, btw, so we don't loop again and give a false for the last checked prop
                                 return;

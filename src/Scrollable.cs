@@ -81,10 +81,10 @@ public class Scrollable : MonoBehaviour {
 			rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, targetHeight);
 		} else {
 			float dif = newHeight - rt.anchoredPosition.y;
-			if (dif < topScrollThreshold) {
+			if (dif > topScrollThreshold) {
 				targetHeight = newHeight - topScrollThreshold;
 			}
-			if (dif > bottomScrollThreshold) {
+			if (dif < bottomScrollThreshold) {
 				targetHeight = newHeight - bottomScrollThreshold;
 			}
 		}

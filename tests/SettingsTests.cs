@@ -117,6 +117,30 @@ public class SettingsTests
     }
 
     [Fact]
+    public void TheListScrollsOnlyWhenTheSelectedRowLeavesTheView()
+    {
+        MenuRig.ToMainMenu();
+        // the pointer at the screen's bottom edge scrolls the list until it is stale
+        Assert.True(Scene.FramesUntil(() => BaseManager.cursorIsStale, 200));
+        MenuRig.OpenSettings(12);
+        RectTransform list = (RectTransform)MainMenuBase.instance.optionsMenu.GetComponentInChildren<Scrollable>().transform;
+        Scene.Frames(50);
+        float scrolled = list.anchoredPosition.y;
+        Assert.True(scrolled > 0f, "scrolled " + scrolled);
+
+        // the row above is still in view
+        Scene.Press(RewiredConsts.Action.DPadUp);
+        Scene.Frames(50);
+        Assert.Equal(scrolled, list.anchoredPosition.y, 2);
+
+        // back at the top the list is scrolled back down to it
+        MenuRig.Press(RewiredConsts.Action.DPadUp, 11);
+        Scene.Frames(50);
+        Assert.True(list.anchoredPosition.y < 1f, "scrolled " + list.anchoredPosition.y);
+        Scene.NoExceptions();
+    }
+
+    [Fact]
     public void SwitchingLanguageChangesTheTexts_AndALanguageWithNoTableLogsTheMissingFile()
     {
         MenuRig.ToMainMenu();

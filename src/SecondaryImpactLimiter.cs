@@ -32,12 +32,12 @@ public struct SecondaryImpactLimiter
     public bool IsAllowed()
     {
         //enforce the number of instances correctly
-        if (times.Length != limits.numberOfInstances)
+        if (times.Length != Mathf.Max(limits.numberOfInstances, 1))
         {
             // Rebuilds the slots if the shared limit changed after Initialize; this clears every
-            // recorded time, so the next impacts are allowed. A limit of zero gives an empty array
-            // and times[0] throws.
-            times = new float[limits.numberOfInstances];
+            // recorded time, so the next impacts are allowed. A limit of zero still keeps one slot
+            // so times[0] can be read.
+            times = new float[Mathf.Max(limits.numberOfInstances, 1)];
         }
 
         int shortestIndex = 0;

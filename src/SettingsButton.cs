@@ -48,6 +48,7 @@ public class SettingsButton : SettingsPadding
 
     ~SettingsButton()
     {
+        if ((object)buttonUI == null) return;
         buttonUI.OnButtonClickEvent -= OnButtonClicked;
         buttonUI.OnButtonHoverChangedEvent -= OnButtonHovered;
     }

@@ -178,11 +178,16 @@ public class Strikethrough : MonoBehaviour
             // search for the character we want to strike
             // (if no strikethrough is found)
             var spanRange = textMeshPro.GetParsedText().IndexOf(stringToStrike);
+            if (spanRange < 0)
+            {
+                Debug.LogWarning("span string not found in the text", this);
+                return;
+            }
 
             // work out the start and end character
             var spanStart = spanRange;
-            // This is one past the last character of the span.
-            var spanEnd = spanStart + stringToStrike.Length;
+            // This is the last character of the span.
+            var spanEnd = spanStart + stringToStrike.Length - 1;
 
             charStartDirect = spanStart;
             charFinalDirect = spanEnd;

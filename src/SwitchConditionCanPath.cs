@@ -37,7 +37,7 @@ public class SwitchConditionCanPath : MonoBehaviour, ISwitchCondition
 		if ( ! who.brain.agent.isActiveAndEnabled )
 		{
 			Debug.Log( "" + this + " can't path because agent disabled" );
-			return false;
+			return conditionType == ConditionType.MustNotBeAbleToPath;
 		}
 
 		NavMeshQueryFilter filter = new NavMeshQueryFilter()

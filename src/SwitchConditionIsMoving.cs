@@ -35,8 +35,8 @@ public class SwitchConditionIsMoving : MonoBehaviour, ISwitchCondition
 	// Start is called before the first frame update
 	void Start()
 	{
-		previousPosition = transform.position;
 		holderProp.Initialize();
+		previousPosition = GetTransform().position;
 	}
 
 	/// <summary>

@@ -21,6 +21,10 @@ public class SwitchEventManager : MonoBehaviour
             {
                 // Falls back to a scene search when accessed before Awake has run.
                 __instance = FindObjectOfType<SwitchEventManager>();
+                if (__instance != null && __instance.eventDictonary == null)
+                {
+                    __instance.eventDictonary = new Dictionary<string, SwitchEvent>();
+                }
             }
 
             if (__instance == null)
@@ -34,10 +38,13 @@ public class SwitchEventManager : MonoBehaviour
 
     public void Awake()
     {
-        // Awake overwrites any instance found earlier and starts an empty dictionary, dropping
-        // listeners added before it.
+        // Awake registers this instance and keeps any dictionary already started by an earlier
+        // lookup, so listeners added before it are preserved.
         __instance = this;
-        eventDictonary = new Dictionary<string, SwitchEvent>();
+        if (eventDictonary == null)
+        {
+            eventDictonary = new Dictionary<string, SwitchEvent>();
+        }
     }
 
     public static void AddListener(string id, SwitchEvent switchEvent)

@@ -97,7 +97,8 @@ public class SwitchResponseTask : MonoBehaviour, ICustomTask, ISwitchEffect
         if (responseJob.job.propReference.prop)
         {
             //if this job calls for a prop, we should check if we're able to interact with it first
-            if (who.brain.knows.GetKnowsProp(responseJob.job.propReference.prop).unavailable)
+            var knownProp = who.brain.knows.GetKnowsProp(responseJob.job.propReference.prop);
+            if (knownProp != null && knownProp.unavailable)
             {
                 return false;
             }

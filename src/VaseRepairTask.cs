@@ -34,7 +34,7 @@ public class VaseRepairTask : MonoBehaviour, ICustomTask
 		vaseFragment2KnowsProp = person.brain.knows.GetKnowsProp(vaseFragment2.prop);
 		// The person may not know the fragment yet; Initialize is retried every frame until it
 		// does.
-		if (vaseFragment1KnowsProp == null)
+		if (vaseFragment1KnowsProp == null || vaseFragment2KnowsProp == null)
 		{
 			return;
 		}

@@ -52,10 +52,9 @@ public class VisitState : IHumanState {
         NavMesh.SamplePosition(newDestination, out navmeshHit, 1.8f, politeMask);
         
         // SamplePosition leaves an infinite position when nothing lies within 1.8 units, so
-        // another random point is tried; this recursion has no limit if a destination is never
-        // near valid navmesh.
+        // the state gives itself up rather than walking nowhere.
         if (navmeshHit.position.x == Mathf.Infinity) {
-            UpdateDestination();
+            isDesired = false;
             return;            
         }
 

@@ -51,8 +51,13 @@ public class WaterEdges : MonoBehaviour {
     /// </summary>
     void SetTexture(RenderTexture source, RenderTexture setThis)
     {
-        if (setThis.width != source.width) { setThis.width = source.width; }
-        if (setThis.height != source.height) { setThis.height = source.height; }
+        if (setThis.width != source.width || setThis.height != source.height)
+        {
+            setThis.Release();
+            setThis.width = source.width;
+            setThis.height = source.height;
+            setThis.Create();
+        }
     }
     
     void OnRenderImage (RenderTexture source, RenderTexture destination)

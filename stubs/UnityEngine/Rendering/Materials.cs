@@ -130,6 +130,8 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
 
         public bool Create() { return true; }
+
+        public void Release() { }
     }
 
     public static class Graphics

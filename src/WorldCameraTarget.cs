@@ -24,11 +24,11 @@ public class WorldCameraTarget : MonoBehaviour {
             return false;
         }
 
-        // With startBlendDistance at or below includeDistance, InverseLerp's ends collapse or
-        // invert. The lerp amount then comes out 0 or 1 instead of a smooth blend.
+        // Inside includeDistance the lerp amount is full. Beyond it, it eases out toward
+        // startBlendDistance.
         float distance = Mathf.Sqrt(distanceSquared);
 
-        float lerpAmmount = Mathf.InverseLerp(startBlendDistance, includeDistance, distance);
+        float lerpAmmount = distance <= includeDistance ? 1f : Mathf.InverseLerp(startBlendDistance, includeDistance, distance);
         blendedPositon = Vector3.Lerp(position, worldCenterPosition, lerpAmmount);
         return true;
     }

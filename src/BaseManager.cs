@@ -122,7 +122,7 @@ public class BaseManager : MonoBehaviour
         {
             // Action 35 counts as a mouse button, so clicking without moving still shows the
             // cursor.
-            if (players[i].GetButton(35))
+            if (players[i].GetButton(RewiredConsts.Action.MouseMove))
                 anyMouseButtonPressed = true;
         }
         // The non-short-circuit | gives the same result here, since both sides are plain bools.

@@ -41,11 +41,11 @@ public class CameraButtons
 				flag5 = false;
 				// Toggle players act on the press frame. Button 7 sets flag3, which steps toward
 				// zoomed out; button 22 sets flag4, which steps toward zoomed in.
-				if (players[i].GetButtonDown(7))
+				if (players[i].GetButtonDown(RewiredConsts.Action.Camera))
 				{
 					flag3 = true;
 				}
-				if (players[i].GetButtonDown(22))
+				if (players[i].GetButtonDown(RewiredConsts.Action.ZoomIn))
 				{
 					flag4 = true;
 				}
@@ -53,11 +53,11 @@ public class CameraButtons
 			else
 			{
 				// Hold players act while the button is held: 7 for out, 22 for in.
-				if (players[i].GetButton(7))
+				if (players[i].GetButton(RewiredConsts.Action.Camera))
 				{
 					flag = true;
 				}
-				if (players[i].GetButton(22))
+				if (players[i].GetButton(RewiredConsts.Action.ZoomIn))
 				{
 					flag2 = true;
 				}

@@ -20,7 +20,7 @@ public class CheatManager : MonoBehaviour
             return;
 
         // Action 34 on the system player triggers Rapture.
-        if (systemPlayer.GetButtonDown(34))
+        if (systemPlayer.GetButtonDown(RewiredConsts.Action.rapture))
         {
             Rapture();
         }

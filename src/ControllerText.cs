@@ -114,20 +114,20 @@ public class ControllerText : MonoBehaviour
     /// </summary>
     public static Dictionary<string, int> actionTagTable = new Dictionary<string, int>()
     {
-        {"<runButton>", 8 },
-        {"<useButton>", 0 },
-        {"<honkButton>", 1 },
-        {"<crouchButton>", 4 },
-        {"<flapButton>", 9 },
-        {"<zoomOutButton>", 7 },
-        {"<zoomInButton>", 22 },
-        {"<goalsButton>", 14 },
-        {"<pauseButton>", 13 },
-        {"<mouseMoveButton>", 35 },
-        {"<confirmButton>", 32 },
-        {"<backButton>", 33 },
-        {"<tertiaryButton>", 37 },
-        {"<moveStickButton>", 2 },
+        {"<runButton>", RewiredConsts.Action.Run },
+        {"<useButton>", RewiredConsts.Action.Beak },
+        {"<honkButton>", RewiredConsts.Action.Honk },
+        {"<crouchButton>", RewiredConsts.Action.Crouch },
+        {"<flapButton>", RewiredConsts.Action.FlapAxis },
+        {"<zoomOutButton>", RewiredConsts.Action.Camera },
+        {"<zoomInButton>", RewiredConsts.Action.ZoomIn },
+        {"<goalsButton>", RewiredConsts.Action.goals },
+        {"<pauseButton>", RewiredConsts.Action.pause },
+        {"<mouseMoveButton>", RewiredConsts.Action.MouseMove },
+        {"<confirmButton>", RewiredConsts.Action.UIConfirm },
+        {"<backButton>", RewiredConsts.Action.UIBack },
+        {"<tertiaryButton>", RewiredConsts.Action.UITertiary },
+        {"<moveStickButton>", RewiredConsts.Action.Move_X },
     };
 
     /// <summary>
@@ -135,44 +135,44 @@ public class ControllerText : MonoBehaviour
     /// </summary>
     public static Dictionary<int, string> actionLocStringTable = new Dictionary<int, string>()
     {
-        { 2, "ACTION_MOVE" },
-        { 3, "ACTION_MOVE" },
-        { 8, "ACTION_RUN" },
-        { 0, "ACTION_GRAB" },
-        { 1, "ACTION_HONK" },
-        { 4, "ACTION_BEND" },
-        { 9, "ACTION_FLAP" },
-        { 7, "ACTION_ZOOMOUT" },
-        { 22, "ACTION_ZOOMIN" },
-        { 14, "ACTION_GOALS" },
-        { 13, "ACTION_PAUSE" },
-        { 35, "REBIND_MOUSE_MOVE" },
-        { 15, "ACTION_DPAD_UP" },
-        { 18, "ACTION_DPAD_DOWN" },
-        { 17, "ACTION_DPAD_LEFT" },
-        { 16, "ACTION_DPAD_RIGHT" },
-        { 28, "UI_STICK_X" },
-        { 26, "UI_STICK_Y" },
-        { 32, "UI_CONFIRM" },
-        { 33, "UI_BACK" },
-        { 37, "UI_TERTIARY" },
-        { 39, "UI_SCROLL" },
-        { 40, "UI_ESCAPE" }
+        { RewiredConsts.Action.Move_X, "ACTION_MOVE" },
+        { RewiredConsts.Action.Move_Y, "ACTION_MOVE" },
+        { RewiredConsts.Action.Run, "ACTION_RUN" },
+        { RewiredConsts.Action.Beak, "ACTION_GRAB" },
+        { RewiredConsts.Action.Honk, "ACTION_HONK" },
+        { RewiredConsts.Action.Crouch, "ACTION_BEND" },
+        { RewiredConsts.Action.FlapAxis, "ACTION_FLAP" },
+        { RewiredConsts.Action.Camera, "ACTION_ZOOMOUT" },
+        { RewiredConsts.Action.ZoomIn, "ACTION_ZOOMIN" },
+        { RewiredConsts.Action.goals, "ACTION_GOALS" },
+        { RewiredConsts.Action.pause, "ACTION_PAUSE" },
+        { RewiredConsts.Action.MouseMove, "REBIND_MOUSE_MOVE" },
+        { RewiredConsts.Action.DPadUp, "ACTION_DPAD_UP" },
+        { RewiredConsts.Action.DPadDown, "ACTION_DPAD_DOWN" },
+        { RewiredConsts.Action.DPadLeft, "ACTION_DPAD_LEFT" },
+        { RewiredConsts.Action.DPadRight, "ACTION_DPAD_RIGHT" },
+        { RewiredConsts.Action.UIStickX, "UI_STICK_X" },
+        { RewiredConsts.Action.UIStickY, "UI_STICK_Y" },
+        { RewiredConsts.Action.UIConfirm, "UI_CONFIRM" },
+        { RewiredConsts.Action.UIBack, "UI_BACK" },
+        { RewiredConsts.Action.UITertiary, "UI_TERTIARY" },
+        { RewiredConsts.Action.UIScroll, "UI_SCROLL" },
+        { RewiredConsts.Action.Esc, "UI_ESCAPE" }
     };
 
     /// <summary>
     /// Keys are map category ids paired with their names.
     /// </summary>
     public static Dictionary<int, string> categoryStringTable = new Dictionary<int, string>(){
-        {0, "Gameplay" },
-        {10, "GameplayRightStick" },
-        {9, "GameplayLeftStick" },
-        {3, "UI" },
-        {8, "UIRightStick" },
-        {2, "Debug" },
-        {7, "ProtectedButtons" },
-        {4, "UIConfirmCancel" },
-        {5, "UIConfirmCancelSwapped" }
+        {RewiredConsts.Category.Default, "Gameplay" },
+        {RewiredConsts.Category.moveStickR, "GameplayRightStick" },
+        {RewiredConsts.Category.moveStickL, "GameplayLeftStick" },
+        {RewiredConsts.Category.ui, "UI" },
+        {RewiredConsts.Category.uiRStick, "UIRightStick" },
+        {RewiredConsts.Category.debug, "Debug" },
+        {RewiredConsts.Category.donotrebind, "ProtectedButtons" },
+        {RewiredConsts.Category.uiYesNoDefault, "UIConfirmCancel" },
+        {RewiredConsts.Category.uiYesNoSwapped, "UIConfirmCancelSwapped" }
     };
 
     /// <summary>

@@ -237,7 +237,7 @@ public class GoosePoser
         {
             animationPerformer.Request(currentPose.clip);
 
-            if (allowButtonToExit && !currentPose.gooseCantExit && goose.player.GetButtonDown(0))
+            if (allowButtonToExit && !currentPose.gooseCantExit && goose.player.GetButtonDown(RewiredConsts.Action.Beak))
             {
                 Deactivate();
             }
@@ -267,7 +267,7 @@ public class GoosePoser
                             Activate(pose);
                             return;
                         }
-                        else if (goose.player.GetButtonDown(0))
+                        else if (goose.player.GetButtonDown(RewiredConsts.Action.Beak))
                         {
                             Activate(pose);
                             return;
@@ -283,7 +283,7 @@ public class GoosePoser
                     }
                     else if (entryType == EntryType.Button)
                     {
-                        if (goose.player.GetButtonDown(0))
+                        if (goose.player.GetButtonDown(RewiredConsts.Action.Beak))
                         {
                             Activate(pose);
                             return;

@@ -66,13 +66,13 @@ public class GooseWings
                 furlLayerIndex = goose.gooseEngine.GetLayerIndex(furlLayerName);
             }
 
-            float targetWingsAmount = goose.player.GetAxis(9);
+            float targetWingsAmount = goose.player.GetAxis(RewiredConsts.Action.FlapAxis);
 
             // In toggle mode a press flips the wings fully out; toggle state is cleared when the
             // setting is off.
             if (SettingsWardrobe.GetPerPlayerSetting(goose.playerNumber).FlapIsToggle)
             {
-                if (goose.player.GetButtonDown(9))
+                if (goose.player.GetButtonDown(RewiredConsts.Action.FlapAxis))
                 {
                     buttonIsToggledOn = !buttonIsToggledOn;
                 }

@@ -21,7 +21,7 @@ public class NormalState : IGooseState
 
     public void Update()
     {
-        if (goose.doubleClickToRun && goose.player.GetButtonDoublePressDown(35))
+        if (goose.doubleClickToRun && goose.player.GetButtonDoublePressDown(RewiredConsts.Action.MouseMove))
         {
             goose.runState.stayOnWhileClicked = true;
             goose.SwapToState(goose.runState);

@@ -374,7 +374,7 @@ public class RebindMenu : Menu
             {
                 var control_details = ControllerSorter.playerControlDetails[player.id];
                 var c = control_details.activeController;
-                if(c != null && c.type == ControllerType.Joystick && player.GetButtonDown(32))
+                if(c != null && c.type == ControllerType.Joystick && player.GetButtonDown(RewiredConsts.Action.UIConfirm))
                 {
                     otherActiveController = player;
                 }

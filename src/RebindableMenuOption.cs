@@ -202,7 +202,7 @@ public class RebindableMenuOption : SettingsButton
 
 	public bool IsDisabledForController()
 	{
-		if(RebindDataManager.IsSingleJoyconController(rebindMenu.controller) && action == 22)
+		if(RebindDataManager.IsSingleJoyconController(rebindMenu.controller) && action == RewiredConsts.Action.ZoomIn)
 		{
 			return true;
 		}

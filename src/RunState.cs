@@ -29,13 +29,13 @@ public class RunState : IGooseState
     public void Exit() { }
     public void Update()
     {
-        if (goose.doubleClickToRun && goose.player.GetButtonDoublePressDown(35))
+        if (goose.doubleClickToRun && goose.player.GetButtonDoublePressDown(RewiredConsts.Action.MouseMove))
         {
             stayOnWhileClicked = true;
         }
         if (stayOnWhileClicked)
         {
-            if (goose.player.GetButtonUp(35))
+            if (goose.player.GetButtonUp(RewiredConsts.Action.MouseMove))
             {
                 stayOnWhileClicked = false;
                 goose.SwapToState(goose.normalState);
@@ -46,12 +46,12 @@ public class RunState : IGooseState
             // In toggle mode a second press ends the run; otherwise releasing the button does.
             if (SettingsWardrobe.GetPerPlayerSetting(goose.playerNumber).RunIsToggle)
             {
-                if (goose.player.GetButtonDown(8))
+                if (goose.player.GetButtonDown(RewiredConsts.Action.Run))
                 {
                     goose.SwapToState(goose.normalState);
                 }
             }
-            else if (!goose.player.GetButton(8))
+            else if (!goose.player.GetButton(RewiredConsts.Action.Run))
             {
                 goose.SwapToState(goose.normalState);
             }

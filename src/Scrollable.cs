@@ -124,7 +124,7 @@ public class Scrollable : MonoBehaviour {
 		mouseOverride = false;
 		if (BaseManager.cursorIsStale) return;
 		//Mouse overriding of scroll
-		float scroll = Rewired.ReInput.players.GetPlayer(0).GetAxis(39);
+		float scroll = Rewired.ReInput.players.GetPlayer(0).GetAxis(RewiredConsts.Action.UIScroll);
 		if (scroll != 0) {
 			mouseOverride = true;
 			mouseOverrideSpeed = -mouseScrollSpeed * scroll * mouseScrollWheelMultiplier;

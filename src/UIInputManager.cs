@@ -84,10 +84,10 @@ public class UIInputManager : MonoBehaviour
             if (!stickIsReadys[i])
             {
                 // stick becomes ready again once it is freshly pushed
-                if (player.GetButtonDown(26))    stickIsReadys[i] = true;
-                if (player.GetNegativeButtonDown(26))    stickIsReadys[i] = true;
-                if (player.GetButtonDown(28))    stickIsReadys[i] = true;
-                if (player.GetNegativeButtonDown(28))    stickIsReadys[i] = true;
+                if (player.GetButtonDown(RewiredConsts.Action.UIStickY))    stickIsReadys[i] = true;
+                if (player.GetNegativeButtonDown(RewiredConsts.Action.UIStickY))    stickIsReadys[i] = true;
+                if (player.GetButtonDown(RewiredConsts.Action.UIStickX))    stickIsReadys[i] = true;
+                if (player.GetNegativeButtonDown(RewiredConsts.Action.UIStickX))    stickIsReadys[i] = true;
             }
 
             // check focus stealing player states before taking inputs
@@ -98,23 +98,23 @@ public class UIInputManager : MonoBehaviour
             // that flag.
             if (stickIsReadys[i])
             {
-                if (player.GetButtonRepeating(26)) Up();
-                if (player.GetNegativeButtonRepeating(26)) Down();
-                if (player.GetButtonRepeating(28)) Right();
-                if (player.GetNegativeButtonRepeating(28)) Left();
+                if (player.GetButtonRepeating(RewiredConsts.Action.UIStickY)) Up();
+                if (player.GetNegativeButtonRepeating(RewiredConsts.Action.UIStickY)) Down();
+                if (player.GetButtonRepeating(RewiredConsts.Action.UIStickX)) Right();
+                if (player.GetNegativeButtonRepeating(RewiredConsts.Action.UIStickX)) Left();
             }
-            if (player.GetButtonRepeating(15)) Up();
-            if (player.GetButtonRepeating(18)) Down();
+            if (player.GetButtonRepeating(RewiredConsts.Action.DPadUp)) Up();
+            if (player.GetButtonRepeating(RewiredConsts.Action.DPadDown)) Down();
 
-            if (player.GetButtonRepeating(17)) Left();
-            if (player.GetButtonRepeating(16)) Right();
+            if (player.GetButtonRepeating(RewiredConsts.Action.DPadLeft)) Left();
+            if (player.GetButtonRepeating(RewiredConsts.Action.DPadRight)) Right();
 
-            if (player.GetButtonDown(33)) Back();
-            if (player.GetButtonDown(32)) Accept();
-            if (player.GetButtonDown(37)) Tertiary();
-            if (player.GetButtonDown(13)) Pause();
-            if (player.GetButtonDown(14)) Goals();
-            if (player.GetButtonDown(40)) Esc();
+            if (player.GetButtonDown(RewiredConsts.Action.UIBack)) Back();
+            if (player.GetButtonDown(RewiredConsts.Action.UIConfirm)) Accept();
+            if (player.GetButtonDown(RewiredConsts.Action.UITertiary)) Tertiary();
+            if (player.GetButtonDown(RewiredConsts.Action.pause)) Pause();
+            if (player.GetButtonDown(RewiredConsts.Action.goals)) Goals();
+            if (player.GetButtonDown(RewiredConsts.Action.Esc)) Esc();
             
         }
     }

@@ -12,13 +12,3 @@ public struct ReadyMenuSounds
     [FMODUnity.EventRef] public string unreadySound;
     [FMODUnity.EventRef] public string progressSound;
 }
-
-/// <summary>
-/// Ready state for each menu user, including having no controller.
-/// </summary>
-public enum ReadyMenuUserState
-{
-    Ready,
-    NotReady,
-    noControllerAvailable
-}

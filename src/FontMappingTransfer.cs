@@ -2,22 +2,6 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Scale applied to a font for one use case.
-/// </summary>
-[System.Serializable]
-public struct FontMappingScaling
-{
-    public float scale;
-    public UseCase useCase;
-
-    public enum UseCase
-    {
-        GoalsMenu,
-        ControlsDiagram
-    }
-}
-
-/// <summary>
 /// Font tags, with separate pairs used only when the matching legible-mode flag is set.
 /// </summary>
 [System.Serializable]

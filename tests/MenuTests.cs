@@ -29,7 +29,6 @@ public class MenuTests
 
     static string SlotFile(int slot) => Path.Combine(Application.persistentDataPath, "savegame" + slot + ".save");
 
-    // Job 1
     [Fact]
     public void BootPlaysSplashAndAcceptSkipsToMainMenu()
     {
@@ -59,7 +58,6 @@ public class MenuTests
         Scene.NoExceptions();
     }
 
-    // Job 2
     [Fact]
     public void ChoosingOneOrTwoPlayersLeadsToSaveMenuAfterBothAreReady()
     {
@@ -108,7 +106,6 @@ public class MenuTests
         Scene.NoExceptions();
     }
 
-    // Job 3
     [Fact]
     public void ChoosingASaveSlotLoadsItsDataAndTheWorld()
     {
@@ -143,7 +140,6 @@ public class MenuTests
         Scene.NoExceptions();
     }
 
-    // Job 4
     [Fact]
     public void ErasingASlotDeletesItsFileAndEmptySlotsCannotBePicked()
     {
@@ -187,7 +183,6 @@ public class MenuTests
         Scene.NoExceptions();
     }
 
-    // Job 8
     [Fact]
     public void CreditsRunAndReturnToMainMenu()
     {
@@ -235,7 +230,6 @@ public class MenuTests
         Scene.NoExceptions();
     }
 
-    // Job 9
     [Fact]
     public void QuitConfirmAsksTheApplicationToQuit()
     {
@@ -272,7 +266,6 @@ public class MenuTests
         Assert.True(InGameUI.instance.pauseMenu.enabled);
     }
 
-    // Job 11
     [Fact]
     public void QuitToMainMenuUnloadsTheWorldAndOpensTheMenu()
     {
@@ -340,7 +333,7 @@ public class MenuTests
         return Array.Find(UnityEngine.Object.FindObjectsOfType<MouseableMenuCollider>(), m => m.menu == menu && m.selection == selection).transform;
     }
 
-    // Job: the menus by mouse
+    // the menus by mouse
     [Fact]
     public void PointerSelectsAndClicksMenuEntriesRowArrowsAndBack_ButAStaleCursorSelectsNothing()
     {

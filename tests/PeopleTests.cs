@@ -2,7 +2,7 @@ using Rewired;
 using UnityEngine;
 using Xunit;
 
-/// Jobs 7-10: a person tidies a moved prop, takes their item back from a goose and shoos it, herds
+/// A person tidies a moved prop, takes their item back from a goose and shoos it, herds
 /// a goose out of their patch, puts a switch right, and is fooled by a goose posing as a prop.
 public class PeopleTests
 {

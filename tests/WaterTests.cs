@@ -3,7 +3,7 @@ using Rewired;
 using UnityEngine;
 using Xunit;
 
-/// Job 11: the goose swims in the pond and props float in it (FloatieZone, GooseSwimmer, Floaties).
+/// The goose swims in the pond and props float in it (FloatieZone, GooseSwimmer, Floaties).
 public class WaterTests
 {
     [Fact]

@@ -16,10 +16,10 @@ public class DropPropSwitchEffect : MonoBehaviour, ISwitchEffect
         {
             // Drops the prop from whatever holds it, then makes every active goose that has it let
             // go as well.
-            if ((bool) propReference.prop.heldBy) {propReference.prop.heldBy.Drop();}
+            if (propReference.prop.heldBy) {propReference.prop.heldBy.Drop();}
 			foreach (var goose in GameManager.instance.allGeese) {
 				// Geese that are disabled are skipped even if they still report the item.
-				if(((Behaviour)goose).isActiveAndEnabled && goose.GooseHasItem(propReference.prop)){goose.Drop();}
+				if(goose.isActiveAndEnabled && goose.GooseHasItem(propReference.prop)){goose.Drop();}
 			}
 		}
 	}

@@ -64,7 +64,7 @@ public class GoalStamper : MonoBehaviour {
 		// Stamp objects are pooled and never destroyed, so the pool only grows to the largest goal
 		// count seen.
 		while(stampObjects.Count < stampedGoals.Count) {
-			GameObject newStamp = (GameObject)Instantiate(stampPrefab, transform);
+			GameObject newStamp = Instantiate(stampPrefab, transform);
 			stampObjects.Add(newStamp);
 		}
 

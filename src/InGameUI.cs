@@ -192,7 +192,7 @@ public class InGameUI : MonoBehaviour, IMenuScreen
             return;
         }
         // Picks which player's input drives the menu from who pressed the goals action.
-        UIInputManager.SetUIPlayerBasedOnAction((int)RewiredConsts.Action.goals);
+        UIInputManager.SetUIPlayerBasedOnAction(RewiredConsts.Action.goals);
         SetGoalsMenuOpen(true);
     }
 
@@ -220,11 +220,11 @@ public class InGameUI : MonoBehaviour, IMenuScreen
 
         if (fromEscButton)
         {
-            UIInputManager.SetUIPlayerBasedOnAction((int)RewiredConsts.Action.Esc);
+            UIInputManager.SetUIPlayerBasedOnAction(RewiredConsts.Action.Esc);
         }
         else
         {
-            UIInputManager.SetUIPlayerBasedOnAction((int)RewiredConsts.Action.pause);
+            UIInputManager.SetUIPlayerBasedOnAction(RewiredConsts.Action.pause);
         }
 
         // The pause menu must be active before Activate sets its animator trigger.

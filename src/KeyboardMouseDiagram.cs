@@ -68,8 +68,8 @@ public class KeyboardMouseDiagram : MonoBehaviour
 
         ControllerMap uiMap = ReInput.players.GetPlayer(0).controllers.maps.GetFirstMapInCategory(ControllerType.Mouse, 0, "ui");
         // From the ui map only goal-menu and pause binds are labelled, not every UI action.
-        allBinds.AddRange(uiMap.GetElementMapsWithAction((int)RewiredConsts.Action.goals));
-        allBinds.AddRange(uiMap.GetElementMapsWithAction((int)RewiredConsts.Action.pause));
+        allBinds.AddRange(uiMap.GetElementMapsWithAction(RewiredConsts.Action.goals));
+        allBinds.AddRange(uiMap.GetElementMapsWithAction(RewiredConsts.Action.pause));
 
         for (int i = 0; i < allBinds.Count; i++)
         {

@@ -41,7 +41,7 @@ public class ShowFPS : MonoBehaviour {
             smoothedDeltaTime /= fpsValues.Count;
 
             // Invert to get a fps value from the delta time intervals
-            var fps = (float)1 / smoothedDeltaTime;
+            var fps = 1f / smoothedDeltaTime;
 
             // Under 30 shows red, 30 to 60 yellow, and 60 or more green.
             if (fps < 30)

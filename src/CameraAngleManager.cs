@@ -162,37 +162,34 @@ public class CameraAngleManager : MonoBehaviour {
 
     public void OnDrawGizmosSelected() {
         foreach (CameraAngleQuad quad in allQuads) {
-            CameraAngleQuad quadVar = quad;
-
             Gizmos.color = Color.yellow;
-            if (quadVar.cornerA == null || quadVar.cornerB == null || quadVar.cornerC == null || quadVar.cornerD == null) {
-                Debug.Log(quadVar + " is missing a corner");
-                Debug.Log(quadVar.cornerA + " " + quadVar.cornerB + " " + quadVar.cornerC + " " + quadVar.cornerD);
+            if (quad.cornerA == null || quad.cornerB == null || quad.cornerC == null || quad.cornerD == null) {
+                Debug.Log(quad + " is missing a corner");
+                Debug.Log(quad.cornerA + " " + quad.cornerB + " " + quad.cornerC + " " + quad.cornerD);
             } else {
                 // looks like x/z
-                Gizmos.DrawLine(quadVar.cornerA.transform.position, quadVar.cornerB.transform.position);
-                Gizmos.DrawLine(quadVar.cornerB.transform.position, quadVar.cornerC.transform.position);
-                Gizmos.DrawLine(quadVar.cornerC.transform.position, quadVar.cornerD.transform.position);
-                Gizmos.DrawLine(quadVar.cornerA.transform.position, quadVar.cornerD.transform.position);
-                if (quadVar.heightBounds.hasHeightRestrictions) {
-                    Gizmos.DrawLine(PositionAtHeight(quadVar.cornerA, quadVar.heightBounds.minHeight), PositionAtHeight(quadVar.cornerA, quadVar.heightBounds.maxHeight));
-                    Gizmos.DrawLine(PositionAtHeight(quadVar.cornerB, quadVar.heightBounds.minHeight), PositionAtHeight(quadVar.cornerB, quadVar.heightBounds.maxHeight));
-                    Gizmos.DrawLine(PositionAtHeight(quadVar.cornerC, quadVar.heightBounds.minHeight), PositionAtHeight(quadVar.cornerC, quadVar.heightBounds.maxHeight));
-                    Gizmos.DrawLine(PositionAtHeight(quadVar.cornerD, quadVar.heightBounds.minHeight), PositionAtHeight(quadVar.cornerD, quadVar.heightBounds.maxHeight));
+                Gizmos.DrawLine(quad.cornerA.transform.position, quad.cornerB.transform.position);
+                Gizmos.DrawLine(quad.cornerB.transform.position, quad.cornerC.transform.position);
+                Gizmos.DrawLine(quad.cornerC.transform.position, quad.cornerD.transform.position);
+                Gizmos.DrawLine(quad.cornerA.transform.position, quad.cornerD.transform.position);
+                if (quad.heightBounds.hasHeightRestrictions) {
+                    Gizmos.DrawLine(PositionAtHeight(quad.cornerA, quad.heightBounds.minHeight), PositionAtHeight(quad.cornerA, quad.heightBounds.maxHeight));
+                    Gizmos.DrawLine(PositionAtHeight(quad.cornerB, quad.heightBounds.minHeight), PositionAtHeight(quad.cornerB, quad.heightBounds.maxHeight));
+                    Gizmos.DrawLine(PositionAtHeight(quad.cornerC, quad.heightBounds.minHeight), PositionAtHeight(quad.cornerC, quad.heightBounds.maxHeight));
+                    Gizmos.DrawLine(PositionAtHeight(quad.cornerD, quad.heightBounds.minHeight), PositionAtHeight(quad.cornerD, quad.heightBounds.maxHeight));
                 }
 
-                quadVar.polygonData.cameraFence.DrawGizmos();
+                quad.polygonData.cameraFence.DrawGizmos();
             }
         }
         foreach(CameraAngleTri tri in allTris) {
-            CameraAngleTri triVar = tri;
             Gizmos.color = Color.Lerp(Color.yellow, Color.red, .5f);
             // looks like x/z
-            Gizmos.DrawLine(triVar.cornerA.transform.position, triVar.cornerB.transform.position);
-            Gizmos.DrawLine(triVar.cornerB.transform.position, triVar.cornerC.transform.position);
-            Gizmos.DrawLine(triVar.cornerC.transform.position, triVar.cornerA.transform.position);
+            Gizmos.DrawLine(tri.cornerA.transform.position, tri.cornerB.transform.position);
+            Gizmos.DrawLine(tri.cornerB.transform.position, tri.cornerC.transform.position);
+            Gizmos.DrawLine(tri.cornerC.transform.position, tri.cornerA.transform.position);
 
-            triVar.polygonData.cameraFence.DrawGizmos();
+            tri.polygonData.cameraFence.DrawGizmos();
         }
     }
 

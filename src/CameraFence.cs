@@ -32,8 +32,7 @@ public class CameraFence
 		// With no enabled colliders this returns the world origin, not the sample.
 		Vector3 result = default(Vector3);
 		float num = float.PositiveInfinity;
-		Collider[] array = cameraFenceColliders;
-		foreach (Collider collider in array)
+		foreach (Collider collider in cameraFenceColliders)
 		{
 			if (collider.enabled)
 			{
@@ -52,8 +51,7 @@ public class CameraFence
 	private Vector3 GetClosestPointIntersection(Vector3 samplePosition)
 	{
 		Vector3 vector = samplePosition;
-		Collider[] array = cameraFenceColliders;
-		foreach (Collider collider in array)
+		foreach (Collider collider in cameraFenceColliders)
 		{
 			// Each clamp starts from the previous result, so collider order matters and disabled
 			// colliders still count.

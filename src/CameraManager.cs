@@ -338,12 +338,10 @@ public class CameraManager : MonoBehaviour
         if (cameraAngleCacheGroup.mainCache.cameraAngleData.overrideCameraStrength > 0
             && cameraAngleCacheGroup.mainCache.cameraAnglePolygonData.overrideCamera != null)
         {
-            var cameraFrame = result;
-
             var overrideFrame = cameraAngleCacheGroup.mainCache.cameraAnglePolygonData.overrideCamera.ToFrame(
                 zoomPreference == CameraZoomPreference.ZoomedOut);
 
-            return Frame.Lerp(cameraFrame, overrideFrame, cameraAngleCacheGroup.mainCache.cameraAngleData.overrideCameraStrength);
+            return Frame.Lerp(result, overrideFrame, cameraAngleCacheGroup.mainCache.cameraAngleData.overrideCameraStrength);
         }
 
         return result;

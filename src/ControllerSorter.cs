@@ -45,16 +45,12 @@ public static class ControllerSorter
 
 		if (player != null)
 		{
-			// The current active controller is read but not compared, so every valid last-active
-			// change reaches SetActiveController.
-			var currentActiveController = playerControlDetails[player.id].activeController;
-			{
-				playerControlDetails[player.id].SetActiveController(controller);
+			// Every valid last-active change reaches SetActiveController.
+			playerControlDetails[player.id].SetActiveController(controller);
 
-				if (logVerbose != false)
-				{
-					Debug.Log("SORTER: taking note of a controller" + controller + " glyph type is " + playerControlDetails[player.id].glyphType);
-				}
+			if (logVerbose != false)
+			{
+				Debug.Log("SORTER: taking note of a controller" + controller + " glyph type is " + playerControlDetails[player.id].glyphType);
 			}
 		}
 	}

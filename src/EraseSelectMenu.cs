@@ -65,8 +65,7 @@ public class EraseSelectMenu : MonoBehaviour, IMenuScreen, IMenuMouseable
 			lastValidEraseParamValue = littleMenu.currentSelection;
 		}
 
-		int currentSelectAnimatorValue = lastValidEraseParamValue;
-		MainMenuBase.instance.saveMenu.eraserAnimator.SetInteger(paramEraseSelection, currentSelectAnimatorValue);
+		MainMenuBase.instance.saveMenu.eraserAnimator.SetInteger(paramEraseSelection, lastValidEraseParamValue);
 	}
 	
 	public void GoToSaveMenu()

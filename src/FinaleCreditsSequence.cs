@@ -88,10 +88,9 @@ public class FinaleCreditsSequence : MonoBehaviour
     public void SetCameraToRestingPosition()
     {
         CameraManager cameraManager = GameManager.instance.cameraManager;
-        var curCameraDampTime = cameraManager.dampTime;
         // Saved here so ResetCameraDampening can restore it; SetCameraToFinal restores whatever
         // was last saved.
-        defaultCameraDampTime = curCameraDampTime;
+        defaultCameraDampTime = cameraManager.dampTime;
         // The default of -1, or any value at or below zero, keeps the camera's current damping.
         if (customCameraDampTime > 0)
         {

@@ -92,9 +92,7 @@ public class GoalPopUp : MonoBehaviour {
         goal.isWaitingForPopUp = false;
         isReady = false;
 
-        string newText = LocalizationManager.GetTransferedText(goal.popUpString, textField);
-
-        textField.text = newText;
+        textField.text = LocalizationManager.GetTransferedText(goal.popUpString, textField);
         // Rebuilds the text mesh immediately instead of waiting for TextMeshPro's own update.
         textField.ForceMeshUpdate();
 

@@ -99,9 +99,7 @@ public class GoalStamper : MonoBehaviour {
 			stampObj.transform.localPosition = stampPrefab.transform.localPosition + textRequestedPosition + offset;
 
 			Quaternion toLocal = Quaternion.AngleAxis(rotation, rotationAxis);
-			Quaternion newLocalRot = stampPrefab.transform.localRotation * toLocal;
-
-			stampObj.transform.localRotation = newLocalRot;
+			stampObj.transform.localRotation = stampPrefab.transform.localRotation * toLocal;
 
 			if(logVerbose) {
 				Debug.Log("stamped goal" + goal.goalInfo.goalName + " " + textLineNumber);

@@ -192,9 +192,8 @@ public class HerdState : IHumanState {
       float overallTurn = 90f;
       Vector3 quatVector = Quaternion.Euler(0, overallTurn * turningSign, 0) * targetPointDir;
       Vector3 lerpedVector = Vector3.Lerp(targetPointDir, quatVector, lerpValue);
-      Vector3 herdWeight = lerpedVector;
 
-      knowsGoose.goose.Shoo(herdWeight);
+      knowsGoose.goose.Shoo(lerpedVector);
     }
   }
 

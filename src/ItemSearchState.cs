@@ -64,8 +64,7 @@ public class ItemSearchState : IHumanState
 
     public void Update()
     {
-        KnowsProp knowsProp = brain.knows.closestMissingKnowsItem;
-        SearchForProp(knowsProp);
+        SearchForProp(brain.knows.closestMissingKnowsItem);
     }
 
 }

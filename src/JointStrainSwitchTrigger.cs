@@ -55,8 +55,7 @@ public class JointStrainSwitchTrigger : MonoBehaviour
         {
             anchorB = joint.connectedBody.transform.TransformPoint(joint.connectedAnchor);
         }
-        Vector3 delta = anchorA - anchorB;
-        return delta;
+        return anchorA - anchorB;
     }
 
     /// <summary>

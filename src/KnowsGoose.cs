@@ -164,8 +164,7 @@ public class KnowsGoose {
                 isSeenAsDisguiseForARealOne = true;
             }
         }
-        bool result = (willin && welldisg && !seenLastFrame) && notInThisPoseBefore && !isSeenAsDisguiseForARealOne;
-        return result;
+        return (willin && welldisg && !seenLastFrame) && notInThisPoseBefore && !isSeenAsDisguiseForARealOne;
     }
 
     /// <summary>

@@ -43,8 +43,7 @@ public class ShooGooseSwitchEffect : MonoBehaviour, ISwitchEffect
             {
                 for (int i = 0; i < gooseZone.geese.Count; i++)
                 {
-                    Goose goose = gooseZone.geese[i];
-                    Shoo(goose);
+                    Shoo(gooseZone.geese[i]);
                 }
             }
         }

@@ -16,8 +16,7 @@ public class SteamAchievementSystem : IAchievementSystem
         // Without an active Steam client, unlocks are dropped silently.
         if (SteamManager.steamIsActive)
         {
-            Steamworks.Data.Achievement s = new Steamworks.Data.Achievement(ach.ToString());
-            s.Trigger();
+            new Steamworks.Data.Achievement(ach.ToString()).Trigger();
         }
     }
 

@@ -22,9 +22,7 @@ public class SwitchConditionPropIsWet : MonoBehaviour, ISwitchCondition
 
 	public bool IsConditionMet( SwitchUser switchUser )
 	{
-		Wettable.KindsOfWet wet = propReference.prop.wettable.kindsOfWet;
-
-		return ! kindsOfWet.HasAnyPositiveMatchesWith( wet );
+		return ! kindsOfWet.HasAnyPositiveMatchesWith( propReference.prop.wettable.kindsOfWet );
 
 
 

@@ -44,10 +44,7 @@ public class ToggleManagedReferenceSwitchEffect : MonoBehaviour, ISwitchEffect, 
             return;
         }
 
-        bool state = settings[stateNumber];
-
-
-        referencedGameObject.SetActive(state);
+        referencedGameObject.SetActive(settings[stateNumber]);
     }
 
     public void SetInitialState(int stateNumber, SwitchUser user)

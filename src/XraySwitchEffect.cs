@@ -30,8 +30,7 @@ public class XraySwitchEffect : MonoBehaviour, ISwitchEffect, ISwitchInitialEffe
             return;
         }
 
-        bool state = blockedStates[stateNumber];
-        propReference.prop.propXray.isBlockedBySwitchEffects = state;
+        propReference.prop.propXray.isBlockedBySwitchEffects = blockedStates[stateNumber];
     }
 
     public void SetInitialState(int stateNumber, SwitchUser user)

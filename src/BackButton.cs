@@ -22,7 +22,7 @@ public class BackButton : MonoBehaviour, IMenuMouseable
         littleMenu.menuCommands.Add(Back);
         littleMenu.UpdateHighlights();
         // Set after UpdateHighlights, so the -1 selection is not reflected by that highlight pass.
-        littleMenu.currentSelection = -1;
+        littleMenu.currentSelection = LittleMenu.UNSET;
         initialized = true;
     }
 
@@ -35,6 +35,6 @@ public class BackButton : MonoBehaviour, IMenuMouseable
     void OnEnable()
     {
         // Skipped on the first enable because Start has not yet added the command.
-        if (initialized) littleMenu.SetCurrentSelection(-1, false);
+        if (initialized) littleMenu.SetCurrentSelection(LittleMenu.UNSET, false);
     }
 }

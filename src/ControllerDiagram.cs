@@ -126,24 +126,25 @@ public class ControllerDiagram : MonoBehaviour
             return;
         }
 
-        var mapCategoryId = 0;
+        var mapCategoryId = RewiredConsts.Category.Default;
         // retrieve the first instance of the Default category Layout 
         var layout = helper.GetFirstMapInCategory(controller, mapCategoryId);
         IList<ControllerTemplateElementTarget> resultOut = new List<ControllerTemplateElementTarget>();
         List<ActionElementMap> generalMaps = new List<ActionElementMap>();
-        // Category 0 maps are listed first, so a button's first label comes from gameplay actions
-        // before the system start and select actions appended below.
+        // Default category maps are listed first, so a button's first label comes from gameplay
+        // actions before the system goals and pause actions appended below.
         generalMaps.AddRange(layout.AllMaps);
 
-        var systemCategoryId = 3;
+        var systemCategoryId = RewiredConsts.Category.ui;
         var systemMap = helper.GetFirstMapInCategory(controller, systemCategoryId);
 
-        // Only actions 14 and 13 are taken from the category 3 map, not all of its bindings.
-        var start = systemMap.GetElementMapsWithAction(14);
-        var select = systemMap.GetElementMapsWithAction(13);
+        // Only the goals and pause actions are taken from the ui category map, not all of its
+        // bindings.
+        var goalsMaps = systemMap.GetElementMapsWithAction(RewiredConsts.Action.goals);
+        var pauseMaps = systemMap.GetElementMapsWithAction(RewiredConsts.Action.pause);
 
-        generalMaps.AddRange(start);
-        generalMaps.AddRange(select);
+        generalMaps.AddRange(goalsMaps);
+        generalMaps.AddRange(pauseMaps);
 
         // The value counts extra mappings on a button: 0 means one label so far, 1 means it
         // already shows the multiple-mapping label.

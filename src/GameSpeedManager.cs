@@ -6,10 +6,10 @@ using Rewired;
 /// here.
 /// </summary>
 public class GameSpeedManager : MonoBehaviour {
-    const int speedUpAction = 10;
-    const int slowDownAction = 11;
-    const int debugPositiveAction = 19;
-    const int debugNegativeAction = 20;
+    const int speedUpAction = RewiredConsts.Action.turbo;
+    const int slowDownAction = RewiredConsts.Action.slowmo;
+    const int debugPositiveAction = RewiredConsts.Action.Plus;
+    const int debugNegativeAction = RewiredConsts.Action.Minus;
 
     Player player;
 

@@ -21,7 +21,7 @@ public class GooseHonker
     [HideInInspector]
     private static string honkParamName = "Honk";
 
-    const int honkAction = 1;
+    const int honkAction = RewiredConsts.Action.Honk;
 
     [Header("Particles")]
     public ParticleSystem honkParticleSystem;

@@ -5,8 +5,8 @@ using Rewired;
 /// Per-player input: join by honk, idle timeout in exhibition mode, and camera cycling.
 /// </summary>
 public class GooseManager {
-    const int cycleWithinAreaPositiveAction = 16;
-    const int cycleWithinAreaNegativeAction = 17;
+    const int cycleWithinAreaPositiveAction = RewiredConsts.Action.DPadRight;
+    const int cycleWithinAreaNegativeAction = RewiredConsts.Action.DPadLeft;
 
     Player player;
     bool created;

@@ -17,7 +17,7 @@ public class GooseNeck
 
     float headBobVelocity;
 
-    const int sneakAction = 4;
+    const int sneakAction = RewiredConsts.Action.Crouch;
 
     public enum NeckResolutionOutcome
     {

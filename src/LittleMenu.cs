@@ -36,7 +36,7 @@ public class LittleMenu
     /// Starts unset so the first input only wakes the menu instead of acting.
     /// </summary>
     [System.NonSerialized]
-    public int currentSelection = -1;
+    public int currentSelection = UNSET;
 
     public LittleMenu()
     {

@@ -55,7 +55,7 @@ public abstract class Menu : MonoBehaviour, IMenuScreen {
 		options = null;
 		littleMenu.onSelectionChange = null;
 		littleMenu.menuCommands.Clear();
-		littleMenu.currentSelection = -1;
+		littleMenu.currentSelection = LittleMenu.UNSET;
 		initialized = false;
 	}
 
@@ -107,7 +107,7 @@ public abstract class Menu : MonoBehaviour, IMenuScreen {
 	/// </summary>
 	protected void OnOptionHovered(int optionIndex, bool hoverActive) {
 		if (hoverActive) littleMenu.SetCurrentSelection(optionIndex, false);
-		else if (littleMenu.currentSelection == optionIndex) littleMenu.SetCurrentSelection(-1, false);
+		else if (littleMenu.currentSelection == optionIndex) littleMenu.SetCurrentSelection(LittleMenu.UNSET, false);
 		RefreshAll();
 	}
 

@@ -120,12 +120,12 @@ public class RebindDataManager
 			// Ignore built-in maps
 			switch (allSaveData[i].map.categoryId) 
 			{
-			case 0:
-			case 3:
+			case RewiredConsts.Category.Default:
+			case RewiredConsts.Category.ui:
 				break;
-			case 8:
-			case 9:
-			case 10:
+			case RewiredConsts.Category.uiRStick:
+			case RewiredConsts.Category.moveStickL:
+			case RewiredConsts.Category.moveStickR:
 				break;
 			default: 
 				continue;

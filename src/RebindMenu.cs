@@ -133,38 +133,38 @@ public class RebindMenu : Menu
         _moveStickSetting.Menu.preCheck = DoesControllerHaveStickOption;
         elements.Add(_moveStickSetting);
 
-        // The numbers are action ids passed through to the rebinder; the controller and keyboard
-        // lists share the same action set and order.
-        elements.Add(new RebindableMenuOption(this, 8, "ACTION_RUN", false, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 0, "ACTION_GRAB", false, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 1, "ACTION_HONK", false, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 4, "ACTION_BEND", false, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 9, "ACTION_FLAP", false, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 22, "ACTION_ZOOMIN", false, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 7, "ACTION_ZOOMOUT", false, AxisRange.Full));
+        // The action ids are passed through to the rebinder; the controller and keyboard lists
+        // share the same action set and order.
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Run, "ACTION_RUN", false, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Beak, "ACTION_GRAB", false, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Honk, "ACTION_HONK", false, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Crouch, "ACTION_BEND", false, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.FlapAxis, "ACTION_FLAP", false, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.ZoomIn, "ACTION_ZOOMIN", false, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Camera, "ACTION_ZOOMOUT", false, AxisRange.Full));
     }
 
     void GenerateKeyboardOptions(List<SettingsPadding> elements)
     {
-        // Up and Down share action 3 and Left and Right share action 2, each split into the
-        // positive and negative half of the axis.
-        elements.Add(new RebindableMenuOption(this, 3, "REBIND_UP", true, AxisRange.Positive));
-        elements.Add(new RebindableMenuOption(this, 3, "REBIND_DOWN", true, AxisRange.Negative));
-        elements.Add(new RebindableMenuOption(this, 2, "REBIND_LEFT", true, AxisRange.Negative));
-        elements.Add(new RebindableMenuOption(this, 2, "REBIND_RIGHT", true, AxisRange.Positive));
+        // Up and Down share Move_Y and Left and Right share Move_X, each split into the positive
+        // and negative half of the axis.
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Move_Y, "REBIND_UP", true, AxisRange.Positive));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Move_Y, "REBIND_DOWN", true, AxisRange.Negative));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Move_X, "REBIND_LEFT", true, AxisRange.Negative));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Move_X, "REBIND_RIGHT", true, AxisRange.Positive));
 
         elements.Add(new SettingsPadding());
-        elements.Add(new RebindableMenuOption(this, 35, "REBIND_MOUSE_MOVE", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.MouseMove, "REBIND_MOUSE_MOVE", true, AxisRange.Full));
         
         elements.Add(new SettingsPadding());
 
-        elements.Add(new RebindableMenuOption(this, 8, "ACTION_RUN", true, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 0, "ACTION_GRAB", true, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 1, "ACTION_HONK", true, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 4, "ACTION_BEND", true, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 9, "ACTION_FLAP", true, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 22, "ACTION_ZOOMIN", true, AxisRange.Full));
-        elements.Add(new RebindableMenuOption(this, 7, "ACTION_ZOOMOUT", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Run, "ACTION_RUN", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Beak, "ACTION_GRAB", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Honk, "ACTION_HONK", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Crouch, "ACTION_BEND", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.FlapAxis, "ACTION_FLAP", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.ZoomIn, "ACTION_ZOOMIN", true, AxisRange.Full));
+        elements.Add(new RebindableMenuOption(this, RewiredConsts.Action.Camera, "ACTION_ZOOMOUT", true, AxisRange.Full));
     }
 
     void ProcessElements(List<SettingsPadding> elements)
@@ -270,10 +270,10 @@ public class RebindMenu : Menu
             controllerGlyphType = newControllerGlyphType;
             if(rebindType == Rebinder.RebindType.Joystick)
             {
-                int value = 0;
+                int value = SwapMoveStickSetting.LEFT_STICK_OPTION;
                 if (newController != null)
                 {
-                    value = SettingsWardrobe.UseRightStick(newController as Joystick, playerControlDetails.player) ? 1 : 0;
+                    value = SettingsWardrobe.UseRightStick(newController as Joystick, playerControlDetails.player) ? SwapMoveStickSetting.RIGHT_STICK_OPTION : SwapMoveStickSetting.LEFT_STICK_OPTION;
                 }
                 // Syncs the stick option to the stored setting for the new pad; 1 means the right
                 // stick and 0 the left, or left when no pad is present. It is silent so that
@@ -411,9 +411,8 @@ public class RebindMenu : Menu
 
     public void ClearSelectedAction()
     {
-        // A selection of -1 means nothing is selected. Gamepad mode also needs a controller to
-        // clear from.
-        if (littleMenu.currentSelection == -1) return;
+        // Gamepad mode also needs a controller to clear from.
+        if (littleMenu.currentSelection == LittleMenu.UNSET) return;
         if (rebindType == Rebinder.RebindType.Joystick && controller == null) return;
 
         // Assumes the menu selection indexes match options one to one, which ProcessElements
@@ -468,8 +467,8 @@ public class RebindMenu : Menu
         SettingsWardrobe.Instance.SwappedMoveStick.SetValue(controller, playerControlDetails.player, selected);
         SettingsWardrobe.Instance.SwappedMoveStick.ManualApply();
         _saveOnExit = true;
-        // After a stick swap, bindings on the newly used movement stick would conflict; action 10
-        // or 9 is cleared to match the chosen stick.
+        // After a stick swap, bindings on the newly used movement stick would conflict; the
+        // conflicts with the chosen stick's map category are cleared.
         RemoveStickConflicts();
     }
 
@@ -482,11 +481,11 @@ public class RebindMenu : Menu
         bool removed = false;
         if (SettingsWardrobe.UseRightStick(controller as Joystick, playerControlDetails.player))
         {
-            removed |= rebinder.RemoveStickConflicts(10, controller);
+            removed |= rebinder.RemoveStickConflicts(RewiredConsts.Category.moveStickR, controller);
         }
         else
         {
-            removed |= rebinder.RemoveStickConflicts(9, controller);
+            removed |= rebinder.RemoveStickConflicts(RewiredConsts.Category.moveStickL, controller);
         }
         if (removed)
         {
@@ -559,7 +558,7 @@ public class RebindMenu : Menu
                     // keyboard reloads, or copies, player 0's mapping.
                     foreach (var details in ControllerSorter.playerControlDetails)
                     {
-                        if(details.playerId != 0 && details.player.controllers.hasKeyboard)
+                        if(details.playerId != BaseMultiplayerManager.PLAYER1ID && details.player.controllers.hasKeyboard)
                         {
                             ControllerManager.LoadOrCopyMapping(ReInput.controllers.Mouse, details.player);
                             ControllerManager.LoadOrCopyMapping(ReInput.controllers.Keyboard, details.player);

@@ -126,7 +126,7 @@ public class RebindableMenuOption : SettingsButton
 			else
 			{
 				List<ActionElementMap> jaems = new List<ActionElementMap>();
-				ControllerMap map = ReInput.mapping.GetJoystickMapInstance(ControllerManager.GetFallbackJoystickGUID(), 0, 0);
+				ControllerMap map = ReInput.mapping.GetJoystickMapInstance(ControllerManager.GetFallbackJoystickGUID(), RewiredConsts.Category.Default, RewiredConsts.Layout.Joystick.Default);
 				jaems.AddRange(map.ElementMapsWithAction(action));
 				foreach(ActionElementMap aem in jaems)
 				{

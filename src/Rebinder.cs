@@ -274,14 +274,14 @@ public class Rebinder
 	{
 		List<ControllerMap> maps = new List<ControllerMap>();
 
-		ControllerMap cm = player.controllers.maps.GetFirstMapInCategory(info.controller, 7);
+		ControllerMap cm = player.controllers.maps.GetFirstMapInCategory(info.controller, RewiredConsts.Category.donotrebind);
 		if (cm != null) maps.Add(cm);
 		if(info.controllerType == ControllerType.Joystick) {
 			if (SettingsWardrobe.UseRightStick(info.controller as Joystick, player)) {
-				cm = player.controllers.maps.GetFirstMapInCategory(info.controller, 10);
+				cm = player.controllers.maps.GetFirstMapInCategory(info.controller, RewiredConsts.Category.moveStickR);
 				if (cm != null) maps.Add(cm);
 			} else {
-				cm = player.controllers.maps.GetFirstMapInCategory(info.controller, 9);
+				cm = player.controllers.maps.GetFirstMapInCategory(info.controller, RewiredConsts.Category.moveStickL);
 				if (cm != null) maps.Add(cm);
 			}
 			

@@ -43,7 +43,7 @@ public class VibrationSetting : SettingInfo
     {
         Label = "SETTING_VIBRATION_TOGGLE";
         SetOnOffOptions();
-        _defaultValue = 0;
+        _defaultValue = ONOFF_OPTION_ON;
         Load();
         Apply();
     }
@@ -55,8 +55,8 @@ public class IconSetting : SettingInfo
     {
         Label = "SETTING_ICON";
         SetOnOffOptions();
-        // Defaults to option 1 and applies the loaded value immediately.
-        _defaultValue = 1;
+        // Defaults to off and applies the loaded value immediately.
+        _defaultValue = ONOFF_OPTION_OFF;
         Load();
         Apply();
     }

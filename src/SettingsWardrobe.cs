@@ -27,7 +27,7 @@ public class SettingsWardrobe : MonoBehaviour
         {
             // Only a stored value of exactly 1 turns this on; other values, including the unset
             // -1, count as off.
-            if (Instance.LegibleTodoFont.Value != 1)
+            if (Instance.LegibleTodoFont.Value != LegibleFontSetting.PLAIN)
             {
                 return false;
             }
@@ -45,7 +45,7 @@ public class SettingsWardrobe : MonoBehaviour
                 return false;
             }
 
-            if (Instance.LegibleSettingsFont.Value != 1)
+            if (Instance.LegibleSettingsFont.Value != LegibleSettingsFontSetting.PLAIN)
             {
                 return false;
             }
@@ -65,7 +65,7 @@ public class SettingsWardrobe : MonoBehaviour
         get
         {
             // A value of 1 means vibration is off, so this returns true to disable rumble.
-            if (Instance.Vibration.Value != 1)
+            if (Instance.Vibration.Value != SettingInfo.ONOFF_OPTION_OFF)
             {
                 return false;
             }
@@ -76,7 +76,7 @@ public class SettingsWardrobe : MonoBehaviour
     public static bool IconsEnabled {
         get {
             // Inverted from the others: 0 means icons are on.
-            if (Instance.Icon.Value != 0)
+            if (Instance.Icon.Value != SettingInfo.ONOFF_OPTION_ON)
             {
                 return false;
             }
@@ -103,7 +103,7 @@ public class SettingsWardrobe : MonoBehaviour
     }
 
     public static bool UseRightStick (Rewired.Joystick joystick, Rewired.Player player) {
-        return Instance.SwappedMoveStick.GetValue (joystick, player) == 1;
+        return Instance.SwappedMoveStick.GetValue (joystick, player) == SwapMoveStickSetting.RIGHT_STICK_OPTION;
     }
     #endregion
 

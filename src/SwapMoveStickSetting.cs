@@ -141,15 +141,15 @@ public class SwapMoveStickSetting : SettingInfo
     }
 
     /// <summary>
-    /// Map category 9 is enabled exactly when 8 and 10 are disabled, and the reverse, depending on
-    /// whether the right stick was chosen.
+    /// The moveStickL map category is enabled exactly when uiRStick and moveStickR are disabled, and
+    /// the reverse, depending on whether the right stick was chosen.
     /// </summary>
     void ApplyToController(Controller controller, Player player)
     {
-        bool flag = GetValue(controller, player) == RIGHT_STICK_OPTION;
+        bool useRightStick = GetValue(controller, player) == RIGHT_STICK_OPTION;
         var map = player.controllers.maps;
-        map.SetMapsEnabled(flag, controller, 8);
-        map.SetMapsEnabled(!flag, controller, 9);
-        map.SetMapsEnabled(flag, controller, 10);
+        map.SetMapsEnabled(useRightStick, controller, RewiredConsts.Category.uiRStick);
+        map.SetMapsEnabled(!useRightStick, controller, RewiredConsts.Category.moveStickL);
+        map.SetMapsEnabled(useRightStick, controller, RewiredConsts.Category.moveStickR);
     }
 }

@@ -64,8 +64,8 @@ public class SwitchSystem : MonoBehaviour
 
     public bool IsInBadState()
     {
-        // Any nonzero status on the current state counts as bad.
-        return GetCurrentState().status != 0;
+        // Any status but acceptable on the current state counts as bad.
+        return GetCurrentState().status != SwitchStatus.acceptable;
     }
 
     public PeckSwitchState GetCurrentState()

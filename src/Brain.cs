@@ -220,11 +220,11 @@ public class Brain : MonoBehaviour
         reaching = false;
     }
 
-    public void SetTarget(Vector3 position, bool r)
+    public void SetTarget(Vector3 position, bool reach)
     {
         target = myWalkTarget;
         myWalkTarget.transform.position = position;
-        reaching = r;
+        reaching = reach;
     }
 
     [HideInInspector] public Vector3 cachedPosition;

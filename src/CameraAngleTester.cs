@@ -21,10 +21,10 @@ public class CameraAngleTester : MonoBehaviour
 		cache = CameraAngleManager.Instance.GetCameraAngleDataForPoint(base.transform.position, cache);
 		CameraAngleSample.DrawGizmosAroundPoint(base.transform.position, cache.cameraAngleData, base.gameObject.name);
 		// The preview only runs when a CameraManager sits on the same object.
-		CameraManager component = GetComponent<CameraManager>();
-		if (component != null)
+		CameraManager cameraManager = GetComponent<CameraManager>();
+		if (cameraManager != null)
 		{
-			component.PreviewAngle(cache);
+			cameraManager.PreviewAngle(cache);
 		}
 	}
 }

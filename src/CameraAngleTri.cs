@@ -36,8 +36,8 @@ public struct CameraAngleTri
 			Debug.LogWarning("camera uvw is out of range: this is most likely caused by bad winding in the tri: \n " + cornerA + " " + cornerB + " " + cornerC + "\n the flattened point is" + Flatten(point).ToString("F4"));
 			// Draws a line from the point to where the weights land on the ground, to locate the
 			// bad triangle in the scene view.
-			Vector3 vector = coordinatesOfTri.Interpolate(cornerA.transform.position, cornerB.transform.position, cornerC.transform.position);
-			Debug.DrawLine(point, vector, Color.black);
+			Vector3 weightedPosition = coordinatesOfTri.Interpolate(cornerA.transform.position, cornerB.transform.position, cornerC.transform.position);
+			Debug.DrawLine(point, weightedPosition, Color.black);
 			Debug.DrawLine(point, point + Vector3.up * 0.1f, Color.red);
 		}
 		return new CombinedCameraAngleData(CameraAngleData.TriLerp(cornerA.GetTransformedCameraAngleData(), cornerB.GetTransformedCameraAngleData(), cornerC.GetTransformedCameraAngleData(), coordinatesOfTri), polygonData, this);

@@ -39,19 +39,19 @@ public class CameraBounds : MonoBehaviour
 	public Vector3 Sample(Vector3 point)
 	{
 		Vector3 result = default(Vector3);
-		float num = float.PositiveInfinity;
+		float closestSqrDistance = float.PositiveInfinity;
 		// Same nearest-point search as the fence union. With no enabled collider it returns the
 		// origin, which pulls the view there.
 		foreach (Collider collider in colliders)
 		{
 			if (collider.enabled)
 			{
-				Vector3 vector = collider.ClosestPoint(point);
-				float sqrMagnitude = (vector - point).sqrMagnitude;
-				if (sqrMagnitude < num)
+				Vector3 closestPoint = collider.ClosestPoint(point);
+				float sqrMagnitude = (closestPoint - point).sqrMagnitude;
+				if (sqrMagnitude < closestSqrDistance)
 				{
-					result = vector;
-					num = sqrMagnitude;
+					result = closestPoint;
+					closestSqrDistance = sqrMagnitude;
 				}
 			}
 		}
@@ -72,11 +72,11 @@ public class CameraBounds : MonoBehaviour
 	{
 		// Offset from the corner's ground point to the nearest bounds point; zero when it is
 		// already inside a collider.
-		Vector3 vector = cornerPosition - Sample(cornerPosition);
+		Vector3 offsetFromBounds = cornerPosition - Sample(cornerPosition);
 		// Moving the ray origin here makes later corners sample the view as if it had already
 		// shifted.
-		rayOffset -= vector;
-		return targetPosition - vector;
+		rayOffset -= offsetFromBounds;
+		return targetPosition - offsetFromBounds;
 	}
 
 	public Vector3 PutFullViewInBounds(CameraManager cameraManager)
@@ -84,28 +84,28 @@ public class CameraBounds : MonoBehaviour
 		Vector3 rayOffset = Vector3.zero;
 		Camera myCamera = cameraManager.myCamera;
 		Vector3 position = cameraManager.transform.position;
-		Vector3 vector = position;
+		Vector3 boundedPosition = position;
 		// Left, right, bottom and top edge midpoints are pushed in one after another. Later
 		// corners can undo earlier ones, so more iterations bring the view closer to fitting.
 		for (int i = 0; i < iterations; i++)
 		{
-			vector = PutOneCornerInBounds(GetPointOnHorizontalZero(0f, myCamera.pixelHeight / 2, myCamera, rayOffset), vector, ref rayOffset);
-			vector = PutOneCornerInBounds(GetPointOnHorizontalZero(myCamera.pixelWidth, myCamera.pixelHeight / 2, myCamera, rayOffset), vector, ref rayOffset);
-			vector = PutOneCornerInBounds(GetPointOnHorizontalZero(myCamera.pixelWidth / 2, 0f, myCamera, rayOffset), vector, ref rayOffset);
-			vector = PutOneCornerInBounds(GetPointOnHorizontalZero(myCamera.pixelWidth / 2, myCamera.pixelHeight, myCamera, rayOffset), vector, ref rayOffset);
+			boundedPosition = PutOneCornerInBounds(GetPointOnHorizontalZero(0f, myCamera.pixelHeight / 2, myCamera, rayOffset), boundedPosition, ref rayOffset);
+			boundedPosition = PutOneCornerInBounds(GetPointOnHorizontalZero(myCamera.pixelWidth, myCamera.pixelHeight / 2, myCamera, rayOffset), boundedPosition, ref rayOffset);
+			boundedPosition = PutOneCornerInBounds(GetPointOnHorizontalZero(myCamera.pixelWidth / 2, 0f, myCamera, rayOffset), boundedPosition, ref rayOffset);
+			boundedPosition = PutOneCornerInBounds(GetPointOnHorizontalZero(myCamera.pixelWidth / 2, myCamera.pixelHeight, myCamera, rayOffset), boundedPosition, ref rayOffset);
 		}
 		// Records the shift for the magenta gizmo line.
-		if (vector != position)
+		if (boundedPosition != position)
 		{
 			hasMovedDueToBounds = true;
 			preBoundsPosition = position;
-			postBoundsPosition = vector;
+			postBoundsPosition = boundedPosition;
 		}
 		else
 		{
 			hasMovedDueToBounds = false;
 		}
-		return vector;
+		return boundedPosition;
 	}
 
 	public void DrawGizmosSelected()

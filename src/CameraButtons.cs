@@ -26,11 +26,11 @@ public class CameraButtons
 		{
 			this.cameraZoomPreference = CameraZoomPreference.Default;
 		}
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		bool flag4 = false;
-		bool flag5 = true;
+		bool holdZoomOut = false;
+		bool holdZoomIn = false;
+		bool toggleZoomOut = false;
+		bool toggleZoomIn = false;
+		bool noTogglePlayers = true;
 		blocksPropXray = false;
 		// Indexes players by slot, so Rewired's player list must hold at least
 		// preferredPlayerCount entries.
@@ -38,34 +38,34 @@ public class CameraButtons
 		{
 			if (SettingsWardrobe.GetPerPlayerSetting(i).ZoomIsToggle)
 			{
-				flag5 = false;
-				// Toggle players act on the press frame. Button 7 sets flag3, which steps toward
-				// zoomed out; button 22 sets flag4, which steps toward zoomed in.
+				noTogglePlayers = false;
+				// Toggle players act on the press frame. The Camera button steps toward zoomed out,
+				// the ZoomIn button toward zoomed in.
 				if (players[i].GetButtonDown(RewiredConsts.Action.Camera))
 				{
-					flag3 = true;
+					toggleZoomOut = true;
 				}
 				if (players[i].GetButtonDown(RewiredConsts.Action.ZoomIn))
 				{
-					flag4 = true;
+					toggleZoomIn = true;
 				}
 			}
 			else
 			{
-				// Hold players act while the button is held: 7 for out, 22 for in.
+				// Hold players act while the button is held: Camera for out, ZoomIn for in.
 				if (players[i].GetButton(RewiredConsts.Action.Camera))
 				{
-					flag = true;
+					holdZoomOut = true;
 				}
 				if (players[i].GetButton(RewiredConsts.Action.ZoomIn))
 				{
-					flag2 = true;
+					holdZoomIn = true;
 				}
 			}
 		}
 		// When both toggle buttons are pressed, zoom in wins. Any toggle from a non-default state
 		// returns to Default.
-		if (flag4)
+		if (toggleZoomIn)
 		{
 			if (baseFromToggle == CameraZoomPreference.Default)
 			{
@@ -80,7 +80,7 @@ public class CameraButtons
 				baseFromToggle = CameraZoomPreference.Default;
 			}
 		}
-		else if (flag3)
+		else if (toggleZoomOut)
 		{
 			if (baseFromToggle == CameraZoomPreference.Default)
 			{
@@ -96,31 +96,31 @@ public class CameraButtons
 			}
 		}
 		// With no toggle players left, the toggle state is dropped.
-		if (flag5)
+		if (noTogglePlayers)
 		{
 			baseFromToggle = CameraZoomPreference.Default;
 		}
-		CameraZoomPreference cameraZoomPreference = CameraZoomPreference.Default;
+		CameraZoomPreference holdPreference = CameraZoomPreference.Default;
 		// Opposing holds from different players cancel out to Default.
-		if (flag != flag2)
+		if (holdZoomOut != holdZoomIn)
 		{
-			if (flag2)
+			if (holdZoomIn)
 			{
-				cameraZoomPreference = CameraZoomPreference.ZoomedIn;
+				holdPreference = CameraZoomPreference.ZoomedIn;
 			}
-			else if (flag)
+			else if (holdZoomOut)
 			{
-				cameraZoomPreference = CameraZoomPreference.ZoomedOut;
+				holdPreference = CameraZoomPreference.ZoomedOut;
 			}
 		}
-		if (cameraZoomPreference == CameraZoomPreference.Default)
+		if (holdPreference == CameraZoomPreference.Default)
 		{
 			this.cameraZoomPreference = baseFromToggle;
 			return;
 		}
 		// A hold opposite to the toggled state cancels back to Default. Only a zoomed-out hold
 		// blocks prop x-ray.
-		if (cameraZoomPreference == CameraZoomPreference.ZoomedOut)
+		if (holdPreference == CameraZoomPreference.ZoomedOut)
 		{
 			if (baseFromToggle == CameraZoomPreference.ZoomedIn)
 			{
@@ -132,7 +132,7 @@ public class CameraButtons
 		}
 		else
 		{
-			if (cameraZoomPreference != CameraZoomPreference.ZoomedIn)
+			if (holdPreference != CameraZoomPreference.ZoomedIn)
 			{
 				return;
 			}

@@ -30,20 +30,20 @@ public class CameraDistances
 
 	private void AddFocus(Vector3 cameraPosition, Transform newObject)
 	{
-		float a = Vector3.Distance(cameraPosition, newObject.position);
-		focusAreaMin = Mathf.Min(a, focusAreaMin);
-		focusAreaMax = Mathf.Max(a, focusAreaMax);
+		float objectDistance = Vector3.Distance(cameraPosition, newObject.position);
+		focusAreaMin = Mathf.Min(objectDistance, focusAreaMin);
+		focusAreaMax = Mathf.Max(objectDistance, focusAreaMax);
 	}
 
 	public void SetFocalArea()
 	{
 		_ = cameraManager.myCamera.transform.position;
 		_ = cameraManager.targetFrame.center + cameraManager.transform.TransformVector(cameraManager.myCamera.transform.localPosition);
-		float val = DistanceAtBottomCorners();
+		float bottomCornerDistance = DistanceAtBottomCorners();
 		// The focus range starts at the near plane, so Update should run before this.
 		focusAreaMin = currentNearPlane;
-		focusAreaMax = val;
-		focusAreaMax = Mathf.Max(val, DistanceAtCenter());
+		focusAreaMax = bottomCornerDistance;
+		focusAreaMax = Mathf.Max(bottomCornerDistance, DistanceAtCenter());
 	}
 
 	private float DistanceAtScreenPoint(float x, float y)
@@ -67,12 +67,12 @@ public class CameraDistances
 
 	public void Update()
 	{
-		float num = 0f - cameraManager.myCamera.transform.localPosition.z;
+		float distanceToTargetFrame = 0f - cameraManager.myCamera.transform.localPosition.z;
 		// The clip planes keep the same gap from the target as at startup. For example, original
 		// near 0.3 at distance 10, now at distance 20, gives a near plane of 10.3. They are
 		// floored at 0.01.
-		currentNearPlane = Mathf.Max(0.01f, num + (originalNearPlane - originalDistanceToTargetFrame));
-		currentFarPlane = Mathf.Max(0.01f, num + (originalFarPlane - originalDistanceToTargetFrame));
+		currentNearPlane = Mathf.Max(0.01f, distanceToTargetFrame + (originalNearPlane - originalDistanceToTargetFrame));
+		currentFarPlane = Mathf.Max(0.01f, distanceToTargetFrame + (originalFarPlane - originalDistanceToTargetFrame));
 		cameraManager.myCamera.nearClipPlane = currentNearPlane;
 		cameraManager.myCamera.farClipPlane = currentFarPlane;
 		// Shadows reach exactly as far as the far plane.

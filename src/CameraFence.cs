@@ -31,17 +31,17 @@ public class CameraFence
 	{
 		// With no enabled colliders this returns the world origin, not the sample.
 		Vector3 result = default(Vector3);
-		float num = float.PositiveInfinity;
+		float closestSqrDistance = float.PositiveInfinity;
 		foreach (Collider collider in cameraFenceColliders)
 		{
 			if (collider.enabled)
 			{
-				Vector3 vector = collider.ClosestPoint(samplePosition);
-				float sqrMagnitude = (vector - samplePosition).sqrMagnitude;
-				if (sqrMagnitude < num)
+				Vector3 closestPoint = collider.ClosestPoint(samplePosition);
+				float sqrMagnitude = (closestPoint - samplePosition).sqrMagnitude;
+				if (sqrMagnitude < closestSqrDistance)
 				{
-					result = vector;
-					num = sqrMagnitude;
+					result = closestPoint;
+					closestSqrDistance = sqrMagnitude;
 				}
 			}
 		}
@@ -50,14 +50,14 @@ public class CameraFence
 
 	private Vector3 GetClosestPointIntersection(Vector3 samplePosition)
 	{
-		Vector3 vector = samplePosition;
+		Vector3 clampedPoint = samplePosition;
 		foreach (Collider collider in cameraFenceColliders)
 		{
 			// Each clamp starts from the previous result, so collider order matters and disabled
 			// colliders still count.
-			vector = collider.ClosestPoint(vector);
+			clampedPoint = collider.ClosestPoint(clampedPoint);
 		}
-		return vector;
+		return clampedPoint;
 	}
 
 	public void DrawGizmos()

@@ -297,9 +297,9 @@ public class ControllerManager : MonoBehaviour
 		List<Controller> controllers = new List<Controller>();
 
 		Guid GUID = ((Joystick)controller).hardwareTypeGuid;
-		int num = player.controllers.joystickCount;
+		int joystickCount = player.controllers.joystickCount;
 
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < joystickCount; i++)
 		{
 			Joystick joystick = player.controllers.GetController<Joystick>(i);
 

@@ -175,9 +175,9 @@ public class CullingManager : MonoBehaviour {
 
 			int[] cullingArray = new int[folk.Length];
 			// Only folk already in the far band are marked; nearer ones keep their current state.
-			int num = group.QueryIndices (false, 1, cullingArray, 0);
+			int farCount = group.QueryIndices (false, 1, cullingArray, 0);
 
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < farCount; i++) {
 				GameCollections.Instance.allBrains[cullingArray[i]].currentCullingLayer = 1;
 			}
 

@@ -49,17 +49,17 @@ using UnityEngine;
         public void SetLookIKOverride(int setting)
         {
             if(brain.logVerbose) Debug.Log(brain.folk + " setting IK override for this clip: " + brain.body.jobDoer.GetCurrentJob(), brain);
-            bool b;
+            bool ikOverride;
             // Any nonzero event value turns the IK override on.
             if(setting == 0)
             {
-                b = false;
+                ikOverride = false;
             }
             else
             {
-                b = true;
+                ikOverride = true;
             }
-            brain.body.jobDoer.SetLookIKOverride(b);
+            brain.body.jobDoer.SetLookIKOverride(ikOverride);
         }
 
         public void UseSwitchOfJob(AnimationEvent animationEvent)

@@ -347,12 +347,12 @@ public class Knows {
         }
 
         //check the closest out of place item
-        float dist1;
-        closestKnowsItemThatNeedsTidying = NearestKnowsPropThatNeedsTidying(out totalNumberTidies, out dist1);
+        float tidyDistance;
+        closestKnowsItemThatNeedsTidying = NearestKnowsPropThatNeedsTidying(out totalNumberTidies, out tidyDistance);
 
         //check the closest missing item
-        float dist2;
-        closestMissingKnowsItem = NearestMissingKnowsProp(out dist2);
+        float missingDistance;
+        closestMissingKnowsItem = NearestMissingKnowsProp(out missingDistance);
 
         closestPropToAdopt = NearestItemToAdopt();
 
@@ -365,7 +365,7 @@ public class Knows {
             float extraWhenTravelling = 3f;
             // Tidying wins only if the misplaced item is more than 3 units closer than the missing
             // one; e.g. 2 + 3 < 6 prefers tidying, but 4 + 3 < 6 does not.
-            if (dist1 + extraWhenTravelling < dist2) {
+            if (tidyDistance + extraWhenTravelling < missingDistance) {
                 wouldPreferToTidyThanSearch = true;
             }
         }

@@ -152,8 +152,8 @@ public class KnowsGoose {
     /// Seeing the goose for one frame breaks the disguise from then on.
     /// </summary>
     private bool DisguiseIsWorking(bool seenLastFrame) {
-        bool willin = this.goose.goosePoser.impressionType == GoosePose.ImpressionType.Disguised;
-        bool welldisg = this.goose.goosePoser.isWellDisguised;
+        bool isDisguisedImpression = this.goose.goosePoser.impressionType == GoosePose.ImpressionType.Disguised;
+        bool wellDisguised = this.goose.goosePoser.isWellDisguised;
         // If we remember other (different) pose, or no, pose, then use this good old instance.
         bool notInThisPoseBefore = this.rememberedInThisPose == null || this.rememberedInThisPose != this.goose.goosePoser.currentPose;
         // If we're only seeing it as a disguise because of a real one right on top of it.
@@ -164,7 +164,7 @@ public class KnowsGoose {
                 isSeenAsDisguiseForARealOne = true;
             }
         }
-        return (willin && welldisg && !seenLastFrame) && notInThisPoseBefore && !isSeenAsDisguiseForARealOne;
+        return (isDisguisedImpression && wellDisguised && !seenLastFrame) && notInThisPoseBefore && !isSeenAsDisguiseForARealOne;
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ public class KnowsManager
     }
 
     public KnowsProp AdoptPropIfNeeded(Prop prop) {
-        bool hmmyes;
-        return AdoptPropIfNeeded(prop, out hmmyes);
+        bool newItem;
+        return AdoptPropIfNeeded(prop, out newItem);
     }
 }

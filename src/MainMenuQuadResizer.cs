@@ -20,17 +20,17 @@ public class MainMenuQuadResizer : MonoBehaviour
         Rect rect = rectTransform.rect;
 
         float aspectRatio = rect.width / rect.height;
-        float crankyAspectRatio = 16f / 9f;
+        float referenceAspectRatio = 16f / 9f;
 
         Vector3 Scaler = Vector3.one;
 
-        if (aspectRatio > crankyAspectRatio)
+        if (aspectRatio > referenceAspectRatio)
         {
-            Scaler.x = aspectRatio / crankyAspectRatio;
+            Scaler.x = aspectRatio / referenceAspectRatio;
         }
-        if (aspectRatio < crankyAspectRatio)
+        if (aspectRatio < referenceAspectRatio)
         {
-            Scaler.y = crankyAspectRatio / aspectRatio;
+            Scaler.y = referenceAspectRatio / aspectRatio;
         }
 
         return Scaler;

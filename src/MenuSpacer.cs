@@ -11,18 +11,18 @@ public class MenuSpacer : MonoBehaviour
     /// </summary>
     public static Vector3 GetScale()
     {
-        var crankyAspectRatio = 16f / 9f;
+        var referenceAspectRatio = 16f / 9f;
         var aspectRatio = GameManager.instance.mainCamera.aspect;
 
         var Scaler = Vector3.zero;
 
-        if (aspectRatio > crankyAspectRatio)
+        if (aspectRatio > referenceAspectRatio)
         {
-            Scaler.x = aspectRatio / crankyAspectRatio;
+            Scaler.x = aspectRatio / referenceAspectRatio;
         }
-        if (aspectRatio < crankyAspectRatio)
+        if (aspectRatio < referenceAspectRatio)
         {
-            Scaler.y = crankyAspectRatio / aspectRatio;
+            Scaler.y = referenceAspectRatio / aspectRatio;
         }
 
         return Scaler;

@@ -15,9 +15,9 @@ public class OverrideCamera : MonoBehaviour
 	{
 		CameraManager.Frame result = default(CameraManager.Frame);
 		// All three centers are set to this transform's position.
-		Vector3 vector = (result.center = base.transform.position);
-		result.centerOfTargets = vector;
-		result.centerOfPrimaryTargets = vector;
+		Vector3 position = (result.center = base.transform.position);
+		result.centerOfTargets = position;
+		result.centerOfPrimaryTargets = position;
 		Vector3 angle = this.angle;
 		// Yaw follows the parent as in CameraAngleSample; needs a parent transform.
 		angle.y += base.transform.parent.rotation.eulerAngles.y;

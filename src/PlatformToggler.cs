@@ -18,17 +18,17 @@ public class PlatformToggler : MonoBehaviour
         // left alone.
         bool isConsole = true;
 
-        bool matchback = true;
+        bool matchesPlatform = true;
         if (toggleSetting == ToggleSetting.ConsoleOnly && isConsole == false)
         {
-            matchback = false;
+            matchesPlatform = false;
         }
         else if (toggleSetting == ToggleSetting.ComputersOnly && isConsole == true)
         {
-            matchback = false;
+            matchesPlatform = false;
         }
 
-        if (!matchback)
+        if (!matchesPlatform)
         {
             foreach (var target in targets)
             {

@@ -202,9 +202,9 @@ public class Prop : MonoBehaviour {
         foreach (Rigidbody sibling in holdSiblings) {
             foreach (BeakHandle bh in sibling.GetComponentsInChildren<BeakHandle>()) {
                 bh.prop = this;
-                BeakHandle[] phs = beakHandles;
-                beakHandles = new BeakHandle[phs.Length + 1];
-                phs.CopyTo(beakHandles, 0);
+                BeakHandle[] oldHandles = beakHandles;
+                beakHandles = new BeakHandle[oldHandles.Length + 1];
+                oldHandles.CopyTo(beakHandles, 0);
                 beakHandles[beakHandles.Length - 1] = bh;
             }
         }

@@ -37,17 +37,17 @@ public class PropHomeMultipleTrigger : MonoBehaviour
             return;
         }
 
-        foreach(PropReference _prop in obviousProps)
+        foreach(PropReference obviousProp in obviousProps)
         {
-            _prop.Initialize();
+            obviousProp.Initialize();
         }
     }
 
     bool PropIsObvious(Prop prop)
     {
-        foreach (PropReference _prop in obviousProps)
+        foreach (PropReference obviousProp in obviousProps)
         {
-            if (_prop.prop == prop)
+            if (obviousProp.prop == prop)
                 return true;
         }
         return false;

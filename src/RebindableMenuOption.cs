@@ -90,14 +90,14 @@ public class RebindableMenuOption : SettingsButton
 	public void RefreshActionMaps()
 	{
 		PlayerControlDetails details = rebindMenu.playerControlDetails;
-		Player.ControllerHelper.MapHelper x = details.player.controllers.maps;
+		Player.ControllerHelper.MapHelper mapHelper = details.player.controllers.maps;
 		actionMaps = new List<ActionElementMap>();
 
 		if(isKeyboard)
 		{
 			List<ActionElementMap> kbaems = new List<ActionElementMap>();
-			kbaems.AddRange(x.ElementMapsWithAction(ControllerType.Keyboard, action, false));
-			kbaems.AddRange(x.ElementMapsWithAction(ControllerType.Mouse, action, false));
+			kbaems.AddRange(mapHelper.ElementMapsWithAction(ControllerType.Keyboard, action, false));
+			kbaems.AddRange(mapHelper.ElementMapsWithAction(ControllerType.Mouse, action, false));
 
 			foreach(ActionElementMap aem in kbaems)
 			{
@@ -118,7 +118,7 @@ public class RebindableMenuOption : SettingsButton
 		{
 			if(details.hasJoystick)
 			{
-				foreach(ActionElementMap aem in x.ElementMapsWithAction(details.activeJoystick, action, false))
+				foreach(ActionElementMap aem in mapHelper.ElementMapsWithAction(details.activeJoystick, action, false))
 				{
 					actionMaps.Add(aem);
 				}

@@ -62,10 +62,10 @@ public class RotationDirection
         Vector3 forward = brain.transform.forward;
         forward.y = 0;
         float angle = Mathf.Atan2(targetDirection.x, targetDirection.z) * Mathf.Rad2Deg;
-        float anim = Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
+        float facingAngle = Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
         // DeltaAngle wraps to -180..180, so for a target at 170 and a facing of -170 the delta is
         // 20 and the result is -20, not 340.
-        float delta = Mathf.DeltaAngle(angle, anim);
+        float delta = Mathf.DeltaAngle(angle, facingAngle);
         brain.myAnimator.SetFloat(paramRemainingRotation, -delta);
 
     }

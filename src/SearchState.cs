@@ -81,14 +81,14 @@ public class SearchState : IHumanState
         }
 
         brain.brainStates.honkSuspiciousState.LookForSuspiciousThing(brain.knows.closestKnowsGoose.assumedPosition);
-        Vector3 inhale = brain.knows.closestKnowsGoose.assumedPosition;
+        Vector3 searchPosition = brain.knows.closestKnowsGoose.assumedPosition;
         // The person only looks when the spot is within 90 degrees in front, aiming 0.2 above the
         // assumed position.
-        if(brain.senses.IsInFrontOfMe(inhale, 90))
+        if(brain.senses.IsInFrontOfMe(searchPosition, 90))
         {
             brain.body.looker.focusOnPosition.request(brain.knows.closestKnowsGoose.assumedPosition + Vector3.up * 0.2f);
         }
-        brain.SetTarget(inhale);
+        brain.SetTarget(searchPosition);
         Vector3 difference = brain.transform.position - brain.knows.closestKnowsGoose.assumedPosition;
         difference.y = 0;
         float sqrMag = difference.sqrMagnitude;

@@ -265,17 +265,17 @@ public class ResolutionSetting : SettingInfo
         resolutionOptions.Clear();
 
 
-        Resolution a = new Resolution();
+        Resolution lastAdded = new Resolution();
         int resolutionCount = 0;
         for (int i = 0; i < Screen.resolutions.Length; i++)
         {
             // Skips consecutive entries with the same size, for example the same size at different
             // refresh rates; sizes that appear again later but not next to each other are not
             // merged.
-            if (a.height != Screen.resolutions[i].height || a.width != Screen.resolutions[i].width)
+            if (lastAdded.height != Screen.resolutions[i].height || lastAdded.width != Screen.resolutions[i].width)
             {
-                a = Screen.resolutions[i];
-                resolutionOptions.Add(a);
+                lastAdded = Screen.resolutions[i];
+                resolutionOptions.Add(lastAdded);
                 resolutionCount++;
             }
         }

@@ -394,8 +394,8 @@ public class SettingsMenu : Menu
         {
             if (options[i].GetType() == typeof(SettingsOption))
             {
-                var thing = (SettingsOption)options[i];
-                thing.ApplyAndSave();
+                var option = (SettingsOption)options[i];
+                option.ApplyAndSave();
             }
         }
     }
@@ -408,8 +408,8 @@ public class SettingsMenu : Menu
         {
             if (options[i].GetType() == typeof(SettingsOption))
             {
-                var thing = (SettingsOption)options[i];
-                thing.ResetToDefault();
+                var option = (SettingsOption)options[i];
+                option.ResetToDefault();
             }
         }
         RefreshAll();

@@ -85,7 +85,7 @@ public class Sleeves
 
     public void Update()
     {
-        float retval = 0;
+        float targetBend = 0;
 
         if (brain.reaching && brain.target)
         {
@@ -109,13 +109,13 @@ public class Sleeves
                 float deltaY = (brain.target.transform.position.y - brain.leftHand.transform.position.y);
                 if (deltaY < 0f)
                 {
-                    retval = 1;
+                    targetBend = 1;
                 }
                 // Within 0.1 of hand height the current bend is held, which overrides the 1 set
                 // just above when deltaY is slightly negative.
                 if (Mathf.Abs(deltaY) < 0.1f)
                 {
-                    retval = bendAmount;
+                    targetBend = bendAmount;
                 }
             }
 
@@ -126,7 +126,7 @@ public class Sleeves
         }
 
         // At 0.3 per second a full bend from 0 to 1 takes about 3.3 seconds.
-        bendAmount = Mathf.MoveTowards(bendAmount, retval, 0.3f * Time.deltaTime);
+        bendAmount = Mathf.MoveTowards(bendAmount, targetBend, 0.3f * Time.deltaTime);
 
         // The bend clip is sampled at normalized time bendAmount and weighted by the same value,
         // so the pose and the blend move together.

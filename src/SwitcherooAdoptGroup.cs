@@ -52,16 +52,16 @@ public class SwitcherooAdoptGroup : MonoBehaviour
 			{
 				if (logVerbose) Debug.Log($"{this} has a new relevant prop: {prop}");
 
-				// A prop the brain does not yet know is adopted first, so kHolder is non-null
+				// A prop the brain does not yet know is adopted first, so knowsProp is non-null
 				// before it is marked.
-				KnowsProp kHolder = brain.knows.GetKnowsProp(prop);
-				if (kHolder == null)
+				KnowsProp knowsProp = brain.knows.GetKnowsProp(prop);
+				if (knowsProp == null)
 				{
 
-					kHolder = brain.knows.knowsManager.AdoptPropIfNeeded(prop);
+					knowsProp = brain.knows.knowsManager.AdoptPropIfNeeded(prop);
 				}
 
-				kHolder.tidyDecisions.SetAsSwitcherooZoneProp(this, propHome);
+				knowsProp.tidyDecisions.SetAsSwitcherooZoneProp(this, propHome);
 			}
 		}
 	}

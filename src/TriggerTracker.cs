@@ -37,10 +37,10 @@ public class TriggerTracker<T> where T : Component
 				if (colliders[i] == null || !colliders[i].transform.IsChildOf(components[i].transform))
 				{
 					colliders.RemoveAt(i);
-					T bird = components[i];
+					T component = components[i];
 					components.RemoveAt(i);
 					// onRemove fires only when the last collider of that component has gone.
-					if (!components.Contains(bird)) RemoveComponent(bird);
+					if (!components.Contains(component)) RemoveComponent(component);
 				}
 			}
 		}
@@ -74,9 +74,9 @@ public class TriggerTracker<T> where T : Component
 		{
 			int index = colliders.IndexOf(col);
 			colliders.RemoveAt(index);
-			T bird = components[index];
+			T component = components[index];
 			components.RemoveAt(index);
-			if (!components.Contains(bird)) RemoveComponent(bird);
+			if (!components.Contains(component)) RemoveComponent(component);
 		}
 	}
 

@@ -64,8 +64,8 @@ public struct CameraAngleQuad {
                 + this.cornerC + " "
                 + this.cornerD + "\n"
                 + " the flattened point is" + Flatten(point).ToString("F4"));
-            var clampedPosition = QuadLerpPosition(cornerA.transform.position, cornerB.transform.position, cornerC.transform.position, cornerD.transform.position, uv.x, uv.y);
-            Debug.DrawLine(point, clampedPosition, Color.black);
+            var uvPosition = QuadLerpPosition(cornerA.transform.position, cornerB.transform.position, cornerC.transform.position, cornerD.transform.position, uv.x, uv.y);
+            Debug.DrawLine(point, uvPosition, Color.black);
             Debug.DrawLine(point, point + Vector3.up * .1f, Color.red);
         }
 

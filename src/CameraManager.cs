@@ -148,9 +148,9 @@ public class CameraManager : MonoBehaviour
     {
         pos = GetPositionOnBounds(pos);
 
-        Vector3 flattenedPos = center - pos;
+        Vector3 centerOffset = center - pos;
 
-        Vector3 cameraSpacePos = Quaternion.Inverse(cameraRotation) * flattenedPos;
+        Vector3 cameraSpacePos = Quaternion.Inverse(cameraRotation) * centerOffset;
 
         float distanceToFitVertically = Mathf.Abs(cameraSpacePos.y);
         float distanceToFitHorizontally = Mathf.Abs(cameraSpacePos.x);
@@ -234,7 +234,7 @@ public class CameraManager : MonoBehaviour
                 cameraAngleCacheGroup.cachePerGoose[1] = CameraAngleManager.Instance.SamplePosition(goosePositionP1,
                     cameraAngleCacheGroup.cachePerGoose[1]);
 
-                var largestAngleData = CameraAngleData.Lerp(
+                var averageAngleData = CameraAngleData.Lerp(
                     cameraAngleCacheGroup.cachePerGoose[0].cameraAngleData,
                     cameraAngleCacheGroup.cachePerGoose[1].cameraAngleData,
                     0.5f
@@ -247,7 +247,7 @@ public class CameraManager : MonoBehaviour
 
                 cameraAngleCacheGroup.mainCache.cameraAngleData = CameraAngleData.Lerp(
                     cameraAngleCacheGroup.mainCache.cameraAngleData,
-                    largestAngleData,
+                    averageAngleData,
                     influence
                 );
             }
@@ -463,8 +463,8 @@ public class CameraManager : MonoBehaviour
     public void PreviewAngle(CombinedCameraAngleData fallback)
     {
         // Samples the angle at the point offset back from the rig, not at the rig itself.
-        Vector3 closestPoint = transform.position - myCamera.transform.rotation * offset;
-        Vector3 trackedAngle = CameraAngleManager.Instance.SamplePosition(closestPoint, fallback).cameraAngleData.angle;
+        Vector3 offsetPoint = transform.position - myCamera.transform.rotation * offset;
+        Vector3 trackedAngle = CameraAngleManager.Instance.SamplePosition(offsetPoint, fallback).cameraAngleData.angle;
 
         SetRotation(trackedAngle);
     }

@@ -129,9 +129,9 @@ public class CameraTargets {
                         //No co-op allowed, the goose or honker is not close enough to keep tethered
                         hasBrokenTether = true;
                         //Add some points to let the camera settle into position early. Enough so that these points dominate the center.
-                        Vector3 dirToBreakage = honker.transform.position + (distToHonker.normalized * coopHintDistance);
-                        pointsOfInterest.Add(new CameraTargetPoint(dirToBreakage, false, true));
-                        SetMaxAndMin(ref minHeight, ref maxHeight, dirToBreakage); 
+                        Vector3 breakageHintPoint = honker.transform.position + (distToHonker.normalized * coopHintDistance);
+                        pointsOfInterest.Add(new CameraTargetPoint(breakageHintPoint, false, true));
+                        SetMaxAndMin(ref minHeight, ref maxHeight, breakageHintPoint); 
                     } else {
                         AddGoose(g, pointsOfInterest, ref minHeight, ref maxHeight);
                     }
@@ -176,10 +176,10 @@ public class CameraTargets {
 
 
         //Note, this is going to ignore the adjustments for people that have ideals
-        Vector3 brainHeadPos = brain.transform.position;
+        Vector3 brainPosition = brain.transform.position;
         foreach (CameraTargetPoint point in points) {
 
-            if ((brainHeadPos - point.position).sqrMagnitude > (maxDistanceForNearbys * maxDistanceForNearbys)) {
+            if ((brainPosition - point.position).sqrMagnitude > (maxDistanceForNearbys * maxDistanceForNearbys)) {
                 return false;
             }
         }

@@ -26,12 +26,12 @@ public class ChangeDragTypeEffect : MonoBehaviour, ISwitchEffect {
 			propReference.prop.heldBy.goose.gooseBeak.RefreshDragType();
 		}
 		
-		foreach (var item in GameManager.instance.allGeese) {
-			if(item.dragger != null 
-			&& item.dragger.active
-			&& item.dragger.holdable == propReference.prop)
+		foreach (var goose in GameManager.instance.allGeese) {
+			if(goose.dragger != null 
+			&& goose.dragger.active
+			&& goose.dragger.holdable == propReference.prop)
 
-			{item.gooseBeak.RefreshDragType();}
+			{goose.gooseBeak.RefreshDragType();}
 		}
 	}
 }

@@ -141,10 +141,10 @@ public class PlayerControlDetails
 			return false;
 		}
 
-		var controller0Type = controllerA.type == ControllerType.Mouse || controllerA.type == ControllerType.Keyboard;
-		var controller1Type = controllerB.type == ControllerType.Mouse || controllerB.type == ControllerType.Keyboard;
+		var aIsMouseOrKeyboard = controllerA.type == ControllerType.Mouse || controllerA.type == ControllerType.Keyboard;
+		var bIsMouseOrKeyboard = controllerB.type == ControllerType.Mouse || controllerB.type == ControllerType.Keyboard;
 
-		return controller0Type && controller1Type;
+		return aIsMouseOrKeyboard && bIsMouseOrKeyboard;
 	}
 
 

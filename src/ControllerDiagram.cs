@@ -177,12 +177,12 @@ public class ControllerDiagram : MonoBehaviour
             {
                 // Only the first target is used, so an element mapping to several template targets
                 // is drawn on one button.
-                var element = ControllerText.GetButtonTypeForGenericGamepad(resultOut[0].element.id, resultOut[0].axisRange, false);
-                if (element == ControllerText.ButtonType.None)
+                var buttonType = ControllerText.GetButtonTypeForGenericGamepad(resultOut[0].element.id, resultOut[0].axisRange, false);
+                if (buttonType == ControllerText.ButtonType.None)
                 {
                     Debug.LogWarning("Button type of none found");
                 }
-                action = GetActionDiagram(element);
+                action = GetActionDiagram(buttonType);
             }
 
             if (action == null)

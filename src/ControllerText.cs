@@ -452,27 +452,27 @@ public class ControllerText : MonoBehaviour
             return "";
         }
 
-        ControllerGlyphType glyphSet;
+        ControllerGlyphType glyphType;
         // A joystick map with no live controller cannot name its hardware, so the glyph set comes
         // from the fallback joystick GUID instead of defaulting to keyboard and mouse.
         if (map.controllerMap.controller == null && map.controllerMap.controllerType == ControllerType.Joystick)
         {
-            glyphSet = GetJoystickType(ControllerManager.GetFallbackJoystickGUID());
+            glyphType = GetJoystickType(ControllerManager.GetFallbackJoystickGUID());
         }
         else
         {
-            glyphSet = GetControllerGlyphType(map.controllerMap.controller);
+            glyphType = GetControllerGlyphType(map.controllerMap.controller);
         }
 
         #region Joystick
         if (map.controllerMap.controllerType == ControllerType.Joystick)
         {
-            Controller controllerEnum = map.controllerMap.controller;
+            Controller mapController = map.controllerMap.controller;
             ButtonType glyphToReturn = ButtonType.None;
             // With no controller attached, the element is found through the gamepad template map
             // for the same category and layout. The loop does not break, so the last template
             // element bound to the action wins.
-            if (controllerEnum == null)
+            if (mapController == null)
             {
                 //default behavior
                 ControllerTemplateMap dfltMap = ReInput.mapping.GetControllerTemplateMapInstance(GamepadTemplate.typeGuid, map.controllerMap.categoryId, map.controllerMap.layoutId);
@@ -497,7 +497,7 @@ public class ControllerText : MonoBehaviour
                 }
                 
                 // This is not super graceful, but it's the only way I could find to make keyboard/controller swapping support highly irregular haptic surfaces.
-                string specialCaseGlyph = instance.controllerGlyphSet.CheckForSpecialCaseGlyph(glyphSet, map.elementIdentifierName);
+                string specialCaseGlyph = instance.controllerGlyphSet.CheckForSpecialCaseGlyph(glyphType, map.elementIdentifierName);
                 if (!string.IsNullOrEmpty(specialCaseGlyph))
                 {
                     return specialCaseGlyph;
@@ -524,7 +524,7 @@ public class ControllerText : MonoBehaviour
 
             // glyphToReturn stays None when no template element matched, and the glyph set decides
             // what None becomes.
-            return instance.controllerGlyphSet.GetGlyph(glyphSet, glyphToReturn, useFallbackString);
+            return instance.controllerGlyphSet.GetGlyph(glyphType, glyphToReturn, useFallbackString);
         }
         #endregion Joystick
         #region RawInput

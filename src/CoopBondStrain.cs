@@ -28,24 +28,24 @@ public class CoopBondStrain {
     /// distanceModifier.
     /// </summary>
     public void Update() {
-        bool isSlackCheck = false;
+        bool anyGooseTooFar = false;
         foreach (Goose otherGoose in GameManager.instance.allGeese) {
 
             if(otherGoose.isActiveAndEnabled) {
                 if (otherGoose != goose) {
                     float maxDistance = goose.tuningData.maxMultiplayerDistance + distanceModifier;
-                    Vector3 test = otherGoose.transform.position - goose.transform.position;
+                    Vector3 offsetToOther = otherGoose.transform.position - goose.transform.position;
 
                     // Squared distances are compared to skip a square root; example: max 10
                     // strains past a squared distance of 100.
-                    if(test.sqrMagnitude > maxDistance * maxDistance) {
-                        isSlackCheck = true;
+                    if(offsetToOther.sqrMagnitude > maxDistance * maxDistance) {
+                        anyGooseTooFar = true;
                     }
                 }
             }
            
         }
-        emoter.SetEnabled(isSlackCheck);
+        emoter.SetEnabled(anyGooseTooFar);
 
     }
 }

@@ -288,10 +288,10 @@ using UnityEngine.AI;
             Job putAwayJob = null;
             if(brain.body.sitter.sitDownJobGroup != null)
             {
-                SitDownSpecialProp sitDownPROPSPEASH = brain.body.sitter.sitDownJobGroup.GetSpecialProp(knowsProp.prop);
-                if (sitDownPROPSPEASH.putAwayJob != null)
+                SitDownSpecialProp specialProp = brain.body.sitter.sitDownJobGroup.GetSpecialProp(knowsProp.prop);
+                if (specialProp.putAwayJob != null)
                 {
-                    putAwayJob = sitDownPROPSPEASH.putAwayJob;
+                    putAwayJob = specialProp.putAwayJob;
                 }
             }
             // A put-away job on the home overrides any seat-specific one, and the nearest of it
@@ -388,13 +388,13 @@ using UnityEngine.AI;
                     return;
                 }
             }
-            PropHome isItemOnPin = brain.pockets.hasItemOnPin(knowsItem.prop);
-            if(isItemOnPin)
+            PropHome pinnedHome = brain.pockets.hasItemOnPin(knowsItem.prop);
+            if(pinnedHome)
             {
-                brain.SetTarget(isItemOnPin.gameObject);
-                if (brain.senses.CanReach(isItemOnPin))
+                brain.SetTarget(pinnedHome.gameObject);
+                if (brain.senses.CanReach(pinnedHome))
                 {
-                    brain.pockets.PickUpPinned(isItemOnPin);
+                    brain.pockets.PickUpPinned(pinnedHome);
                 }
             }
             if (knowsItem.isSeen)

@@ -228,9 +228,9 @@ public class Dragger {
         DragTuning tuning = goose.tuningData.tuningSet.dragTuning;
 
         // Determine if the fable should be corrected.
-        bool ableToCorrectFable = (Vector3.Angle(toAimPos, aimNorm) < tuning.correctionAngle);
+        bool ableToCorrectAim = (Vector3.Angle(toAimPos, aimNorm) < tuning.correctionAngle);
 
-        if(tuning.allowCorrection && ableToCorrectFable) {
+        if(tuning.allowCorrection && ableToCorrectAim) {
             // Get angle between where you're aiming, and where you're currently facing
             float angleBetweenSigned = Vector3.SignedAngle(aimNorm, toAimPos, Vector3.up);
             float signDir = 1;

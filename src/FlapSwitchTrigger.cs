@@ -59,14 +59,14 @@ public class FlapSwitchTrigger : MonoBehaviour
         }
 
         // otherwise, track duration
-        Goose anyFlappings = IsAnyoneFlapping();
+        Goose flappingGoose = IsAnyoneFlapping();
         // Start time is taken only on the transition into flapping.
-        if (anyFlappings && !isFlapping)
+        if (flappingGoose && !isFlapping)
         {
             timeAtStartOfCurrentFlap = Time.time;
         }
 
-        isFlapping = anyFlappings;
+        isFlapping = flappingGoose;
         if (!isFlapping)
         {
             cleared = true;
@@ -75,7 +75,7 @@ public class FlapSwitchTrigger : MonoBehaviour
         // if the duration was enough, trigger the switch
         if (cleared && currentFlapDuration > minDuration)
         {
-            switchToTrigger.peckSwitch.Peck(anyFlappings.switchUser);
+            switchToTrigger.peckSwitch.Peck(flappingGoose.switchUser);
             cleared = false;
         }
     }

@@ -340,11 +340,10 @@ public class Floaties : MonoBehaviour
     {
         inWater = false;
 
-        float waveHeight;
+        float waterTable;
 
-        // Here the out value is the water table, not a wave height; that is what the currents
-        // receive.
-        float waterLevel = WaterLevelAtPoint(worldPos, out waveHeight);
+        // The currents receive the water table.
+        float waterLevel = WaterLevelAtPoint(worldPos, out waterTable);
 
         if (worldPos.y < waterLevel)
         {
@@ -360,7 +359,7 @@ public class Floaties : MonoBehaviour
             //apply currents
             foreach (FloatieZone floatieZone in currentFloatieZones)
             {
-                floatieZone.floatieZoneCurrents.ApplyForce(rb, worldPos, waveHeight);
+                floatieZone.floatieZoneCurrents.ApplyForce(rb, worldPos, waterTable);
             }
         }
     }
@@ -476,10 +475,10 @@ public class Floaties : MonoBehaviour
     {
         Vector3 position = transform.position;
             
-        float waveHeight;
+        float waterTable;
 
         // Only lifts the object, never lowers one already above the surface.
-        float height = Mathf.Max(WaterLevelAtPoint(position, out waveHeight), position.y); 
+        float height = Mathf.Max(WaterLevelAtPoint(position, out waterTable), position.y); 
 
 
         Vector3 targetPos = new Vector3 (position.x, height, position.z);

@@ -7,7 +7,7 @@ public class FootstepSwitchTrigger : MonoBehaviour
     private void Start() 
     {
         // Requires a GooseFoot in the children; it is looked up before the switch check.
-        GooseFoot goose = GetComponentInChildren<GooseFoot>();
+        GooseFoot gooseFoot = GetComponentInChildren<GooseFoot>();
 
         switchReference.Initialize();
 
@@ -17,7 +17,7 @@ public class FootstepSwitchTrigger : MonoBehaviour
             return;
         }
 
-        goose.onStep += HitSwitch;
+        gooseFoot.onStep += HitSwitch;
     }
 
     private void HitSwitch() 

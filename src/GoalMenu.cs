@@ -297,7 +297,7 @@ public class GoalMenu : MonoBehaviour, IMenuScreen, IMenuMouseable
     /// </summary>
     public static void CenterTransform(Transform transform, MeshRenderer[] renderers)
     {
-        bool isFirstBounds = false;
+        bool hasBounds = false;
         transform.localPosition = Vector3.zero;
         Bounds bounds = new Bounds();
 
@@ -305,10 +305,10 @@ public class GoalMenu : MonoBehaviour, IMenuScreen, IMenuMouseable
         {
             if (meshRenderer.gameObject.activeSelf)
             {
-                if (!isFirstBounds)
+                if (!hasBounds)
                 {
                     bounds = meshRenderer.bounds;
-                    isFirstBounds = true;
+                    hasBounds = true;
                 }
 
                 bounds.Encapsulate(meshRenderer.bounds);

@@ -73,9 +73,9 @@ public class GoalPopUp : MonoBehaviour {
 
     void PopUp(Goal goal) {
 
-        string text = triggerParamFirstAward;
+        string trigger = triggerParamFirstAward;
         if (goal.popUpShouldBeReaward) {
-            text = triggerParamReaward;
+            trigger = triggerParamReaward;
         }
 
         // bonus goals and normal goals look different
@@ -88,7 +88,7 @@ public class GoalPopUp : MonoBehaviour {
             extraChallengeScrap.SetActive(false);
         }
         
-        myAnimator.SetTrigger(text);
+        myAnimator.SetTrigger(trigger);
         goal.isWaitingForPopUp = false;
         isReady = false;
 

@@ -29,10 +29,10 @@ public class Grasper : MonoBehaviour
 		// Offset from the grasper to the rigidbody origin, so the handle itself lands on the
 		// grasper.
 		Vector3 rotatedMoveOffset = moveTo * -localPosDistanceToHandleCtr.normalized * distanceToHandleCtr;
-		Vector3 moveHandleBy = transform.position + rotatedMoveOffset;
+		Vector3 targetBodyPosition = transform.position + rotatedMoveOffset;
 		// Parenting comes before moving so the prop travels with the grasper from now on.
 		handleRb.transform.parent = this.transform;
-		beakHandle.prop.MoveBodiesTogether(beakHandle.rb, moveHandleBy, moveTo); 
+		beakHandle.prop.MoveBodiesTogether(beakHandle.rb, targetBodyPosition, moveTo); 
 		// Stored after the move, as the baseline RepositionIfNeeded compares against.
 		storedHandleLocalPosition = beakHandle.transform.localPosition;
 		storedHandleLocalRotation = beakHandle.transform.localRotation;

@@ -92,9 +92,9 @@ public class Imagines : MonoBehaviour, IPostIKUpdatable {
         Vector3 cameraPos = mainCamera.transform.position;
         Vector3 idealPos = particleSys.transform.position + position;
         
-        Vector3 fromCameraToCurrentObject = (cameraPos - idealPos).normalized;
+        Vector3 toCamera = (cameraPos - idealPos).normalized;
         // Pulled 0.2 units toward the camera so the model sits in front of the particle effect.
-        Vector3 imaginationPos = idealPos + fromCameraToCurrentObject * 0.2f;
+        Vector3 imaginationPos = idealPos + toCamera * 0.2f;
 
         // Faces the camera, then adds the ideal's own rotation.
         Quaternion qRotation = Quaternion.LookRotation(cameraPos - imaginationPos) * Quaternion.Euler(currentIdeal.rotation);

@@ -94,11 +94,11 @@ public class KeyboardMouseDiagram : MonoBehaviour
     /// </summary>
     private bool CheckMouseButton(Controller controller, ActionElementMap map, ControllerDiagramAction diagram, string comparisonString)
     {
-        Controller.Element lastActiveElement = controller.GetElementById(map.elementIdentifierId);
+        Controller.Element boundElement = controller.GetElementById(map.elementIdentifierId);
 
-        if (string.Compare(lastActiveElement.name, comparisonString, true) == 0)
+        if (string.Compare(boundElement.name, comparisonString, true) == 0)
         {
-            diagram.SetLabel(ControllerText.GetLocStringForAction(map.actionId), ControllerText.GetMouseGlyphForElementName(lastActiveElement.name, true));
+            diagram.SetLabel(ControllerText.GetLocStringForAction(map.actionId), ControllerText.GetMouseGlyphForElementName(boundElement.name, true));
             diagram.gameObject.SetActive(true);
             return true;
         }

@@ -10,8 +10,8 @@ public class MainMenuActivator : MonoBehaviour
 	
 	public void Start()
 	{
-		Scene mainMenuScene = SceneManager.GetSceneByPath(SceneList.mainScene);
-		if(!mainMenuScene.IsValid())
+		Scene mainScene = SceneManager.GetSceneByPath(SceneList.mainScene);
+		if(!mainScene.IsValid())
 		{
 			mainMenuTransform.gameObject.SetActive(true);
 		}

@@ -11,9 +11,9 @@ public class ManagedReference : MonoBehaviour
         // The first object to register a name keeps it; later duplicates only log both objects.
         if (GameCollections.Instance.objectRegistry.ContainsKey(registeredName))
         {
-            GameObject secondPlace = GameCollections.Instance.objectRegistry[registeredName];
+            GameObject originalEntry = GameCollections.Instance.objectRegistry[registeredName];
             Debug.LogWarning("WARNING: trying to add a second reference to an object called: " + registeredName, this);
-            Debug.LogWarning("original entry for : " + registeredName + " is " + secondPlace, secondPlace);
+            Debug.LogWarning("original entry for : " + registeredName + " is " + originalEntry, originalEntry);
         }
         else
         {

@@ -164,7 +164,7 @@ public struct PropSounds
     [FMODUnity.EventRef]
     public string[] customHonkInsideSounds;
 
-    float timeSinceSplashing;
+    float lastSplashTime;
     bool wasInWater;
     [Header("debug")]
     public bool logVerbose;
@@ -521,15 +521,14 @@ public struct PropSounds
         
         if (prop.wettable.kindsOfWet.causeSplashes)
         {
-            // timeSinceSplashing holds the last time the prop was splashing, not an elapsed time.
             // The submerge sound only plays after at least a 0.5 s gap, so constant splashing does
             // not retrigger it.
-            if (timeSinceSplashing < Time.time - 0.5f)
+            if (lastSplashTime < Time.time - 0.5f)
             {
                 AudioManager.TriggerOneShotEvent(SharedAudioEvents.GetSubmergeEvent(waterWeightClass), prop.transform.position);
             }
 
-            timeSinceSplashing = Time.time;
+            lastSplashTime = Time.time;
             wasInWater = true;
         }
         else if (wasInWater)

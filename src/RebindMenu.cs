@@ -367,7 +367,7 @@ public class RebindMenu : Menu
 
         if(rebindType == Rebinder.RebindType.Joystick)
         {
-            Player otherActiveController = null;
+            Player confirmingPlayer = null;
             // Button 32 is read from every player's pad. If another player's pad pressed it this
             // frame, that means the wrong controller triggered the rebind, and it is refused.
             foreach(var player in BaseManager.instance.players)
@@ -376,11 +376,11 @@ public class RebindMenu : Menu
                 var c = control_details.activeController;
                 if(c != null && c.type == ControllerType.Joystick && player.GetButtonDown(RewiredConsts.Action.UIConfirm))
                 {
-                    otherActiveController = player;
+                    confirmingPlayer = player;
                 }
             }
 
-            if(otherActiveController != null && otherActiveController != playerControlDetails.player)
+            if(confirmingPlayer != null && confirmingPlayer != playerControlDetails.player)
             {
                 SetMissingPrompt(WRONG_CONTROLLER);
                 return;

@@ -4,11 +4,11 @@ using UnityEngine;
 /// Averages the last 32 frame deltas in a ring buffer.
 /// </summary>
 public class ShowFPS : MonoBehaviour {
-    private List<float> fpsValues;
-    private int _fpsIndex = 0;
+    private List<float> frameDeltaTimes;
+    private int _frameDeltaIndex = 0;
 
     void Start () {
-        fpsValues = new List<float> (32);
+        frameDeltaTimes = new List<float> (32);
     }
 
     private void Update()
@@ -17,15 +17,15 @@ public class ShowFPS : MonoBehaviour {
         {
             // Fills the buffer before wrapping, so the average stays correct during the first 32
             // frames.
-            if (fpsValues.Count < fpsValues.Capacity)
+            if (frameDeltaTimes.Count < frameDeltaTimes.Capacity)
             {
-                fpsValues.Add(Time.unscaledDeltaTime);
+                frameDeltaTimes.Add(Time.unscaledDeltaTime);
             }
             else
             {
                 // Overwrite the oldest sample
-                fpsValues[_fpsIndex] = Time.unscaledDeltaTime;
-                _fpsIndex = (_fpsIndex + 1) % fpsValues.Capacity;
+                frameDeltaTimes[_frameDeltaIndex] = Time.unscaledDeltaTime;
+                _frameDeltaIndex = (_frameDeltaIndex + 1) % frameDeltaTimes.Capacity;
             }
         }
     }
@@ -34,11 +34,11 @@ public class ShowFPS : MonoBehaviour {
         if (GameSettings.currentSettings.showFPS) {
             float smoothedDeltaTime = 0;
 
-            foreach (var deltaTime in fpsValues) {
+            foreach (var deltaTime in frameDeltaTimes) {
                 smoothedDeltaTime += deltaTime;
             }
             // If showFPS was just turned on and no sample exists yet, this divides by zero.
-            smoothedDeltaTime /= fpsValues.Count;
+            smoothedDeltaTime /= frameDeltaTimes.Count;
 
             // Invert to get a fps value from the delta time intervals
             var fps = 1f / smoothedDeltaTime;

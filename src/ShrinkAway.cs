@@ -33,8 +33,8 @@ public class ShrinkAway : MonoBehaviour
 			float timeSinceWakeTime = Mathf.Clamp(Time.time - wakeTime, startTime, endTime);
 			// Reversed arguments give 1 at startTime and 0 at endTime, e.g. start 2, end 4,
 			// elapsed 3 gives 0.5.
-			float shrinkAmount = Mathf.InverseLerp(endTime, startTime, timeSinceWakeTime);
-			transform.localScale = localScale * shrinkAmount;
+			float remainingScale = Mathf.InverseLerp(endTime, startTime, timeSinceWakeTime);
+			transform.localScale = localScale * remainingScale;
 			if (Time.time > wakeTime + endTime)
             {
 				gameObject.transform.parent.gameObject.SetActive(false);

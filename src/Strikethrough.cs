@@ -177,16 +177,14 @@ public class Strikethrough : MonoBehaviour
 
             // search for the character we want to strike
             // (if no strikethrough is found)
-            var spanRange = textMeshPro.GetParsedText().IndexOf(stringToStrike);
-            if (spanRange < 0)
+            var spanStart = textMeshPro.GetParsedText().IndexOf(stringToStrike);
+            if (spanStart < 0)
             {
                 Debug.LogWarning("span string not found in the text", this);
                 return;
             }
 
-            // work out the start and end character
-            var spanStart = spanRange;
-            // This is the last character of the span.
+            // work out the end character: the last character of the span
             var spanEnd = spanStart + stringToStrike.Length - 1;
 
             charStartDirect = spanStart;

@@ -46,8 +46,8 @@ public class UntiedLacesSwitchTrigger : MonoBehaviour
 		}
 		Vector3 from = brain.transform.position;
 		from.y += 0.2f;
-		float fast = brain.agent.height - 0.1f;
-		bool unityhit = Physics.Raycast(from, brain.transform.forward, fast, blockingLayers, QueryTriggerInteraction.Ignore);
+		float castLength = brain.agent.height - 0.1f;
+		bool unityhit = Physics.Raycast(from, brain.transform.forward, castLength, blockingLayers, QueryTriggerInteraction.Ignore);
 		return !unityhit;
 	}
 	void Update()

@@ -118,7 +118,7 @@ public class ScavengerHunt : MonoBehaviour {
     public class CollectionHuntable {
         public PropReference[] propReferences;
         public SubGoalInfo subGoalInfo;
-        public void Refresh(Prop changedProp, bool changedPropIsPresent, ref bool possiblyCompleted, PropZone propZone) {
+        public void Refresh(Prop changedProp, bool changedPropIsPresent, ref bool possiblyCompleted, List<Prop> presentAndUnheld) {
             foreach (PropReference pr in propReferences) {
                 if (changedProp == pr.prop) {
                     if (!changedPropIsPresent) {
@@ -129,7 +129,7 @@ public class ScavengerHunt : MonoBehaviour {
                         // the changed prop is present, so we want to check the others
                         foreach (PropReference innerPr in propReferences) {
                             // Uses the hunt's unheld list, so held props in the zone do not count.
-                            if (innerPr != pr && !propZone.GetComponent<ScavengerHunt>().presentAndUnheld.Contains(innerPr.prop)) {
+                            if (innerPr != pr && !presentAndUnheld.Contains(innerPr.prop)) {
                                 // at least one of them is absent, so we can't give the subHunt as complete.
                                 // we need to return here, btw, so we don't loop again and give a false for the last checked prop
                                 return;
@@ -217,7 +217,7 @@ public class ScavengerHunt : MonoBehaviour {
             singleHuntable.Refresh(changedProp, changedPropIsPresent, ref possiblyComplete);
         }
         foreach (CollectionHuntable collectionHuntable in CollectionHuntables) {
-            collectionHuntable.Refresh(changedProp, changedPropIsPresent, ref possiblyComplete, propZone);
+            collectionHuntable.Refresh(changedProp, changedPropIsPresent, ref possiblyComplete, presentAndUnheld);
         }
         // A prop with no group skips the group check, so group goals never count ungrouped props.
         if (changedProp.propGroup != PropGroup.none) {

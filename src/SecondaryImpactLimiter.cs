@@ -32,12 +32,13 @@ public struct SecondaryImpactLimiter
     public bool IsAllowed()
     {
         //enforce the number of instances correctly
-        if (times.Length != Mathf.Max(limits.numberOfInstances, 1))
+        // A limit of zero still keeps one slot, as Initialize does, so times[0] can be read.
+        int slots = Mathf.Max(limits.numberOfInstances, 1);
+        if (times.Length != slots)
         {
             // Rebuilds the slots if the shared limit changed after Initialize; this clears every
-            // recorded time, so the next impacts are allowed. A limit of zero still keeps one slot
-            // so times[0] can be read.
-            times = new float[Mathf.Max(limits.numberOfInstances, 1)];
+            // recorded time, so the next impacts are allowed.
+            times = new float[slots];
         }
 
         int shortestIndex = 0;

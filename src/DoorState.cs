@@ -22,9 +22,16 @@ public class DoorState : IHumanState {
   PeckSwitch missingKeyDoor;
   int missingKeyNavArea;
 
-  readonly List<KnowsProp> pendingKeys = new List<KnowsProp>();
-  readonly List<PeckSwitch> pendingDoors = new List<PeckSwitch>();
-  readonly List<int> pendingNavAreas = new List<int>();
+  /// <summary>
+  /// An earlier lockout still waiting for its key when another door locked the agent out.
+  /// </summary>
+  struct PendingLockout {
+    public KnowsProp key;
+    public PeckSwitch door;
+    public int navArea;
+  }
+
+  readonly List<PendingLockout> pendingLockouts = new List<PendingLockout>();
 
   bool clearUnreachablesOnNextOpen;
 
@@ -120,18 +127,17 @@ public class DoorState : IHumanState {
       }
     }
 
-    for (int i = pendingKeys.Count - 1; i >= 0; i--) {
-      if (!pendingKeys[i].unavailable) {
-        SetUseLinks(true, pendingNavAreas[i]);
+    for (int i = pendingLockouts.Count - 1; i >= 0; i--) {
+      PendingLockout lockout = pendingLockouts[i];
+      if (!lockout.key.unavailable) {
+        SetUseLinks(true, lockout.navArea);
 
         if (brain.onLockoutOver != null) {
-          brain.onLockoutOver(pendingDoors[i]);
+          brain.onLockoutOver(lockout.door);
         }
 
         clearUnreachablesOnNextOpen = true;
-        pendingKeys.RemoveAt(i);
-        pendingDoors.RemoveAt(i);
-        pendingNavAreas.RemoveAt(i);
+        pendingLockouts.RemoveAt(i);
       }
     }
 
@@ -168,9 +174,7 @@ public class DoorState : IHumanState {
 
         brain.brainStates.reactionLockedOut.imagineThis = knowsKey.prop.ideal;
         if (missingKey != null && missingKeyDoor != activeDoor) {
-          pendingKeys.Add(missingKey);
-          pendingDoors.Add(missingKeyDoor);
-          pendingNavAreas.Add(missingKeyNavArea);
+          pendingLockouts.Add(new PendingLockout { key = missingKey, door = missingKeyDoor, navArea = missingKeyNavArea });
         }
         missingKey = knowsKey;
 

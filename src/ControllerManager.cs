@@ -98,9 +98,9 @@ public class ControllerManager : MonoBehaviour
 
 		RebindDataManager.LoadAll();
 
-		ApplyCurrentMapsToAllControllers();
-
 		IsInitialized = true;
+
+		ApplyCurrentMapsToAllControllers();
 
 		if (ControllerManagerInitialisedEvent != null)
 		{

@@ -159,4 +159,19 @@ public class InputTests
         Assert.Equal(new[] { PadA, PadY }, Bound(pad, RewiredConsts.Action.Honk));
         Scene.NoExceptions();
     }
+
+    [Fact]
+    public void AModeChosenBeforeTheControllerManagerStartsIsAppliedWhenItInitialises()
+    {
+        Scene.Fresh();
+        Scene.Add<InputManager>("Rewired Input Manager", InputSetup.Fill);
+        Scene.Add<BaseManager>("BaseManager");
+        Scene.Add<SaveManager>("SaveManager");
+        ControllerManager.SetModeUI();
+        Scene.Add<ControllerManager>("ControllerManager");
+        Assert.True(Scene.FramesUntil(() => ControllerManager.IsInitialized, 5));
+        ControllerMap[] gameplay = Player0.controllers.Controllers.SelectMany(c => Player0.controllers.maps.GetMaps(c)).Where(m => m.categoryId == RewiredConsts.Category.Default).ToArray();
+        Assert.NotEmpty(gameplay);
+        Assert.All(gameplay, m => Assert.False(m.enabled));
+    }
 }

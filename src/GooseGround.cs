@@ -42,7 +42,9 @@ public struct GooseGround
         this.goose = goose;
         propCollisions = new List<Prop>();
         staticCollisionCount = 0;
-        goose.dragger.onStartDrag += ResetDampening;
+        // A method group would reset a boxed copy of this struct, so the handler resets the
+        // goose's own field.
+        goose.dragger.onStartDrag += g => g.gooseGround.ResetDampening(g);
     }
 
     public void ResetDampening(Goose goose)
@@ -95,10 +97,11 @@ public struct GooseGround
         float hitDistance = rayDistance;
         foreach (Transform t in castPoints)
         {
-            Physics.SphereCast(t.position, radius, Vector3.down, out hit, rayDistance, groundLayers, QueryTriggerInteraction.Ignore);
-            // A miss leaves the RaycastHit as it was, so its distance can carry over from an
-            // earlier cast.
-            hitDistance = Mathf.Min(hit.distance, hitDistance);
+            // A miss gives an empty hit (distance 0), so only a hit counts.
+            if (Physics.SphereCast(t.position, radius, Vector3.down, out hit, rayDistance, groundLayers, QueryTriggerInteraction.Ignore))
+            {
+                hitDistance = Mathf.Min(hit.distance, hitDistance);
+            }
         }
         return hitDistance / rayDistance;
     }

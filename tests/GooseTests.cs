@@ -336,4 +336,15 @@ public class GooseTests
         Assert.Equal(3, RuntimeManager.instances.Count(i => i.path == "event:/Goose/Honk"));
         Scene.NoExceptions();
     }
+
+    [Fact]
+    public void NoGroundFoundBelowReadsAsTheRaysFullLengthAndADragStartsAtFullMovement()
+    {
+        Goose goose = Scene.World();
+        Assert.Equal(1f, goose.gooseGround.NormalizedHitDistance());
+        InReachOf(goose, WorldScene.heavyProp.beakHandles[0].transform);
+        Scene.Press(RewiredConsts.Action.Beak);
+        Assert.True(goose.dragger.active);
+        Assert.Equal(1f, goose.gooseGround.AmountICanMoveDuringDrag());
+    }
 }

@@ -6,15 +6,14 @@ using UnityEngine;
 public class MenuSpacer : MonoBehaviour
 {
     /// <summary>
-    /// Unlike the quad version this starts at zero, so the axis that is not stretched comes out as
-    /// 0, and at exactly 16:9 both axes are 0.
+    /// Stretches x on a screen wider than 16:9 and y on a narrower one; the other axis stays 1.
     /// </summary>
     public static Vector3 GetScale()
     {
         var referenceAspectRatio = 16f / 9f;
         var aspectRatio = GameManager.instance.mainCamera.aspect;
 
-        var Scaler = Vector3.zero;
+        var Scaler = Vector3.one;
 
         if (aspectRatio > referenceAspectRatio)
         {
@@ -33,8 +32,6 @@ public class MenuSpacer : MonoBehaviour
         var Scaler = GetScale();
         var newPosition = transform.localPosition;
 
-        // Because of that, a position is only multiplied by a nonzero factor on the stretched
-        // axis; the other coordinate becomes 0.
         newPosition.x *= Scaler.x;
         newPosition.y *= Scaler.y;
 

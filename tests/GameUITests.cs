@@ -268,4 +268,13 @@ public class GameUITests
         Assert.StartsWith(toggler.materialOnInMultiplayer.name, toggler.myRenderer.materials[0].name);
         Scene.NoExceptions();
     }
+
+    [Fact]
+    public void MenuSpacerKeepsAnItemsPositionOnA16By9Screen()
+    {
+        Scene.World();
+        MenuSpacer spacer = Scene.Add<MenuSpacer>("spaced item", s => s.transform.localPosition = new Vector3(3f, 2f, 0f));
+        Scene.Frame();
+        Assert.Equal(new Vector3(3f, 2f, 0f), spacer.transform.localPosition);
+    }
 }

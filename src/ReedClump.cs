@@ -4,10 +4,9 @@ public class ReedClump : MonoBehaviour
 {
     public int numberOfReeds;
 
-    void Update()
+    void Start()
     {
-        // Reseeds Unity's global random state every frame, so any Random call after this in the
-        // frame gets the same sequence each frame.
+        // Seeds Unity's global random state once, as the clump starts.
         Random.InitState(24);
     }
 }

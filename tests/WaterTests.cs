@@ -104,4 +104,15 @@ public class WaterTests
         Assert.Equal(landDrag, crate.rb.drag);
         Scene.NoExceptions();
     }
+
+    [Fact]
+    public void AReedClumpDoesNotRepeatTheRandomSequenceEachFrame()
+    {
+        Scene.Fresh();
+        Scene.Add<ReedClump>("reeds");
+        Scene.Frame();
+        float first = Random.Range(0f, 1f);
+        Scene.Frame();
+        Assert.NotEqual(first, Random.Range(0f, 1f));
+    }
 }
